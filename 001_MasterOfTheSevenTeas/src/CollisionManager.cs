@@ -388,19 +388,19 @@ namespace MasterOfTheSevenTeas
                         pickUps[j].pickUpCollected();
                         switch (pickUps[j].pickUpSuperType)
                         {
-                            case PickUpSuperType.NONE:
+                            case PickUpSuperType.Loot:
                                 effectsManager.addNewTextPointSprite(players[i].getCollisionSphere().Center, pickUps[j].value.ToString());
                                 break;
-                            case PickUpSuperType.AMMO:
+                            case PickUpSuperType.Shot:
                                 effectsManager.addNewBonusPointSprite(pickUps[j].pickUpType, players[i].getCollisionSphere().Center);
                                 break;
-                            case PickUpSuperType.HEALTH:
+                            case PickUpSuperType.Health:
                                 effectsManager.addNewBonusPointSprite(pickUps[j].pickUpType, players[i].getCollisionSphere().Center);
                                 break;
-                            case PickUpSuperType.TOOL:
+                            case PickUpSuperType.Bonus:
                                 effectsManager.addNewBonusPointSprite(pickUps[j].pickUpType, players[i].getCollisionSphere().Center);
                                 break;
-                            case PickUpSuperType.WEAPON:
+                            case PickUpSuperType.Special:
                                 effectsManager.addNewBonusPointSprite(pickUps[j].pickUpType, players[i].getCollisionSphere().Center);
                                 break;
                         }

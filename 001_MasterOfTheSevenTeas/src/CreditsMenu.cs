@@ -34,7 +34,7 @@ namespace MasterOfTheSevenTeas
             {
                 // An active page enters from the on-start position. An inactive one comes back
                 // from the off-finish position it left to.
-                if (active)
+                if (transitionDirectionForward)
                 {
                     transitionStep = (this.stillPosition - this.transitionOnStartPosition) / transitionTime;
                     transitionRotationStep = (this.stillRotation - this.transitionOnStartRotation) / transitionTime;
@@ -67,7 +67,7 @@ namespace MasterOfTheSevenTeas
             // flag flips on arrival.
             if (this.position == this.stillPosition)
             {
-                if (active)
+                if (transitionDirectionForward)
                 {
                     transitionStep = (this.transitionOffFinishPosition - this.stillPosition) / transitionTime;
                     transitionRotationStep = (this.transitionOffFinishRotation - this.stillRotation) / transitionTime;
@@ -82,14 +82,14 @@ namespace MasterOfTheSevenTeas
             this.position += transitionStep;
             this.rotation += this.transitionRotationStep;
 
-            if (active)
+            if (transitionDirectionForward)
             {
                 if (HelperFunctions.checkVector2InBoundary(Math.Abs(transitionStep.X), Math.Abs(transitionStep.X), this.transitionOffFinishPosition, this.position))
                 {
                     this.position = this.transitionOffFinishPosition;
                     this.rotation = this.transitionOffFinishRotation;
                     this.finishedTransitionOff = true;
-                    this.active = false;
+                    transitionDirectionForward = false;
 
                     if (killOnTransitionOff)
                     {
@@ -104,7 +104,7 @@ namespace MasterOfTheSevenTeas
                     this.position = this.transitionOnStartPosition;
                     this.rotation = this.transitionOnStartRotation;
                     this.finishedTransitionOff = true;
-                    this.active = true;
+                    transitionDirectionForward = true;
                 }
             }
 
@@ -139,16 +139,16 @@ namespace MasterOfTheSevenTeas
             // Actions fire on release, compared against the state saved at the end of this method.
             if (newButtons.B == ButtonState.Released && previousState.Buttons.B == ButtonState.Pressed)
             {
-                this.active = false;
-                manager.transitionMenus(this.screenType, menuScreenType.homePage, false);
+                transitionDirectionForward = false;
+                manager.transitionMenus(this.screenType, menuScreenType.mainMenu, false);
             }
             // && binds tighter than ||: either D-pad right is released, or the left stick returns
             // to zero after being pushed right.
             if (controllingGamePadIn.DPad.Right == ButtonState.Released && previousState.DPad.Right == ButtonState.Pressed ||
                 controllingGamePadIn.ThumbSticks.Left.X == 0 && previousState.ThumbSticks.Left.X > 0)
             {
-                this.active = true;
-                manager.transitionMenus(this.screenType, menuScreenType.thirdCreditsPage, true);
+                transitionDirectionForward = true;
+                manager.transitionMenus(this.screenType, menuScreenType.creditsMenu2, true);
             }
             this.previousState = controllingGamePadIn;
         }

@@ -31,7 +31,7 @@ namespace MasterOfTheSevenTeas
             // position.
             if (position == transitionOnStartPosition || position == transitionOffFinishPosition)
             {
-                if (wantsExit)
+                if (transitionDirectionForward)
                 {
                     //menu is transitioning on
                     transitionStep = (stillPosition - transitionOnStartPosition) / transitionTime;
@@ -67,7 +67,7 @@ namespace MasterOfTheSevenTeas
             // until the end point is reached.
             if (position == stillPosition)
             {
-                if (wantsExit)
+                if (transitionDirectionForward)
                 {
                     //we want to transition off
                     transitionStep = (transitionOffFinishPosition - stillPosition) / transitionTime;
@@ -84,7 +84,7 @@ namespace MasterOfTheSevenTeas
             rotation = rotation + transitionRotationStep;
             // wantsExit chooses the destination: true slides to the off finish pose, false slides
             // back to the on start pose.
-            if (wantsExit)
+            if (transitionDirectionForward)
             {
                 if (HelperFunctions.checkVector2InBoundary(Math.Abs(transitionStep.X), Math.Abs(transitionStep.X), transitionOffFinishPosition, position))
                 {
@@ -93,7 +93,7 @@ namespace MasterOfTheSevenTeas
                     finishedTransitionOff = true;
                     // Clearing wantsExit makes the next transition on use the off finish position
                     // as its start.
-                    wantsExit = false;
+                    transitionDirectionForward = false;
                     if (killOnTransitionOff)
                     {
                         // killOnTransitionOff starts false and nothing here sets it, so menus are
@@ -111,7 +111,7 @@ namespace MasterOfTheSevenTeas
                     finishedTransitionOff = true;
                     // Setting wantsExit here makes the next transition on start from the on start
                     // position.
-                    wantsExit = true;
+                    transitionDirectionForward = true;
                 }
             }
         }
@@ -144,18 +144,18 @@ namespace MasterOfTheSevenTeas
             // Acting on release rather than press means one press triggers only once.
             if(controllingGamePadIn.Buttons.B == ButtonState.Released && previousState.Buttons.B == ButtonState.Pressed)
             {
-                this.wantsExit = false;
+                transitionDirectionForward = false;
                 // Credits page one is reset before leaving so it shows its initial state when next
                 // opened.
-                manager.resetMenu(menuScreenType.credits1);
+                manager.resetMenu(menuScreenType.creditsMenu);
                 manager.transitionMenus(this.screenType, menuScreenType.mainMenu, false);
             }
             // A stick push left counts only when it returns to exactly zero, which acts like a
             // release edge.
             if((controllingGamePadIn.DPad.Left == ButtonState.Released && previousState.DPad.Left == ButtonState.Pressed) || (controllingGamePadIn.ThumbSticks.Left.X == 0f && previousState.ThumbSticks.Left.X < 0f))
             {
-                this.wantsExit = false;
-                manager.transitionMenus(this.screenType, menuScreenType.credits1, false);
+                transitionDirectionForward = false;
+                manager.transitionMenus(this.screenType, menuScreenType.creditsMenu, false);
             }
             // The previous state must be stored after the checks, or the edge tests would compare
             // a state with itself.

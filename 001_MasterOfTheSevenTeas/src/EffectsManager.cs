@@ -198,12 +198,12 @@ namespace MasterOfTheSevenTeas
                             //Load the content for each effect
                             for (int j = 0; j < particleEffectData.particleEffectXMLPaths.Count; j++)
                             {
-                                if (particleEffectData.particleIDs[j] == particleEffectIdentifier.Smoke)
+                                if (particleEffectData.particleIDs[j] == particleEffectIdentifier.smoke)
                                 {
                                     smokeEffect.setParticleContent(particleEffectData.particleEffectXMLPaths[j], content, particleTextures[particleEffectData.particleIDs[j ]]);
                                 }
 
-                                if (particleEffectData.particleIDs[j] == particleEffectIdentifier.HeavySmoke)
+                                if (particleEffectData.particleIDs[j] == particleEffectIdentifier.heavySmoke)
                                 {
                                     heavySmokeEffect.setParticleContent(particleEffectData.particleEffectXMLPaths[j], content, particleTextures[particleEffectData.particleIDs[j]]);
                                 }

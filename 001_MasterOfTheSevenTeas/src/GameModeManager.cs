@@ -247,4 +247,6 @@ namespace MasterOfTheSevenTeas
             primaryPlayer = playerIn;
         }
     }
+
+    public enum GameModeEnum { GAME_MODE_ARMADA, GAME_MODE_GUVNOR, GAME_MODE_LAST_MAN, GAME_MODE_LOOT, GAME_MODE_SINGLE_PLAYER, GAME_MODE_MULTIPLAYER }
 }

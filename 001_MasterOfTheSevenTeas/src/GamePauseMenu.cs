@@ -129,11 +129,11 @@ namespace MasterOfTheSevenTeas
                         break;
                     case "Controls":
                         transitionDirectionForward = true;
-                        manager.transitionMenus(this.screenType, menuScreenType.CONTROLS, true);
+                        manager.transitionMenus(this.screenType, menuScreenType.pauseControlsMenu, true);
                         break;
                     case "Quit":
                         transitionDirectionForward = true;
-                        manager.transitionMenus(this.screenType, menuScreenType.MAIN_MENU, true);
+                        manager.transitionMenus(this.screenType, menuScreenType.mainMenu, true);
                         manager.clearShips();
                         manager.resetScene();
                         manager.playMenuMusic();

@@ -102,7 +102,7 @@ namespace MasterOfTheSevenTeas
             // twice.
             removeFromPlay();
             soundManager.playSound(collectedSoundID);
-            playerIn.shipEffectManager.addNewEffect(shipEffect.killBoost, playerIn, null);
+            playerIn.shipEffectManager.addNewEffect(shipEffect.guvnor, playerIn, null);
         }
 
         public void removeFromPlay()

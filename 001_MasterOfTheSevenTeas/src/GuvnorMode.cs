@@ -215,7 +215,7 @@ namespace MasterOfTheSevenTeas
 
                 //Open the game finish screen
                 gameManager.setExternalMenuText(tempStrings, tempPositions);
-                gameManager.showMenu(MotSTLibrary.menuScreenType.GameFinish);
+                gameManager.showMenu(MotSTLibrary.menuScreenType.gameEndMenu);
 
                 //Return to the start menu camera position
                 currentCameraPosition = gameModeData.cameraFarPosition;
@@ -300,7 +300,7 @@ namespace MasterOfTheSevenTeas
                 // playersActive must hold all four indices or the lookup throws.
                 if (playersActive[((PlayerIndex)i)] == true)
                 {
-                    shipManager.createPlayer(MotSTLibrary.shipName.Assasin, false, (PlayerIndex)i, weaponCache, rNG, graphicsDevice);
+                    shipManager.createPlayer(MotSTLibrary.shipName.Frigate, false, (PlayerIndex)i, weaponCache, rNG, graphicsDevice);
                 }
             }
 

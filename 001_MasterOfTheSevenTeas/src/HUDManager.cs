@@ -109,14 +109,14 @@ namespace MasterOfTheSevenTeas
                             {
                                 // Texture j maps to the bonus enum value j places after
                                 // SHIELD_BONUS, so the file list must follow the enum order.
-                                hudBonusTextures.Add((HUDBonus)j + (int)HUDBonus.SHIELD_BONUS, loadedTextures[1][j]);
+                                hudBonusTextures.Add((HUDBonus)j + (int)HUDBonus.RoFBonus, loadedTextures[1][j]);
                             }
                             //special textures
                             for (int j = 0; j < loadedTextures[2].Count; j++)
                             {
                                 // The same offset rule applies from ROAM_TEABAG_1 for the special
                                 // icons.
-                                hudSpecialTextures.Add((HUDTagBonus)j + (int)HUDTagBonus.ROAM_TEABAG_1, loadedTextures[2][j]);
+                                hudSpecialTextures.Add((HUDTagBonus)j + (int)HUDTagBonus.SharkSpecial, loadedTextures[2][j]);
                             }
 
                             tagTexture = loadedTextures[3][0];

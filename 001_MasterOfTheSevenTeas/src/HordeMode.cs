@@ -308,7 +308,7 @@ namespace MasterOfTheSevenTeas
                 gameManager.setExternalMenuText(text, textPositions);
 
                 //popup the game end menu
-                gameManager.showMenu(menuScreenType.GAME_INGAME_MAIN);
+                gameManager.showMenu(menuScreenType.gameEndMenu);
 
                 //set the camera to a better position to fit in 4 players and fly in
                 currentCameraPosition = gameModeData.cameraFarPosition;
@@ -387,7 +387,7 @@ namespace MasterOfTheSevenTeas
                 if (playersActive[(PlayerIndex)i])
                 {
                     //add player to ship manager
-                    shipManager.createPlayer(shipName.GALLEON, false, (PlayerIndex)i, weaponCache, rNG, graphicsDevice);
+                    shipManager.createPlayer(shipName.Frigate, false, (PlayerIndex)i, weaponCache, rNG, graphicsDevice);
                 }
             }
         }
@@ -495,16 +495,16 @@ namespace MasterOfTheSevenTeas
             float newNum = rNG.Next(0, 100) / 100f;
             shipName shipName;
             if (newNum < cruiserChance)
-                shipName = MotSTLibrary.shipName.CRUISER;
+                shipName = MotSTLibrary.shipName.Cruiser;
             else
             {
                 // The destroyer roll is made only after the cruiser roll fails, so with both at
                 // 0.5 about 25 percent of ships are SWIFT.
                 newNum = rNG.Next(0, 100) / 100f;
                 if (newNum < destroyerChance)
-                    shipName = MotSTLibrary.shipName.SWIFT;
+                    shipName = MotSTLibrary.shipName.Destroyer;
                 else
-                    shipName = MotSTLibrary.shipName.GALLEON;
+                    shipName = MotSTLibrary.shipName.Frigate;
             }
 
             newNum = rNG.Next(0, 100) / 100f;
@@ -516,19 +516,19 @@ namespace MasterOfTheSevenTeas
                 // NINJA.
                 if (newNum < 0.4f)
                 {
-                    specialWeapon = WeaponLabel.BAIT;
+                    specialWeapon = WeaponLabel.KrakenBait;
                 }
                 else if (newNum < 0.75f)
                 {
-                    specialWeapon = WeaponLabel.COPROMITE;
+                    specialWeapon = WeaponLabel.Seagull;
                 }
                 else
                 {
-                    specialWeapon = WeaponLabel.NINJA;
+                    specialWeapon = WeaponLabel.Ninja;
                 }
             }
             else
-                specialWeapon = WeaponLabel.NONE;
+                specialWeapon = WeaponLabel.CannonBall;
 
             shipManager.addNewAIShip(shipName, lifeModifier,
                 new Vector3(rNG.Next(46, 146), 150, rNG.Next(46, 146)),

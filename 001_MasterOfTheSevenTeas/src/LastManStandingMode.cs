@@ -203,7 +203,7 @@ namespace MasterOfTheSevenTeas
                     menuStringsPositions.Add(new Vector2(760, 350));
                     this.gameManager.setExternalMenuText(menuStrings, menuStringsPositions);
 
-                    this.gameManager.showMenu(menuScreenType.Endgame);
+                    this.gameManager.showMenu(menuScreenType.gameEndMenu);
                     this.currentCameraPosition = this.gameModeData.cameraFarPosition;
                     this.jumpCameraPosition = true;
                     this.shipManager.effectsManager.clearMovingAnimatedPointSprites();
@@ -220,7 +220,7 @@ namespace MasterOfTheSevenTeas
             {
                 if (this.playersActive[(PlayerIndex)i])
                 {
-                    this.shipManager.createPlayer(shipName.BaseShip, false, (PlayerIndex)i, this.weaponCache, this.rNG, this.graphicsDevice);
+                    this.shipManager.createPlayer(shipName.Frigate, false, (PlayerIndex)i, this.weaponCache, this.rNG, this.graphicsDevice);
                     /*Need to hardcode this base ship as it needs a valid ship to start up*/
                 }
             }

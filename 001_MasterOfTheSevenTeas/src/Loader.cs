@@ -316,4 +316,32 @@ namespace MasterOfTheSevenTeas
             }
         }
     }
+
+    // one batch of asset names waiting for the loader thread
+    internal struct loadRequest
+    {
+        public bool dataReady;
+        public string identifier;
+        public List<string> requestedModels;
+        public List<string> requestedSongs;
+        public List<string> requestedSoundEffects;
+        public List<List<string>> requestedTextures;
+        public List<List<string>> requestedNormalMaps;
+        public List<List<string>> requestedExtraTextures;
+        public ContentManager content;
+    }
+
+    // one finished batch, readable by its consumer once counter reaches 3
+    public struct loadedData
+    {
+        public string identifier;
+        public int counter;
+        public bool dataRetrieved;
+        public List<Model> loadedModels;
+        public List<Song> loadedSongs;
+        public List<SoundEffect> loadedSoundEffects;
+        public List<List<Texture2D>> loadedTextures;
+        public List<List<Texture2D>> loadedNormalMaps;
+        public List<List<Texture2D>> loadedExtraTextures;
+    }
 }

@@ -195,7 +195,7 @@ namespace MasterOfTheSevenTeas
                 menuTextPositions.Add(new Vector2(760f, 320f));
                 menuTextPositions.Add(new Vector2(795f,390f));
                 gameManager.setExternalMenuText(menuText, menuTextPositions);
-                gameManager.showMenu(MotSTLibrary.menuScreenType.win);
+                gameManager.showMenu(MotSTLibrary.menuScreenType.gameEndMenu);
 
                 //raise the camera so that the player can see the sea for a bit
                 currentCameraPosition = gameModeData.cameraFarPosition;
@@ -274,7 +274,7 @@ namespace MasterOfTheSevenTeas
             {
                 if (playersActive[(PlayerIndex)playerCounter])
                 {
-                    shipManager.createPlayer(MotSTLibrary.shipName.Pirate, false, (PlayerIndex)playerCounter, weaponCache,rNG, graphicsDevice);
+                    shipManager.createPlayer(MotSTLibrary.shipName.Frigate, false, (PlayerIndex)playerCounter, weaponCache,rNG, graphicsDevice);
                 }
             }
 

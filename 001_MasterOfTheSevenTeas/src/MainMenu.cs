@@ -43,7 +43,7 @@ namespace MasterOfTheSevenTeas
             {
                 // onScreen picks which side the menu slides in from, so it can enter from the
                 // start side or come back from the finish side.
-                if (onScreen == true)
+                if (transitionDirectionForward == true)
                 {
                     transitionStep = (stillPosition - transitionOnStartPosition) / transitionTime;
                     transitionRotationStep = (stillRotation - transitionOnStartRotation) / transitionTime;
@@ -81,7 +81,7 @@ namespace MasterOfTheSevenTeas
             // position.
             if (position == stillPosition)
             {
-                if (onScreen == true)
+                if (transitionDirectionForward == true)
                 {
                     transitionStep = (transitionOffFinishPosition - stillPosition) / transitionTime;
                     transitionRotationStep = (transitionOffFinishRotation - stillRotation) / transitionTime;
@@ -100,7 +100,7 @@ namespace MasterOfTheSevenTeas
             // While onScreen is true the menu leaves through the finish side and onScreen is then
             // cleared. Otherwise it goes back out through the start side and onScreen is set
             // again.
-            if (onScreen == true)
+            if (transitionDirectionForward == true)
             {
                 //check if position has reached transition off finish
                 if (HelperFunctions.checkVector2InBoundary(Math.Abs(transitionStep.X), Math.Abs(transitionStep.X), transitionOffFinishPosition, position) == true)
@@ -109,7 +109,7 @@ namespace MasterOfTheSevenTeas
                     rotation = transitionOffFinishRotation;
 
                     finishedTransitionOff = true;
-                    onScreen = false;
+                    transitionDirectionForward = false;
                 }
             }
             else
@@ -121,7 +121,7 @@ namespace MasterOfTheSevenTeas
                     rotation = transitionOnStartRotation;
 
                     finishedTransitionOff = true;
-                    onScreen = true;
+                    transitionDirectionForward = true;
                 }
             }
         }
@@ -137,16 +137,16 @@ namespace MasterOfTheSevenTeas
                 switch (menuText[selectedTextIndex])
                 {
                     case "Multiplayer":
-                        manager.transitionMenus(screenType, menuScreenType.MultiplayerMain, true);
+                        manager.transitionMenus(screenType, menuScreenType.multiPlayerGameSelectMenu, true);
                         break;
                     case "Singleplayer":
-                        manager.transitionMenus(screenType, menuScreenType.SingleplayerMain, true);
+                        manager.transitionMenus(screenType, menuScreenType.singlePlayerMenu, true);
                         break;
                     case "Tutorial":
-                        manager.transitionMenus(screenType, menuScreenType.Tutorial, true); 
+                        manager.transitionMenus(screenType, menuScreenType.tutorialChoicesMenu, true); 
                         break;
                     case "Credits":
-                        manager.transitionMenus(screenType, menuScreenType.Credits, true); 
+                        manager.transitionMenus(screenType, menuScreenType.creditsMenu, true); 
                         break;
                     case "Exit":
                         manager.exitGame();

@@ -382,7 +382,7 @@ namespace MasterOfTheSevenTeas
 
             switch (createType)
             {
-                case menuScreenType.MAIN_MENU:
+                case menuScreenType.mainMenu:
                     {
                         MainMenu menu = new MainMenu(this);
                         menu.setContent(
@@ -405,7 +405,7 @@ namespace MasterOfTheSevenTeas
                         newMenu = menu;
                         break;
                     }
-                case menuScreenType.GAME_END_MENU:
+                case menuScreenType.gameEndMenu:
                     {
                         GameEndMenu menu = new GameEndMenu(this);
                         menu.setContent(
@@ -428,18 +428,18 @@ namespace MasterOfTheSevenTeas
                         // Only some screen types take extra textures. Those that do need an entry
                         // for their type in both extra-texture dictionaries, or the indexer
                         // throws.
-                        menu.setExtraTextures(this.menuExtraTextures[menuScreenType.GAME_END_MENU], this.menuExtraTexturePositions[menuScreenType.GAME_END_MENU]);
+                        menu.setExtraTextures(this.menuExtraTextures[menuScreenType.gameEndMenu], this.menuExtraTexturePositions[menuScreenType.gameEndMenu]);
                         newMenu = menu;
                         break;
                     }
-                case menuScreenType.MULTI_GAME_SELECT:
+                case menuScreenType.multiPlayerGameSelectMenu:
                     {
                         MultiplayerMenuGameSelect menu = new MultiplayerMenuGameSelect(this);
                         menu.setContent(
                             this.menuTextures[createType],
                             menuDataToLoad.menuContent[selectedMenuIndex].menuText,
                             menuDataToLoad.menuContent[selectedMenuIndex].menuTextPositions,
-                            this.menuFonts[menuScreenType.MULTI_GAME_SELECT],
+                            this.menuFonts[menuScreenType.multiPlayerGameSelectMenu],
                             menuDataToLoad.menuContent[selectedMenuIndex].textColor,
                             menuDataToLoad.menuContent[selectedMenuIndex].textSelectedColor,
                             createType);
@@ -452,18 +452,18 @@ namespace MasterOfTheSevenTeas
                             menuDataToLoad.menuContent[selectedMenuIndex].transitionOffFinishRotation,
                             menuDataToLoad.menuContent[selectedMenuIndex].stillPosition,
                             menuDataToLoad.menuContent[selectedMenuIndex].stillRotation);
-                        menu.setExtraTextures(this.menuExtraTextures[menuScreenType.MULTI_GAME_SELECT], this.menuExtraTexturePositions[menuScreenType.MULTI_GAME_SELECT]);
+                        menu.setExtraTextures(this.menuExtraTextures[menuScreenType.multiPlayerGameSelectMenu], this.menuExtraTexturePositions[menuScreenType.multiPlayerGameSelectMenu]);
                         newMenu = menu;
                         break;
                     }
-                case menuScreenType.MULTI_PLAYER_SELECT:
+                case menuScreenType.multiPlayerPlayerSelectMenu:
                     {
                         MultiplayerMenuPlayerSelect menu = new MultiplayerMenuPlayerSelect(this);
                         menu.setContent(
                             this.menuTextures[createType],
                             menuDataToLoad.menuContent[selectedMenuIndex].menuText,
                             menuDataToLoad.menuContent[selectedMenuIndex].menuTextPositions,
-                            this.menuFonts[menuScreenType.MULTI_PLAYER_SELECT],
+                            this.menuFonts[menuScreenType.multiPlayerPlayerSelectMenu],
                             menuDataToLoad.menuContent[selectedMenuIndex].textColor,
                             menuDataToLoad.menuContent[selectedMenuIndex].textSelectedColor,
                             createType);
@@ -480,7 +480,7 @@ namespace MasterOfTheSevenTeas
                         newMenu = menu;
                         break;
                     }
-                case menuScreenType.PAUSE_MENU:
+                case menuScreenType.pauseMenu:
                     {
                         GamePauseMenu menu = new GamePauseMenu(this);
                         menu.setContent(
@@ -503,7 +503,7 @@ namespace MasterOfTheSevenTeas
                         newMenu = menu;
                         break;
                     }
-                case menuScreenType.SINGLE_PLAYER_DIFFICULTY_MENU:
+                case menuScreenType.singlePlayerMenu:
                     {
                         SinglePlayerDifficultyMenu menu = new SinglePlayerDifficultyMenu(this);
                         menu.setContent(
@@ -523,11 +523,11 @@ namespace MasterOfTheSevenTeas
                             menuDataToLoad.menuContent[selectedMenuIndex].transitionOffFinishRotation,
                             menuDataToLoad.menuContent[selectedMenuIndex].stillPosition,
                             menuDataToLoad.menuContent[selectedMenuIndex].stillRotation);
-                        menu.setExtraTextures(this.menuExtraTextures[menuScreenType.SINGLE_PLAYER_DIFFICULTY_MENU], this.menuExtraTexturePositions[menuScreenType.SINGLE_PLAYER_DIFFICULTY_MENU]);
+                        menu.setExtraTextures(this.menuExtraTextures[menuScreenType.singlePlayerMenu], this.menuExtraTexturePositions[menuScreenType.singlePlayerMenu]);
                         newMenu = menu;
                         break;
                     }
-                 case menuScreenType.TUTORIAL_CHOICES_MENU:
+                 case menuScreenType.tutorialChoicesMenu:
                     {
                         TutorialChoicesMenu menu = new TutorialChoicesMenu(this);
                         menu.setContent(
@@ -550,7 +550,7 @@ namespace MasterOfTheSevenTeas
                         newMenu = menu;
                         break;
                     }
-                 case menuScreenType.BASIC_TUTORIAL_MENU:
+                 case menuScreenType.basicsTutorialMenu:
                     {
                         BasicsTutorialMenu menu = new BasicsTutorialMenu(this);
                         menu.setContent(
@@ -570,11 +570,11 @@ namespace MasterOfTheSevenTeas
                             menuDataToLoad.menuContent[selectedMenuIndex].transitionOffFinishRotation,
                             menuDataToLoad.menuContent[selectedMenuIndex].stillPosition,
                             menuDataToLoad.menuContent[selectedMenuIndex].stillRotation);
-                        menu.setExtraTextures(this.menuExtraTextures[menuScreenType.BASIC_TUTORIAL_MENU], this.menuExtraTexturePositions[menuScreenType.BASIC_TUTORIAL_MENU]);
+                        menu.setExtraTextures(this.menuExtraTextures[menuScreenType.basicsTutorialMenu], this.menuExtraTexturePositions[menuScreenType.basicsTutorialMenu]);
                         newMenu = menu;
                         break;
                     }
-                case menuScreenType.WEAPONS_TUTORIAL_MENU:
+                case menuScreenType.weaponsTutorialMenu:
                     {
                         WeaponsTutorialMenu menu = new WeaponsTutorialMenu(this);
                         menu.setContent(
@@ -594,11 +594,11 @@ namespace MasterOfTheSevenTeas
                             menuDataToLoad.menuContent[selectedMenuIndex].transitionOffFinishRotation,
                             menuDataToLoad.menuContent[selectedMenuIndex].stillPosition,
                             menuDataToLoad.menuContent[selectedMenuIndex].stillRotation);
-                        menu.setExtraTextures(this.menuExtraTextures[menuScreenType.WEAPONS_TUTORIAL_MENU], this.menuExtraTexturePositions[menuScreenType.WEAPONS_TUTORIAL_MENU]);
+                        menu.setExtraTextures(this.menuExtraTextures[menuScreenType.weaponsTutorialMenu], this.menuExtraTexturePositions[menuScreenType.weaponsTutorialMenu]);
                         newMenu = menu;
                         break;
                     }
-                case menuScreenType.GAME_MODES_TUTORIAL_MENU:
+                case menuScreenType.gameModesTutorialMenu:
                     {
                         GameModesTutorialMenu menu = new GameModesTutorialMenu(this);
                         menu.setContent(
@@ -618,11 +618,11 @@ namespace MasterOfTheSevenTeas
                             menuDataToLoad.menuContent[selectedMenuIndex].transitionOffFinishRotation,
                             menuDataToLoad.menuContent[selectedMenuIndex].stillPosition,
                             menuDataToLoad.menuContent[selectedMenuIndex].stillRotation);
-                        menu.setExtraTextures(this.menuExtraTextures[menuScreenType.GAME_MODES_TUTORIAL_MENU], this.menuExtraTexturePositions[menuScreenType.GAME_MODES_TUTORIAL_MENU]);
+                        menu.setExtraTextures(this.menuExtraTextures[menuScreenType.gameModesTutorialMenu], this.menuExtraTexturePositions[menuScreenType.gameModesTutorialMenu]);
                         newMenu = menu;
                         break;
                     }
-                 case menuScreenType.CREDITS_MENU:
+                 case menuScreenType.creditsMenu:
                     {
                         CreditsMenu menu = new CreditsMenu(this);
                         menu.setContent(
@@ -645,7 +645,7 @@ namespace MasterOfTheSevenTeas
                         newMenu = menu;
                         break;
                     }
-                 case  menuScreenType.CREDITS_MENU2:
+                 case  menuScreenType.creditsMenu2:
                     {
                         CreditsMenu2 menu = new CreditsMenu2(this);
                         menu.setContent(
@@ -668,7 +668,7 @@ namespace MasterOfTheSevenTeas
                         newMenu = menu;
                         break;
                     }
-                 case menuScreenType.TUTORIAL_CONTROLS_MENU:
+                 case menuScreenType.tutorialControlsMenu:
                     {
                         TutorialControlsMenu menu = new TutorialControlsMenu(this);
                         menu.setContent(
@@ -688,11 +688,11 @@ namespace MasterOfTheSevenTeas
                             menuDataToLoad.menuContent[selectedMenuIndex].transitionOffFinishRotation,
                             menuDataToLoad.menuContent[selectedMenuIndex].stillPosition,
                             menuDataToLoad.menuContent[selectedMenuIndex].stillRotation);
-                        menu.setExtraTextures(this.menuExtraTextures[menuScreenType.TUTORIAL_CONTROLS_MENU], this.menuExtraTexturePositions[menuScreenType.TUTORIAL_CONTROLS_MENU]);
+                        menu.setExtraTextures(this.menuExtraTextures[menuScreenType.tutorialControlsMenu], this.menuExtraTexturePositions[menuScreenType.tutorialControlsMenu]);
                         newMenu = menu;
                         break;
                     }
-                 case menuScreenType.PAUSE_CONTROLS_MENU:
+                 case menuScreenType.pauseControlsMenu:
                     {
                         PauseControlsMenu menu = new PauseControlsMenu(this);
                         menu.setContent(
@@ -712,11 +712,11 @@ namespace MasterOfTheSevenTeas
                             menuDataToLoad.menuContent[selectedMenuIndex].transitionOffFinishRotation,
                             menuDataToLoad.menuContent[selectedMenuIndex].stillPosition,
                             menuDataToLoad.menuContent[selectedMenuIndex].stillRotation);
-                        menu.setExtraTextures(this.menuExtraTextures[menuScreenType.PAUSE_CONTROLS_MENU], this.menuExtraTexturePositions[menuScreenType.PAUSE_CONTROLS_MENU]);
+                        menu.setExtraTextures(this.menuExtraTextures[menuScreenType.pauseControlsMenu], this.menuExtraTexturePositions[menuScreenType.pauseControlsMenu]);
                         newMenu = menu;
                         break;
                     }
-                  case menuScreenType.VICTORY_MENU:
+                  case menuScreenType.victoryMenu:
                     {
                         VictoryMenu menu = new VictoryMenu(this);
                         menu.setContent(
@@ -818,7 +818,7 @@ namespace MasterOfTheSevenTeas
         /// </summary>
         public void createMainMenu()
         {
-            MenusScreen newMenu = this.createMenu(menuScreenType.MAIN_MENU);
+            MenusScreen newMenu = this.createMenu(menuScreenType.mainMenu);
             activeMenuScreens.Add(newMenu);
             numberOfActiveMenus++;
         }

@@ -286,7 +286,7 @@ namespace MasterOfTheSevenTeas
                 pickupManager.loadPickUpContent();
 
             //Load ships with gamedata    
-            List<shipName> loadList = new List<shipName>{shipName.Dogishcat, shipName.Pluckingmar, shipName.Tipsy};
+            List<shipName> loadList = new List<shipName>{shipName.Frigate, shipName.Cruiser, shipName.Destroyer};
             // The ship list is fixed to these three ships.
             shipManager.loadShipData(loadList);
             shipManager.setShipEffectCache(shipEffectCache);
@@ -450,7 +450,7 @@ namespace MasterOfTheSevenTeas
                         // gliding.
                         if (!gameModeManager.gameFinished() && !cameraMoving)
                         {
-                            menuManager.transitionMenuOnFromPlayState(menuScreenType.Main_Menu);
+                            menuManager.transitionMenuOnFromPlayState(menuScreenType.pauseMenu);
                             // Pause collisions while the menu covers play, so nothing is hit in
                             // the background.
                             collisionManager.pauseCollisionManager();
@@ -462,7 +462,7 @@ namespace MasterOfTheSevenTeas
                     //If some reason the gamepad gets disconected, throw us in the paused state so we can return to play state or go back to the main menu
                     if (!GamePad.GetState(menuManager.controllingPlayer).IsConnected && !gameModeManager.gameFinished() && !cameraMoving)
                     {
-                        menuManager.transitionMenuOnFromPlayState(menuScreenType.Main_Menu);
+                        menuManager.transitionMenuOnFromPlayState(menuScreenType.pauseMenu);
                         collisionManager.pauseCollisionManager();
                         lockButtons();
                     }

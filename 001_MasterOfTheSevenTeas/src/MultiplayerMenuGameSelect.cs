@@ -194,7 +194,7 @@ namespace MasterOfTheSevenTeas
                         break;
                 }
 
-                manager.transitionMenus(this.screenType, menuScreenType.LOADING_MENU_MP, true);
+                manager.transitionMenus(this.screenType, menuScreenType.multiPlayerPlayerSelectMenu, true);
 
                 transitionDirectionForward = true;
             }
@@ -204,7 +204,7 @@ namespace MasterOfTheSevenTeas
                 if (previousState.Buttons.B == ButtonState.Pressed)
                 {
                     transitionDirectionForward = false;
-                    manager.transitionMenus(this.screenType, menuScreenType.MAIN_MENU, false);
+                    manager.transitionMenus(this.screenType, menuScreenType.mainMenu, false);
                 }
             }
 

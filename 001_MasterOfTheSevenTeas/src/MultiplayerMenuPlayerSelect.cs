@@ -199,7 +199,7 @@ namespace MasterOfTheSevenTeas
                 {
                     // Set before leaving so this screen slides back toward its start position.
                     transitionDirectionForward = false;
-                    manager.transitionMenus(screenType, menuScreenType.MENU_SCREEN_TYPE_MULTIPLAYER_MODE_SELECT, false);
+                    manager.transitionMenus(screenType, menuScreenType.multiPlayerGameSelectMenu, false);
                 }
             }
 

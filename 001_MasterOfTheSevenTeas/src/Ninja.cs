@@ -214,7 +214,7 @@ namespace MasterOfTheSevenTeas
             destroy = true;
 
             //add ninja effect to ship
-            targetHit.shipEffectManager.addNewEffect(shipEffect.NINJA, targetHit, weaponManager.ship);
+            targetHit.shipEffectManager.addNewEffect(shipEffect.ninja, targetHit, weaponManager.ship);
         }
 
         //hit non-damageable object

@@ -35,7 +35,7 @@ namespace MasterOfTheSevenTeas
             // The step is fixed once, at an exact end position, for the whole slide.
             if (position == transitionOnStartPosition || position == transitionOffFinishPosition)
             {
-                if (onScreen == true)
+                if (transitionDirectionForward == true)
                 {
                     transitionStep = (stillPosition - transitionOnStartPosition) / transitionTime;
                     transitionRotationStep = (stillRotation - transitionOnStartRotation) / transitionTime;
@@ -70,7 +70,7 @@ namespace MasterOfTheSevenTeas
             // The step is computed only when leaving from the exact still position.
             if (position == stillPosition)
             {
-                if (onScreen == true)
+                if (transitionDirectionForward == true)
                 {
                     transitionStep = (transitionOffFinishPosition - stillPosition) / transitionTime;
                     transitionRotationStep = (transitionOffFinishRotation - stillRotation) / transitionTime;
@@ -87,7 +87,7 @@ namespace MasterOfTheSevenTeas
             rotation += transitionRotationStep;
 
             // The exit side depends on onScreen, which is flipped on arrival.
-            if (onScreen == true)
+            if (transitionDirectionForward == true)
             {
                 //check if position has reached transition off finish
                 if (HelperFunctions.checkVector2InBoundary(Math.Abs(transitionStep.X), Math.Abs(transitionStep.X), transitionOffFinishPosition, position) == true)
@@ -96,7 +96,7 @@ namespace MasterOfTheSevenTeas
                     rotation = transitionOffFinishRotation;
 
                     finishedTransitionOff = true;
-                    onScreen = false;
+                    transitionDirectionForward = false;
                 }
             }
             else
@@ -108,7 +108,7 @@ namespace MasterOfTheSevenTeas
                     rotation = transitionOnStartRotation;
 
                     finishedTransitionOff = true;
-                    onScreen = true;
+                    transitionDirectionForward = true;
                 }
             }
         }
@@ -119,9 +119,9 @@ namespace MasterOfTheSevenTeas
             // start-side path.
             if (controllingGamePadIn.Buttons.B == ButtonState.Released && previousState.Buttons.B == ButtonState.Pressed)
             {
-                onScreen = false;
+                transitionDirectionForward = false;
 
-                manager.transitionMenus(screenType, menuScreenType.PauseControls, false); 
+                manager.transitionMenus(screenType, menuScreenType.pauseMenu, false); 
             }
 
             // Store the state last so the next frame's edge check works.

@@ -168,11 +168,11 @@ namespace MasterOfTheSevenTeas
                         randInt = rNG.Next(0, 100);
                         if (randInt < healthChance)
                         {
-                            addNewPickUp(PickUpType.HealthRefill, rNG);
+                            addNewPickUp(PickUpType.Health, rNG);
                         }
                         else
                         {
-                            addNewPickUp(PickUpType.Cash, rNG);
+                            addNewPickUp(PickUpType.Loot, rNG);
                         }
                     }
                 }
@@ -446,5 +446,24 @@ namespace MasterOfTheSevenTeas
             activePickUps.Clear();
         }
 
+    }
+
+    // a pick-up type's data with its loaded assets
+    internal struct pickUpAssets
+    {
+        public Model model;
+        public List<Texture2D> textures;
+        public List<Texture2D> normalMaps;
+        public List<string> animationNames;
+        public List<string> meshNames;
+        public PickUpSuperType pickUpSuperType;
+        public PickUpType pickUpType;
+        public Vector3 rotation;
+        public Vector3 scale;
+        public float value;
+        public int duration;
+        public float collisionSphereRadius;
+        public float floatHeight;
+        public string soundID;
     }
 }

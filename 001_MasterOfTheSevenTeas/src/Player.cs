@@ -131,22 +131,24 @@ namespace MasterOfTheSevenTeas
 
             switch (collectedPickUp.pickUpSuperType)
             {
-                case PickUpSuperType.BGLOOT:
+                case PickUpSuperType.Loot:
                     changeLoot((int)collectedPickUp.value);
                     break;
 
-                case PickUpSuperType.HEALTH:
+                case PickUpSuperType.Health:
                     changeHealth((int)collectedPickUp.value);
                     break;
 
-                case PickUpSuperType.SPEEDBOOST:
-                    modifierVisualType visType=modifierVisualType.SPEED;//default to speed
+                case PickUpSuperType.Bonus:
+                    if (collectedPickUp.pickUpType == PickUpType.BonusShipSpeed || collectedPickUp.pickUpType == PickUpType.BonusShipSlow)
+                    {
+                    modifierVisualType visType=modifierVisualType.outBoard;//default to speed
 
                     // Only the slowing pick-up changes the visual; every other speed pick-up shows
                     // as a speed boost.
-                    if (collectedPickUp.pickUpType == PickUpType.SPEEDBOOSTSLOW)
+                    if (collectedPickUp.pickUpType == PickUpType.BonusShipSlow)
                     {
-                        visType=modifierVisualType.SLOWING;
+                        visType=modifierVisualType.anchor;
                     }
 
                     // The second amount is a tenth of the pick-up value. For example, a value of
@@ -154,26 +156,26 @@ namespace MasterOfTheSevenTeas
                     addShipSpeedBonus(collectedPickUp.value, collectedPickUp.value / 10,
                         collectedPickUp.duration, false, true, visType);
                     break;//the third value in the constructor here is the duration of the powerup
+                    }
 
-                case PickUpSuperType.WEAPONIZE:
                     switch (collectedPickUp.pickUpType)
                     {
-                        case PickUpType.HOMINGWEAPON:
+                        case PickUpType.BonusDamage:
                             weapons.addBonus(0, 0, collectedPickUp.value, 0, collectedPickUp.duration);
                             HUD.addHUDBonus(playerIndex, collectedPickUp.pickUpType, collectedPickUp.duration);
                             break;
-                        case PickUpType.TRIPLESHOT:
+                        case PickUpType.BonusProjectileSpeed:
                             // Triple shot passes half the value, negated, as the second bonus and
                             // the full value as the fourth. For example, a value of 6 gives -3 and
                             // 6.
                             weapons.addBonus(0, -collectedPickUp.value/2, 1, collectedPickUp.value, collectedPickUp.duration);
                             HUD.addHUDBonus(playerIndex, collectedPickUp.pickUpType, collectedPickUp.duration);
                             break;
-                        case PickUpType.RAPIDFIRE:
+                        case PickUpType.BonusRange:
                             weapons.addBonus(0, collectedPickUp.value, 1, 0, collectedPickUp.duration);
                             HUD.addHUDBonus(playerIndex, collectedPickUp.pickUpType, collectedPickUp.duration);
                             break;
-                        case PickUpType.DOUBLEDAMAGE:
+                        case PickUpType.BonusRof:
                             weapons.addBonus(collectedPickUp.value, 0, 1, 0, collectedPickUp.duration);
                             HUD.addHUDBonus(playerIndex, collectedPickUp.pickUpType, collectedPickUp.duration);
                             break;
@@ -184,14 +186,14 @@ namespace MasterOfTheSevenTeas
                     }
                     break;
 
-                case PickUpSuperType.LASERWEAPON:
-                    weapons.addNewWeapon(WeaponType.WIDELASER, collectedPickUp.pickUpType, collectedPickUp.duration);
+                case PickUpSuperType.Shot:
+                    weapons.addNewWeapon(WeaponType.Bonus, (WeaponLabel)collectedPickUp.pickUpType, collectedPickUp.duration);
                     break;
 
                 // Special weapons also put their name on the HUD; fireingSpecialWeapon removes it
                 // again.
-                case PickUpSuperType.SPECLWEAPON:
-                    weapons.addNewWeapon(WeaponType.SPECIAL, collectedPickUp.pickUpType, collectedPickUp.duration);
+                case PickUpSuperType.Special:
+                    weapons.addNewWeapon(WeaponType.Special, (WeaponLabel)collectedPickUp.pickUpType, collectedPickUp.duration);
                     HUD.addHUDSpecial(playerIndex, collectedPickUp.pickUpType);
                     break;
 

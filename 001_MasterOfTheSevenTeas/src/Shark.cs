@@ -349,7 +349,7 @@ namespace MasterOfTheSevenTeas
             destroy = true;
             // The hit adds an Electricified effect credited to the firing ship. This override does
             // no direct damage itself.
-            targetHit.shipEffectManager.addNewEffect(shipEffect.Electricified, targetHit, weaponManager.ship);
+            targetHit.shipEffectManager.addNewEffect(shipEffect.shark, targetHit, weaponManager.ship);
         }
 
         /*

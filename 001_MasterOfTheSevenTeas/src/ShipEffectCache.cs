@@ -165,4 +165,25 @@ namespace MasterOfTheSevenTeas{
             }
         }
     }
+
+    // a ship effect's data with its loaded assets
+    public struct ShipEffectContent
+    {
+        public Model model;
+        public List<Texture2D> textures;
+        public List<Texture2D> normalMaps;
+        public List<string> animationNames;
+        public List<string> meshNames;
+        public Vector3 scale;
+        public Vector3 rotation;
+        public shipEffect shipEffectType;
+        public string shipEffectSoundID;
+        public float value;
+        public Vector3 offsetPosition;
+        public int duration;
+        public int interval;
+        public bool isRemovable;
+        public int removeTarget;
+        public Vector3 position;
+    }
 }

@@ -56,7 +56,7 @@ namespace MasterOfTheSevenTeas
                     }
                 }
             }
-            else if (currentShipEffect.shipEffectType == shipEffect.Guvnor)
+            else if (currentShipEffect.shipEffectType == shipEffect.guvnor)
             {
                 ship.ejectGuvnor();
                 effectActive = false;
@@ -70,7 +70,7 @@ namespace MasterOfTheSevenTeas
                     }
                 }
             }
-            else if (effectType == shipEffect.Guvnor)
+            else if (effectType == shipEffect.guvnor)
             {
                 ship.shipManager.theGuvnor.ejectGuvnor(ship.position);
             }
@@ -98,7 +98,7 @@ namespace MasterOfTheSevenTeas
         {
             switch (effectType)
             {
-                case shipEffect.Guvnor:
+                case shipEffect.guvnor:
 
                     GuvnorEffect guvnorEffect = new GuvnorEffect(ship);
                     
@@ -113,7 +113,7 @@ namespace MasterOfTheSevenTeas
                     currentShipEffect = guvnorEffect;
 
                     break;
-                case shipEffect.Ninja:
+                case shipEffect.ninja:
 
                     NinjaEffect ninjaEffect = new NinjaEffect(ship);
                     ninjaEffect.setContent(shipEffectCache.shipEffectTemplates[templateIndex].textures, shipEffectCache.shipEffectTemplates[templateIndex].normalMaps, shipEffectCache.shipEffectTemplates[templateIndex].model, shipEffectCache.shipEffectTemplates[templateIndex].meshNames, shipEffectCache.shipEffectTemplates[templateIndex].animationNames, shipEffectCache.shipEffectTemplates[templateIndex].position, shipEffectCache.shipEffectTemplates[templateIndex].scale
@@ -128,7 +128,7 @@ namespace MasterOfTheSevenTeas
                     currentShipEffect = ninjaEffect;
                                         
                     break;
-                case shipEffect.Shark:
+                case shipEffect.shark:
 
                     SharkEffect sharkEffect = new SharkEffect(ship);
                     sharkEffect.setContent(shipEffectCache.shipEffectTemplates[templateIndex].textures, shipEffectCache.shipEffectTemplates[templateIndex].normalMaps, shipEffectCache.shipEffectTemplates[templateIndex].model, shipEffectCache.shipEffectTemplates[templateIndex].meshNames, shipEffectCache.shipEffectTemplates[templateIndex].animationNames, shipEffectCache.shipEffectTemplates[templateIndex].position, shipEffectCache.shipEffectTemplates[templateIndex].scale
@@ -144,7 +144,7 @@ namespace MasterOfTheSevenTeas
                                                 
                     break;
 
-                case shipEffect.Squid:
+                case shipEffect.squid:
 
                     SquidEffect squidEffect = new SquidEffect(ship);
                     squidEffect.setContent(shipEffectCache.shipEffectTemplates[templateIndex].textures, shipEffectCache.shipEffectTemplates[templateIndex].normalMaps, shipEffectCache.shipEffectTemplates[templateIndex].model, shipEffectCache.shipEffectTemplates[templateIndex].meshNames, shipEffectCache.shipEffectTemplates[templateIndex].animationNames, shipEffectCache.shipEffectTemplates[templateIndex].position, shipEffectCache.shipEffectTemplates[templateIndex].scale

@@ -144,7 +144,7 @@ namespace MasterOfTheSevenTeas
             List<string> modelNames = new List<string>();
             List<string> soundNames = new List<string>();
             List<string> noAssets = new List<string>();
-            List<List<bool>> colourTints = new List<List<bool>>();
+            List<List<string>> colourTints = new List<List<string>>();
             // Outer loop over the request keeps the request order. A type with no matching
             // ShipData adds nothing, even to loadingShips, so loadingShips[j] stays aligned with
             // the j-th ship model. A type requested twice is added twice.
@@ -311,15 +311,15 @@ namespace MasterOfTheSevenTeas
                                 shipDock[i].changeMaxLife((int)(shipTemplates[j].maxLife * lifeModIn), true);
                             }
                         }
-                        // WeaponLabel.Nothing gives a plain cannon. Any other label is added as a
+                        // WeaponLabel.CannonBall gives a plain cannon. Any other label is added as a
                         // bomb of that label.
-                        if(weaponIn == WeaponLabel.Nothing)
+                        if(weaponIn == WeaponLabel.CannonBall)
                         {
-                            shipDock[i].weapons.addNewWeapon(WeaponType.Cannon, weaponIn, 0);
+                            shipDock[i].weapons.addNewWeapon(WeaponType.Basic, weaponIn, 0);
                         }
                         else
                         {
-                            shipDock[i].weapons.addNewWeapon(WeaponType.Bomb, weaponIn, 0);
+                            shipDock[i].weapons.addNewWeapon(WeaponType.Special, weaponIn, 0);
 
                         }
                         // -1 for both values means no bonus. Otherwise any old bonus is cleared
@@ -406,7 +406,7 @@ namespace MasterOfTheSevenTeas
         {
             for (int i = 0; i < shipTemplates.Count; i++)
             {
-                if (shipTemplates[i].shipType == shipName.BlackCrystal)
+                if (shipTemplates[i].shipType == shipName.Frigate)
                 {
                     for (int j = 0; j < 4; j++)
                     {
@@ -435,10 +435,10 @@ namespace MasterOfTheSevenTeas
                         // addNewAIShip drops them.
                         shipDock.Add(AIship);
                         dockedShipsActive.Add(false);
-                        dockedShipTypes.Add(shipName.BlackCrystal);
+                        dockedShipTypes.Add(shipName.Frigate);
                     }
                 }
-                if (shipTemplates[i].shipType == shipName.AyeAye)
+                if (shipTemplates[i].shipType == shipName.Cruiser)
                 {
                     for (int j = 0; j < 4; j++)
                     {
@@ -465,10 +465,10 @@ namespace MasterOfTheSevenTeas
                         AIship.setAIController();
                         shipDock.Add(AIship);
                         dockedShipsActive.Add(false);
-                        dockedShipTypes.Add(shipName.AyeAye);
+                        dockedShipTypes.Add(shipName.Cruiser);
                     }
                 }
-                if (shipTemplates[i].shipType == shipName.ContrivingKitten)
+                if (shipTemplates[i].shipType == shipName.Destroyer)
                 {
                     for (int j = 0; j < 4; j++)
                     {
@@ -495,7 +495,7 @@ namespace MasterOfTheSevenTeas
                         AIship.setAIController();
                         shipDock.Add(AIship);
                         dockedShipsActive.Add(false);
-                        dockedShipTypes.Add(shipName.ContrivingKitten);
+                        dockedShipTypes.Add(shipName.Destroyer);
                     }
                 }
             }
@@ -872,5 +872,29 @@ namespace MasterOfTheSevenTeas
                 activePlayers[i].vibrationController.stopAllVibrations();
             }
         }
+    }
+
+    // a ship type's data with its loaded assets, the template every ship of that type is built from
+    internal struct shipContent
+    {
+        public List<Texture2D> textures;
+        public Model model;
+        public List<Texture2D> normalMaps;
+        public List<string> meshNames;
+        public Vector3 scale;
+        public Vector3 rotation;
+        public Vector3 position;
+        public float collisionSphereRadius;
+        public int maxLife;
+        public float maxSpeed;
+        public float momentumDecayRate;
+        public float turnSpeed;
+        public int numberOfCannons;
+        public float[] cannonAngles;
+        public Vector3[] cannonPositions;
+        public List<string> soundIDs;
+        public Vector3 collisionSphereOffset;
+        public shipClass shipClass;
+        public shipName shipType;
     }
 }

@@ -186,7 +186,7 @@ namespace MasterOfTheSevenTeas
         {
             if (effectActive && !effectPaused)
             {
-                if (this.currentVisualType == modifierVisualType.SpeedForwarder || this.currentVisualType == modifierVisualType.SpeedForwarderDeployed)
+                if (this.currentVisualType == modifierVisualType.outBoard || this.currentVisualType == modifierVisualType.outBoardStill)
                 {
                     if (this.usingVisual)
                     {
@@ -229,12 +229,12 @@ namespace MasterOfTheSevenTeas
                             {
                                 switch (this.currentVisualType)
                                 {
-                                    case modifierVisualType.SpeedForwarder:
-                                        this.currentVisualType = modifierVisualType.SpeedForwarderDeployed;
+                                    case modifierVisualType.outBoard:
+                                        this.currentVisualType = modifierVisualType.outBoardStill;
                                         break;
 
-                                    case modifierVisualType.ShieldMelter:
-                                        this.currentVisualType = modifierVisualType.ShieldMelterDeployed;
+                                    case modifierVisualType.anchor:
+                                        this.currentVisualType = modifierVisualType.anchorStill;
                                         break;
                                 }
                                 // The Deployed type needs its own setupAnimations call first.
@@ -342,7 +342,7 @@ namespace MasterOfTheSevenTeas
             {
                 // An active SpeedForwarder visual is never replaced by a different type. Any other
                 // active visual swaps and replays its deploy clip.
-                if (this.usingVisual && this.currentVisualType != usingVisualType && (this.currentVisualType != modifierVisualType.SpeedForwarder && this.currentVisualType != modifierVisualType.SpeedForwarderDeployed))
+                if (this.usingVisual && this.currentVisualType != usingVisualType && (this.currentVisualType != modifierVisualType.outBoard && this.currentVisualType != modifierVisualType.outBoardStill))
                 {
                     this.currentVisualType = usingVisualType;
                     if (this.modifierVisuals[currentVisualType].usingAnimations)
@@ -387,5 +387,24 @@ namespace MasterOfTheSevenTeas
             this.turnSpeedBoost = 0;
             this.increments = 0;
         }
+    }
+
+    // one speed modifier visual with its placement and animation state
+    public struct modifierVisual
+    {
+        public Vector3 position;
+        public Vector3 scale;
+        public Vector3 rotation;
+        public Vector3 rotationOffset;
+        public List<Texture2D> textures;
+        public List<Texture2D> normalMaps;
+        public Model model;
+        public List<string> meshNames;
+        public List<string> animationNames;
+        public string soundName;
+        public Vector3 offsetPosition;
+        public bool usingAnimations;
+        public AnimationPlayer animationPlayer;
+        public Dictionary<string, AnimationClip> animationClips;
     }
 }

@@ -32,4 +32,12 @@ namespace MasterOfTheSevenTeas
             }
         }
     }
+
+    // the loaded assets of one speed modifier visual
+    public struct shipSpeedModifierContentCache
+    {
+        public List<Texture2D> textures;
+        public Model model;
+        public List<Texture2D> normalMaps;
+    }
 }

@@ -169,7 +169,7 @@ namespace MasterOfTheSevenTeas
                 transitionDirectionForward = false;
 
                 //transition back to main menu
-                manager.transitionMenus(screenType, menuScreenType.SINGLE_PLAYER, false);
+                manager.transitionMenus(screenType, menuScreenType.mainMenu, false);
 
             }
 

@@ -245,7 +245,7 @@ namespace MasterOfTheSevenTeas
                 gameManager.setExternalMenuText(menuText, menuTextPosition);
 
                 //Return to normal menus from play
-                gameManager.showMenu(menuScreenType.VictoryScreen);
+                gameManager.showMenu(menuScreenType.gameEndMenu);
 
                 currentCameraPosition = gameModeData.cameraFarPosition;
                 jumpCameraPosition = true;
@@ -273,7 +273,7 @@ namespace MasterOfTheSevenTeas
                         gameModePlay = false;
 
                         //Open victory menu
-                        gameManager.showMenu(menuScreenType.SinglePlayerModeWon);
+                        gameManager.showMenu(menuScreenType.victoryMenu);
                     }
                     else
                     {
@@ -407,7 +407,7 @@ namespace MasterOfTheSevenTeas
 
         private void setUpPlayers()
         {
-            shipManager.createPlayer(shipName.Round, false, gameManager.primaryPlayer, weaponCache, rNG, graphicsDevice);
+            shipManager.createPlayer(shipName.Frigate, false, gameManager.primaryPlayer, weaponCache, rNG, graphicsDevice);
 
         }
 

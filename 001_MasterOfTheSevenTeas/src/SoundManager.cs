@@ -269,4 +269,22 @@ namespace MasterOfTheSevenTeas
             muteMusic(muteIn);
         }
     }
+
+    // a sound effect registered under its ID, with its users and its repeat throttle
+    internal struct soundData
+    {
+        public string iD;
+        public SoundEffect sound;
+        public int classesUsingCount;
+        public int minPeriod;
+        public int lastPlayed;
+    }
+
+    // a song registered under its ID, with its users
+    internal struct musicData
+    {
+        public string iD;
+        public Song music;
+        public int classesUsingCount;
+    }
 }

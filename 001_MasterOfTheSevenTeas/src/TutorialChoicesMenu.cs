@@ -159,15 +159,15 @@ namespace MasterOfTheSevenTeas
                 // tutorial opens. Unknown text falls back to Basics.
                 switch(menuText[selectedTextIndex])
                 {
-                    case "Basics": screenTypeToShow = menuScreenType.TutorialBasics;
+                    case "Basics": screenTypeToShow = menuScreenType.basicsTutorialMenu;
                         break;
-                    case "Bounty": screenTypeToShow = menuScreenType.TutorialBounty;
+                    case "Bounty": screenTypeToShow = menuScreenType.weaponsTutorialMenu;
                         break;
-                    case "Game Modes": screenTypeToShow = menuScreenType.TutorialGameModes;
+                    case "Game Modes": screenTypeToShow = menuScreenType.gameModesTutorialMenu;
                         break;
-                    case "Controls": screenTypeToShow = menuScreenType.TutorialControls;
+                    case "Controls": screenTypeToShow = menuScreenType.tutorialControlsMenu;
                         break;
-                    default: screenTypeToShow = menuScreenType.TutorialBasics;
+                    default: screenTypeToShow = menuScreenType.basicsTutorialMenu;
                         break;
                 }
 
@@ -178,7 +178,7 @@ namespace MasterOfTheSevenTeas
             if (currentState.Buttons.B == ButtonState.Pressed && previousState.Buttons.B == ButtonState.Released)
             {
                 transitionDirectionForward = false;
-                manager.transitionMenus(screenType, menuScreenType.MainMenu,false);
+                manager.transitionMenus(screenType, menuScreenType.mainMenu,false);
 
             }
 

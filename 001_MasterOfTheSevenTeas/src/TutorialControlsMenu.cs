@@ -30,7 +30,7 @@ namespace MasterOfTheSevenTeas
         {
             if (position == transitionOnStartPosition || position == transitionOffFinishPosition)
             {
-                if (forward)
+                if (transitionDirectionForward)
                 {
                     transitionStep = (stillPosition - transitionOnStartPosition) / transitionTime;
                     transitionRotationStep = (stillRotation - transitionOnStartRotation) / transitionTime;
@@ -65,7 +65,7 @@ namespace MasterOfTheSevenTeas
         {
             if (position == stillPosition)
             {
-                if (forward)
+                if (transitionDirectionForward)
                 {
                     transitionStep = (transitionOffFinishPosition - stillPosition) / transitionTime;
                     transitionRotationStep = (transitionOffFinishRotation - stillRotation) / transitionTime;
@@ -78,7 +78,7 @@ namespace MasterOfTheSevenTeas
             }
             position += transitionStep;
             rotation += transitionRotationStep;
-            if (forward)
+            if (transitionDirectionForward)
             {
                 if (HelperFunctions.checkVector2InBoundary(Math.Abs(transitionStep.X), Math.Abs(transitionStep.X), transitionOffFinishPosition, position))
                 {
@@ -87,7 +87,7 @@ namespace MasterOfTheSevenTeas
                     finishedTransitionOff = true;
                     // Flipping forward means the next transition on starts from the side this
                     // screen just left.
-                    forward = false;
+                    transitionDirectionForward = false;
                 }
             }
             else
@@ -97,7 +97,7 @@ namespace MasterOfTheSevenTeas
                     position = transitionOnStartPosition;
                     rotation = transitionOnStartRotation;
                     finishedTransitionOff = true;
-                    forward = true;
+                    transitionDirectionForward = true;
                 }
             }
         }
@@ -112,8 +112,8 @@ namespace MasterOfTheSevenTeas
             {
                 if (previousState.Buttons.B == ButtonState.Pressed)
                 {
-                    forward = false;
-                    manager.transitionMenus(screenType, menuScreenType.optionsMenu, false);
+                    transitionDirectionForward = false;
+                    manager.transitionMenus(screenType, menuScreenType.tutorialChoicesMenu, false);
                 }
             }
 

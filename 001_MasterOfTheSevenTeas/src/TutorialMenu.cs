@@ -137,7 +137,7 @@ namespace MasterOfTheSevenTeas
                 {
                     transitionDirectionForward = false;
                     // The target passed is TUTORIAL_MENU.
-                    manager.transitionMenus(this.screenType, menuScreenType.TUTORIAL_MENU, false);
+                    manager.transitionMenus(this.screenType, menuScreenType.tutorialChoicesMenu, false);
                 }
             }
 

@@ -192,4 +192,6 @@ namespace MasterOfTheSevenTeas
                 playerIndex = playerIndexIn;
             }
     }
+
+    public enum vibrationType { shipCollision, shipHitByWeapon, weaponFired }
 }

@@ -176,4 +176,25 @@ namespace MasterOfTheSevenTeas
             this.aIManager = aIManagerIn;
         }
     }
+
+    // a weapon's data with its loaded assets
+    public struct WeaponContent
+    {
+        public Model model;
+        public List<Texture2D> textures;
+        public List<Texture2D> normalMaps;
+        public List<string> animationNames;
+        public List<string> meshNames;
+        public Vector3 rotation;
+        public Vector3 scale;
+        public WeaponLabel weaponName;
+        public WeaponType weaponType;
+        public int damage;
+        public float dropOffRate;
+        public float rateOfFire;
+        public float speed;
+        public float collisionSphereRadius;
+        public string weaponSoundID;
+        public Vector3 position;
+    }
 }

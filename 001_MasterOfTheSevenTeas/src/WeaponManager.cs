@@ -111,7 +111,7 @@ namespace MasterOfTheSevenTeas
             // every frame until it can create the normal weapon.
             if (weaponCache.contentLoaded)
             {
-                addNewWeapon(WeaponType.normal, WeaponLabel.cannon, 0);
+                addNewWeapon(WeaponType.Basic, WeaponLabel.CannonBall, 0);
                 ready = true;
             }
             rNG = rNGIn;
@@ -137,7 +137,7 @@ namespace MasterOfTheSevenTeas
                 {
                     switch (weaponType)
                     {
-                        case WeaponType.normal:
+                        case WeaponType.Basic:
                             Weapon newNormalWeapon = new Weapon(this);
                             newNormalWeapon.setContent(weaponCache.weaponTemplates[i].textures, weaponCache.weaponTemplates[i].normalMaps, weaponCache.weaponTemplates[i].model, weaponCache.weaponTemplates[i].meshNames, weaponCache.weaponTemplates[i].animationNames, weaponCache.weaponTemplates[i].position, weaponCache.weaponTemplates[i].scale, weaponCache.weaponTemplates[i].rotation, weaponType, weaponName, weaponCache.weaponTemplates[i].collisionSphereRadius, weaponCache.weaponTemplates[i].weaponSoundID);
                             // Copies of the template values are made so that changes to one ship's
@@ -149,7 +149,7 @@ namespace MasterOfTheSevenTeas
                             normalShot = newNormalWeapon;
                             break;
 
-                        case WeaponType.bonus:
+                        case WeaponType.Bonus:
                             BonusWeapon newBonusWeapon = new BonusWeapon(this);
                             newBonusWeapon.setContent(weaponCache.weaponTemplates[i].textures, weaponCache.weaponTemplates[i].normalMaps, weaponCache.weaponTemplates[i].model, weaponCache.weaponTemplates[i].meshNames, weaponCache.weaponTemplates[i].animationNames, weaponCache.weaponTemplates[i].position, weaponCache.weaponTemplates[i].scale, weaponCache.weaponTemplates[i].rotation, weaponType, weaponName, weaponCache.weaponTemplates[i].collisionSphereRadius, weaponCache.weaponTemplates[i].weaponSoundID);
                             newBonusWeapon.setStartingAttributes(weaponCache.weaponTemplates[i].position, 0, weaponCache.weaponTemplates[i].dropOffRate, weaponCache.weaponTemplates[i].damage, weaponCache.weaponTemplates[i].speed, weaponCache.weaponTemplates[i].rateOfFire, 0);
@@ -160,7 +160,7 @@ namespace MasterOfTheSevenTeas
                             bonusShotActive = true;
                             break;
 
-                        case WeaponType.special:
+                        case WeaponType.Special:
                             SpecialWeapon newSpecialWeapon = new SpecialWeapon(this);
                             newSpecialWeapon.setContent(weaponCache.weaponTemplates[i].textures, weaponCache.weaponTemplates[i].normalMaps, weaponCache.weaponTemplates[i].model, weaponCache.weaponTemplates[i].meshNames, weaponCache.weaponTemplates[i].animationNames, weaponCache.weaponTemplates[i].position, weaponCache.weaponTemplates[i].scale, weaponCache.weaponTemplates[i].rotation, weaponType, weaponName, weaponCache.weaponTemplates[i].collisionSphereRadius, weaponCache.weaponTemplates[i].weaponSoundID);
                             newSpecialWeapon.setStartingAttributes(weaponCache.weaponTemplates[i].position, 0, weaponCache.weaponTemplates[i].dropOffRate, weaponCache.weaponTemplates[i].damage, weaponCache.weaponTemplates[i].speed, weaponCache.weaponTemplates[i].rateOfFire, 0);
@@ -212,7 +212,7 @@ namespace MasterOfTheSevenTeas
 
                 for (int i = 0; i < weaponCache.weaponTemplates.Count; i++)
                 {
-                    if(weaponCache.weaponTemplates[i].weaponName == WeaponLabel.cannon)
+                    if(weaponCache.weaponTemplates[i].weaponName == WeaponLabel.CannonBall)
                     {
                         // The combined drop-off bonus is capped at the cannon template's own
                         // drop-off rate; the cap only applies when bonuses stack.
@@ -304,7 +304,7 @@ namespace MasterOfTheSevenTeas
                 // are updated and normalShot stays null.
                 if (weaponCache.contentLoaded)
                 {
-                    addNewWeapon(WeaponType.normal, WeaponLabel.cannon, 0);
+                    addNewWeapon(WeaponType.Basic, WeaponLabel.CannonBall, 0);
                     ready = true;
                 }
             }
@@ -461,7 +461,7 @@ namespace MasterOfTheSevenTeas
                         // Spawn new special weapon depending on the type
 
                         // Mine
-                        if (specialShot.weaponName == WeaponLabel.mine)
+                        if (specialShot.weaponName == WeaponLabel.Mine)
                         {
                             // Calculate mine position to be behind the ship and float on the water
                             zTranslate = 7 * (float)(Math.Cos(ship.heading + Math.PI));
@@ -480,7 +480,7 @@ namespace MasterOfTheSevenTeas
                         }
 
                         // Ninja
-                        if (specialShot.weaponName == WeaponLabel.ninja)
+                        if (specialShot.weaponName == WeaponLabel.Ninja)
                         {
                             Ninja newNinja = new Ninja(this);
                             newNinja.setContent(specialShot.textures, specialShot.normalMaps, specialShot.model, specialShot.meshNames, specialShot.animationNames, specialShot.position, specialShot.scale, specialShot.rotation, specialShot.weaponType, specialShot.weaponName, specialShot.sphereRadius, specialShot.soundName);
@@ -490,7 +490,7 @@ namespace MasterOfTheSevenTeas
                         }
 
                         // Rum Mine
-                        if (specialShot.weaponName == WeaponLabel.rumMine)
+                        if (specialShot.weaponName == WeaponLabel.RumMine)
                         {
                             // Calculate mine position to be behind the ship and float on the water
                             zTranslate = 7 * (float)(Math.Cos(ship.heading + Math.PI));
@@ -507,7 +507,7 @@ namespace MasterOfTheSevenTeas
                         }
 
                         // Shark
-                        if (specialShot.weaponName == WeaponLabel.shark)
+                        if (specialShot.weaponName == WeaponLabel.Shark)
                         {
                             Shark newShark = new Shark(this);
                             newShark.setContent(specialShot.textures, specialShot.normalMaps, specialShot.model, specialShot.meshNames, specialShot.animationNames, specialShot.position, specialShot.scale, specialShot.rotation, specialShot.weaponType, specialShot.weaponName, specialShot.sphereRadius, specialShot.soundName);
@@ -520,7 +520,7 @@ namespace MasterOfTheSevenTeas
                         }
 
                         // Squid
-                        if (specialShot.weaponName == WeaponLabel.squid)
+                        if (specialShot.weaponName == WeaponLabel.Squid)
                         {
                             Squid newSquid = new Squid(this);
                             newSquid.setContent(specialShot.textures, specialShot.normalMaps, specialShot.model, specialShot.meshNames, specialShot.animationNames, specialShot.position, specialShot.scale, specialShot.rotation, specialShot.weaponType, specialShot.weaponName, specialShot.sphereRadius, specialShot.soundName);
@@ -531,7 +531,7 @@ namespace MasterOfTheSevenTeas
                         }
 
                         // Torpedo
-                        if (specialShot.weaponName == WeaponLabel.torpedo)
+                        if (specialShot.weaponName == WeaponLabel.Torpedo)
                         {
                             Torpedo newTorpedo = new Torpedo(this);
                             newTorpedo.setContent(specialShot.textures, specialShot.normalMaps, specialShot.model, specialShot.meshNames, specialShot.animationNames, specialShot.position, specialShot.scale, specialShot.rotation, specialShot.weaponType, specialShot.weaponName, specialShot.sphereRadius, specialShot.soundName);
@@ -568,7 +568,7 @@ namespace MasterOfTheSevenTeas
                         // Spawn a bonus weapon
 
                         // Chain shot
-                        if (this.bonusShot.weaponName == WeaponLabel.chainShot)
+                        if (this.bonusShot.weaponName == WeaponLabel.ChainShot)
                         {
                             ChainShot newChainShot = new ChainShot(this);
                             newChainShot.setContent(bonusShot.textures, bonusShot.normalMaps, bonusShot.model, bonusShot.meshNames, bonusShot.animationNames, bonusShot.position, bonusShot.scale, bonusShot.rotation, bonusShot.weaponType, bonusShot.weaponName, bonusShot.sphereRadius, bonusShot.soundName);
@@ -606,7 +606,7 @@ namespace MasterOfTheSevenTeas
                         }
 
                         // Grape shot
-                        if (this.bonusShot.weaponName == WeaponLabel.grapeShot)
+                        if (this.bonusShot.weaponName == WeaponLabel.GrapeShot)
                         {
                             // Grape shot takes the shared random generator so that its spread can
                             // vary from shot to shot.
@@ -641,7 +641,7 @@ namespace MasterOfTheSevenTeas
                         }
 
                         // Explosive shot
-                        if (this.bonusShot.weaponName == WeaponLabel.explosiveShot)
+                        if (this.bonusShot.weaponName == WeaponLabel.ExplosiveShot)
                         {
                             ExplosiveShot newExplosiveShot = new ExplosiveShot(this);
                             newExplosiveShot.setContent(bonusShot.textures, bonusShot.normalMaps, bonusShot.model, bonusShot.meshNames, bonusShot.animationNames, bonusShot.position, bonusShot.scale, bonusShot.rotation, bonusShot.weaponType, bonusShot.weaponName, bonusShot.sphereRadius, bonusShot.soundName);
@@ -834,5 +834,22 @@ namespace MasterOfTheSevenTeas
             weaponModifiers.remainingDuration = 0;
             weaponModifiers.speed = 0;
         }
+    }
+
+    // a cannon's angle from the ship's heading and its position from the ship's centre
+    public struct cannonAngle
+    {
+        public float angleFromShipHeading;
+        public Vector3 positionFromShipCentre;
+    }
+
+    // the weapon bonus multipliers and additions in force, and how long they last
+    public struct bonusModifier
+    {
+        public float damage;
+        public float dropOffRate;
+        public float rateOfFire;
+        public float speed;
+        public int remainingDuration;
     }
 }

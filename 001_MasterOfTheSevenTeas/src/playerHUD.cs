@@ -97,7 +97,7 @@ namespace MasterOfTheSevenTeas
             bonusTextures = bonusTexturesIn;
             foreach (KeyValuePair<HUDBonus, Texture2D> texture in bonusTextures)
             {
-                activeBonus.Add(texture.Key, false);
+                activeBonus.Add((PickUpType)texture.Key, false);
             }
 
             bonusDuration = 0;
@@ -181,7 +181,7 @@ namespace MasterOfTheSevenTeas
             int i = 0;
             foreach (KeyValuePair<HUDBonus, Texture2D> icon in bonusTextures)
             {
-                if (activeBonus[icon.Key])
+                if (activeBonus[(PickUpType)icon.Key])
                 {
                     spriteBatch.Draw(icon.Value, new Rectangle((int)(position2D.X - teabagTexture.Width / 2 + bonusXOffsets[i]), (int)(position2D.Y + bonusYOffset), 48, 48), Color.White * bonusAlpha);
                 }

@@ -14,7 +14,7 @@ namespace MotSTLibrary
                            WeaponSpecialRumMine, WeaponSpecialSeagull
                           };
     public enum PickUpSuperType { Loot, Health, Bonus, Shot, Special };
-    public enum shipEffect { guvnor, shark, ninja, squid };
+    public enum shipEffect { guvnor, shark, ninja, squid, NoEffect };
     /// <summary>
     /// These values are set by hand and are kept out of step with PickUpType on purpose: RoFBonus
     /// is 4, while PickUpType.BonusRof is 4 as well, because the numbering starts at Loot = 0.
