@@ -12,7 +12,7 @@ using SkinnedModel;
 namespace ContentPipeline
 {
     [ContentProcessor(DisplayName = "Skinned Model - stand-in")]
-    public class SkinnedModelProcessor : ModelProcessor
+    public class SkinnedModelProcessor : PlaceholderModelProcessor
     {
         public override ModelContent Process(NodeContent input, ContentProcessorContext context)
         {
