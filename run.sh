@@ -1,7 +1,8 @@
 #!/usr/bin/env bash
-# Starts the built game here: on an Xvfb display (started when none is set), with a multisampled
-# GLX visual for PreferMultiSampling, the game pad stand-in (stubs/GamePad) and the sound device
-# stand-in (stubs/OpenAL). Build first with: dotnet build MasterOfTheSevenTeas.sln
+# Starts the built game here (./run.sh), or builds and runs the tests (./run.sh test): on an Xvfb
+# display (started when none is set), with a multisampled GLX visual for PreferMultiSampling, the
+# game pad stand-in (stubs/GamePad) and the sound device stand-in (stubs/OpenAL).
+# Build the game first with: dotnet build MasterOfTheSevenTeas.sln
 set -euo pipefail
 root="$(cd "$(dirname "$0")" && pwd)"
 if [ -z "${DISPLAY:-}" ]; then
@@ -10,13 +11,17 @@ if [ -z "${DISPLAY:-}" ]; then
         Xvfb "$DISPLAY" -screen 0 1920x1080x24 >/dev/null 2>&1 &
         for i in $(seq 50); do xdpyinfo >/dev/null 2>&1 && break; sleep 0.1; done
     fi
-    # With no window manager to honour full screen, the window is moved over the whole display.
-    ( for i in $(seq 60); do xdotool search --name '^MasterOfTheSevenTeas$' windowmove 0 0 >/dev/null 2>&1 || true; sleep 0.5; done ) &
+    # With no window manager to honour full screen, the game's window is moved over the whole display.
+    [ "${1:-}" = test ] || ( for i in $(seq 60); do xdotool search --name '^MasterOfTheSevenTeas$' windowmove 0 0 >/dev/null 2>&1 || true; sleep 0.5; done ) &
 fi
 # the first double-buffered visual with 4 samples, a 24-bit depth and an 8-bit stencil buffer
 visual=$(glxinfo -v 2>/dev/null | awk '/^Visual ID:/ { id = $3 } /doubleBuffer=1/ { db = 1 } /depthSize=24 stencilSize=8/ { ds = 1 } /multiSample=4 / && db && ds { print "0x" id; exit } /^Visual ID:/ { db = 0; ds = 0 }') || true
 [ -n "$visual" ] && export SDL_VIDEO_X11_VISUALID="$visual"
 export ALSOFT_CONF="$root/stubs/OpenAL/alsoft.conf"
 export MOTST_PAD_STANDIN=1
+if [ "${1:-}" = test ]; then
+    cd "$root"
+    exec dotnet test MasterOfTheSevenTeas.sln
+fi
 cd "$root/001_MasterOfTheSevenTeas/bin/Debug/net10.0"
 exec ./MasterOfTheSevenTeas "$@"

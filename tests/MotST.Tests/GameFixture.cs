@@ -1,0 +1,118 @@
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using GamePadStandIn;
+using MasterOfTheSevenTeas;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using MotSTLibrary;
+using Xunit;
+
+namespace MotST.Tests
+{
+    // One game for all job tests: MonoGame holds one window and GL context per process. It is
+    // built as Program builds it and stepped a frame at a time, with the pad and sound stand-ins.
+    public class GameFixture : IDisposable
+    {
+        public MasterOfTheSevenTeas.MotST Game;
+        readonly object platform;
+        readonly MethodInfo pumpEvents;
+        readonly MethodInfo runQueuedWork;
+
+        public GameFixture()
+        {
+            string root = AppContext.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(root, "stubs")))
+            {
+                root = Path.GetDirectoryName(root);
+            }
+            Environment.SetEnvironmentVariable("MOTST_PAD_STANDIN", "1");
+            Environment.SetEnvironmentVariable("ALSOFT_CONF", Path.Combine(root, "stubs", "OpenAL", "alsoft.conf"));
+            Game = new MasterOfTheSevenTeas.MotST();
+            // What MonoGame's run loop does around each frame: SDL's events (pads joining, input)
+            // and the work the loader thread queued for the UI thread.
+            platform = typeof(Microsoft.Xna.Framework.Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
+            pumpEvents = platform.GetType().GetMethod("SdlRunLoop", BindingFlags.NonPublic | BindingFlags.Instance);
+            runQueuedWork = typeof(Microsoft.Xna.Framework.Game).Assembly.GetType("Microsoft.Xna.Framework.Threading").GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static);
+        }
+
+        public void Step()
+        {
+            pumpEvents.Invoke(platform, null);
+            Game.RunOneFrame();
+            runQueuedWork.Invoke(null, null);
+        }
+
+        // steps until the condition holds; the loading screen sleeps a second a frame
+        public void StepUntil(Func<bool> condition, int seconds = 300)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            while (!condition())
+            {
+                Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out");
+                Step();
+            }
+        }
+
+        public void StepFrames(int frames)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                Step();
+            }
+        }
+
+        // presses and releases a button on a pad through the pad stand-in
+        public void Press(PlayerIndex pad, Buttons button, int heldFrames = 3)
+        {
+            VirtualGamePads.SetButton(pad, button, true);
+            StepFrames(heldFrames);
+            VirtualGamePads.SetButton(pad, button, false);
+            StepFrames(3);
+        }
+
+        public static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(owner);
+        }
+
+        // the menu screens open now, newest last
+        public IList Menus
+        {
+            get { return Field<IList>(Game.menuManager, "activeMenuScreens"); }
+        }
+
+        public MenusScreen TopMenu
+        {
+            get { return Menus.Count > 0 ? (MenusScreen)Menus[Menus.Count - 1] : null; }
+        }
+
+        // waits until the screen of that type is open and taking input
+        public void WaitForMenu(menuScreenType type)
+        {
+            StepUntil(() => TopMenu != null && TopMenu.screenType == type && TopMenu.userActive, 60);
+        }
+
+        // from wherever the last test left the game, back to the main menu
+        public void ToMainMenu()
+        {
+            StepUntil(() => Game.menuManager != null && Game.menuManager.menuContentLoaded && !Game.contentLoader.threadActive);
+            if (Field<bool>(Game, "showPressStart"))
+            {
+                Press(PlayerIndex.One, Buttons.Start);
+            }
+            WaitForMenu(menuScreenType.mainMenu);
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    [CollectionDefinition("game")]
+    public class GameCollection : ICollectionFixture<GameFixture>
+    {
+    }
+}
