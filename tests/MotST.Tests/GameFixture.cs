@@ -78,21 +78,26 @@ namespace MotST.Tests
             return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(owner);
         }
 
-        // the menu screens open now, newest last
-        public IList Menus
-        {
-            get { return Field<IList>(Game.menuManager, "activeMenuScreens"); }
-        }
-
+        // the menu screen taking input now, if any
         public MenusScreen TopMenu
         {
-            get { return Menus.Count > 0 ? (MenusScreen)Menus[Menus.Count - 1] : null; }
+            get
+            {
+                foreach (MenusScreen menu in Field<IList>(Game.menuManager, "activeMenuScreens"))
+                {
+                    if (menu.userActive)
+                    {
+                        return menu;
+                    }
+                }
+                return null;
+            }
         }
 
         // waits until the screen of that type is open and taking input
         public void WaitForMenu(menuScreenType type)
         {
-            StepUntil(() => TopMenu != null && TopMenu.screenType == type && TopMenu.userActive, 60);
+            StepUntil(() => TopMenu != null && TopMenu.screenType == type, 60);
         }
 
         // from wherever the last test left the game, back to the main menu
@@ -104,6 +109,22 @@ namespace MotST.Tests
                 Press(PlayerIndex.One, Buttons.Start);
             }
             WaitForMenu(menuScreenType.mainMenu);
+        }
+
+        public int Selected
+        {
+            get { return Field<int>(TopMenu, "selectedTextIndex"); }
+        }
+
+        // moves the highlight down to the entry with that text and presses A on it
+        public void Choose(string text)
+        {
+            for (int i = 0; i < TopMenu.menuText.Count && TopMenu.menuText[Selected] != text; i++)
+            {
+                Press(Game.menuManager.controllingPlayer, Buttons.DPadDown);
+            }
+            Assert.Equal(text, TopMenu.menuText[Selected]);
+            Press(Game.menuManager.controllingPlayer, Buttons.A);
         }
 
         public void Dispose()
