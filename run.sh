@@ -12,7 +12,7 @@ if [ -z "${DISPLAY:-}" ]; then
         for i in $(seq 50); do xdpyinfo >/dev/null 2>&1 && break; sleep 0.1; done
     fi
     # With no window manager to honour full screen, the game's window is moved over the whole display.
-    [ "${1:-}" = test ] || ( for i in $(seq 60); do xdotool search --name '^MasterOfTheSevenTeas$' windowmove 0 0 >/dev/null 2>&1 || true; sleep 0.5; done ) &
+    [ "${1:-}" = test ] || ( for i in $(seq 60); do xdotool search --name '^MasterOfTheSevenTeas$' windowmove %@ 0 0 >/dev/null 2>&1 || true; sleep 0.5; done ) &
 fi
 # the first double-buffered visual with 4 samples, a 24-bit depth and an 8-bit stencil buffer
 visual=$(glxinfo -v 2>/dev/null | awk '/^Visual ID:/ { id = $3 } /doubleBuffer=1/ { db = 1 } /depthSize=24 stencilSize=8/ { ds = 1 } /multiSample=4 / && db && ds { print "0x" id; exit } /^Visual ID:/ { db = 0; ds = 0 }') || true
