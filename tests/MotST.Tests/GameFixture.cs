@@ -100,7 +100,8 @@ namespace MotST.Tests
             StepUntil(() => TopMenu != null && TopMenu.screenType == type, 60);
         }
 
-        // from wherever the last test left the game, back to the main menu
+        // from wherever the last test left the game, back to the main menu: out of a match
+        // through the pause menu's Quit, out of any other screen with B
         public void ToMainMenu()
         {
             StepUntil(() => Game.menuManager != null && Game.menuManager.menuContentLoaded && !Game.contentLoader.threadActive);
@@ -108,7 +109,33 @@ namespace MotST.Tests
             {
                 Press(PlayerIndex.One, Buttons.Start);
             }
+            for (int i = 0; i < 20 && !(TopMenu != null && TopMenu.screenType == menuScreenType.mainMenu); i++)
+            {
+                StepFrames(40);
+                if (TopMenu == null)
+                {
+                    Press(Game.menuManager.controllingPlayer, Buttons.Start);
+                }
+                else if (TopMenu.screenType == menuScreenType.pauseMenu)
+                {
+                    Choose("Quit");
+                }
+                else if (TopMenu.screenType != menuScreenType.mainMenu)
+                {
+                    Press(Game.menuManager.controllingPlayer, Buttons.B);
+                }
+            }
             WaitForMenu(menuScreenType.mainMenu);
+        }
+
+        // Singleplayer at Very Easy, from the main menu, until the first wave is playing
+        public void StartCampaign()
+        {
+            ToMainMenu();
+            Choose("Singleplayer");
+            WaitForMenu(menuScreenType.singlePlayerMenu);
+            Press(PlayerIndex.One, Buttons.A);
+            StepUntil(() => Game.gameModeManager.gamePlaying());
         }
 
         public int Selected

@@ -1,0 +1,139 @@
+using System.Collections.Generic;
+using System.Linq;
+using MasterOfTheSevenTeas;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using MotSTLibrary;
+using Xunit;
+
+namespace MotST.Tests
+{
+    // The single-player campaign, from the main menu, sinking ships as weapon hits do.
+    [Collection("game")]
+    public class CampaignTests
+    {
+        readonly GameFixture fixture;
+
+        public CampaignTests(GameFixture fixtureIn)
+        {
+            fixture = fixtureIn;
+        }
+
+        object mode
+        {
+            get { return GameFixture.Field<object>(fixture.Game.gameModeManager, "gameMode"); }
+        }
+
+        int level
+        {
+            get { return GameFixture.Field<int>(mode, "currentLevel"); }
+        }
+
+        int wave
+        {
+            get { return GameFixture.Field<int>(mode, "currentRound"); }
+        }
+
+        List<Ship> afloat
+        {
+            get { return fixture.Game.shipManager.activeShips.Where(ship => !ship.isSinking && ship.position.Y < 20).ToList(); }
+        }
+
+        // sinks every AI ship on the water until the wave (or the level) moves on
+        void sinkWave()
+        {
+            int startLevel = level, startWave = wave;
+            fixture.StepUntil(() =>
+            {
+                foreach (Ship ship in afloat)
+                {
+                    ship.hitByWeapon(ship.life);
+                }
+                return level != startLevel || wave != startWave;
+            });
+        }
+
+        [Fact]
+        public void WavesEndWhenTheirShipsSinkAndTheBossEndsTheLevelOnANewScene()
+        {
+            fixture.StartCampaign();
+            Assert.Equal(1, level);
+            fixture.StepUntil(() => afloat.Count > 0);
+
+            sinkWave();
+            Assert.Equal(1, wave);
+            Assert.Equal("Wave 1 completed!", GameFixture.Field<string>(mode, "displayText"));
+
+            fixture.StepUntil(() => fixture.Game.gameModeManager.gamePlaying());
+            sinkWave();
+            Assert.True(GameFixture.Field<bool>(mode, "bossWave"));
+
+            Scene firstScene = fixture.Game.currentScene;
+            fixture.StepUntil(() => fixture.Game.gameModeManager.gamePlaying() && afloat.Any(ship => ship.IDString == "Boss"));
+            afloat.Single(ship => ship.IDString == "Boss").hitByWeapon(9999);
+            fixture.StepUntil(() => level == 2 && fixture.Game.gameModeManager.gamePlaying());
+            Assert.NotSame(firstScene, fixture.Game.currentScene);
+            Assert.Equal(0, wave);
+        }
+
+        [Fact]
+        public void ThePlayerSinkingEndsTheRunAndAStartsAgainAtLevelOne()
+        {
+            fixture.StartCampaign();
+            fixture.StepUntil(() => afloat.Count > 0);
+            sinkWave();
+
+            Player player = fixture.Game.shipManager.activePlayers[0];
+            fixture.StepUntil(() => fixture.Game.gameModeManager.gamePlaying());
+            player.hitByWeapon(player.life);
+            fixture.WaitForMenu(menuScreenType.gameEndMenu);
+            List<string> text = fixture.TopMenu.menuText;
+            Assert.Contains("You have been defeated", text);
+            Assert.Contains("Levels Completed : 0", text);
+            Assert.Contains("Waves Completed : 1", text);
+
+            fixture.Press(PlayerIndex.One, Buttons.A);
+            fixture.StepUntil(() => fixture.Game.gameModeManager.gamePlaying());
+            Assert.Equal(1, level);
+            Assert.Equal(0, wave);
+            Assert.False(fixture.Game.shipManager.activePlayers[0].dead);
+        }
+
+        [Fact]
+        public void StartPausesTheMatchWhoseMenuResumesShowsControlsAndQuits()
+        {
+            fixture.StartCampaign();
+            fixture.StepUntil(() => afloat.Count > 0);
+            int ships = fixture.Game.shipManager.activeShips.Count;
+
+            fixture.Press(PlayerIndex.One, Buttons.Start);
+            fixture.WaitForMenu(menuScreenType.pauseMenu);
+            fixture.Choose("Controls");
+            fixture.WaitForMenu(menuScreenType.pauseControlsMenu);
+            fixture.Press(PlayerIndex.One, Buttons.B);
+            fixture.WaitForMenu(menuScreenType.pauseMenu);
+            fixture.Choose("Resume");
+            fixture.StepUntil(() => fixture.TopMenu == null && fixture.Game.gameModeManager.gamePlaying(), 60);
+            Assert.Equal(0, wave);
+            Assert.Equal(ships, fixture.Game.shipManager.activeShips.Count);
+
+            fixture.Press(PlayerIndex.One, Buttons.Start);
+            fixture.WaitForMenu(menuScreenType.pauseMenu);
+            fixture.Choose("Quit");
+            fixture.WaitForMenu(menuScreenType.mainMenu);
+            Assert.Empty(fixture.Game.shipManager.activePlayers);
+        }
+
+        [Fact]
+        public void BOnTheGameEndMenuGoesToTheMainMenu()
+        {
+            fixture.StartCampaign();
+            Player player = fixture.Game.shipManager.activePlayers[0];
+            player.hitByWeapon(player.life);
+            fixture.WaitForMenu(menuScreenType.gameEndMenu);
+            fixture.Press(PlayerIndex.One, Buttons.B);
+            fixture.WaitForMenu(menuScreenType.mainMenu);
+            Assert.Empty(fixture.Game.shipManager.activePlayers);
+        }
+    }
+}
