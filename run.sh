@@ -21,7 +21,7 @@ export ALSOFT_CONF="$root/stubs/OpenAL/alsoft.conf"
 export MOTST_PAD_STANDIN=1
 if [ "${1:-}" = test ]; then
     cd "$root"
-    exec dotnet test MasterOfTheSevenTeas.sln
+    exec dotnet test MasterOfTheSevenTeas.sln "${@:2}"
 fi
 cd "$root/001_MasterOfTheSevenTeas/bin/Debug/net10.0"
 exec ./MasterOfTheSevenTeas "$@"

@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GamePadStandIn;
+using MasterOfTheSevenTeas;
+using Microsoft.Xna.Framework;
+using MotSTLibrary;
+using Xunit;
+
+namespace MotST.Tests
+{
+    // What ships do in a match: a campaign match, with the player's pad driven through the stand-in.
+    [Collection("game")]
+    public class MatchTests
+    {
+        readonly GameFixture fixture;
+        readonly Player player;
+
+        public MatchTests(GameFixture fixtureIn)
+        {
+            fixture = fixtureIn;
+            if (!(fixture.Game.gameModeManager != null && fixture.TopMenu == null && fixture.Game.gameModeManager.gamePlaying()
+                  && fixture.Game.shipManager.activePlayers.Count > 0 && !fixture.Game.shipManager.activePlayers[0].isSinking))
+            {
+                fixture.StartCampaign();
+            }
+            player = fixture.Game.shipManager.activePlayers[0];
+            player.changeHealth(player.maxLife);
+        }
+
+        Ship afloatAIShip()
+        {
+            fixture.StepUntil(() => fixture.Game.shipManager.activeShips.Any(ship => !ship.isSinking && ship.position.Y < 20));
+            return fixture.Game.shipManager.activeShips.First(ship => !ship.isSinking && ship.position.Y < 20);
+        }
+
+        // pulls the right trigger until the player has fired a shot of that class
+        Weapon fireRight(string shotClass)
+        {
+            VirtualGamePads.SetTrigger(PlayerIndex.One, false, 1);
+            fixture.StepUntil(() => player.weapons.firedShots.Any(shot => shot.GetType().Name == shotClass), 30);
+            VirtualGamePads.SetTrigger(PlayerIndex.One, false, 0);
+            return player.weapons.firedShots.Last(shot => shot.GetType().Name == shotClass);
+        }
+
+        static bool smoked(object effectsManager, string group, Ship ship)
+        {
+            object effectGroup = GameFixture.Field<object>(effectsManager, group);
+            return GameFixture.Field<List<Ship>>(effectGroup, "ships").Contains(ship);
+        }
+
+        [Fact]
+        public void ACannonBallDropsAndGoesOrHitsAShipForItsDamage()
+        {
+            Weapon ball = fireRight("Cannon");
+            float startY = ball.position.Y;
+            fixture.StepFrames(10);
+            Assert.True(ball.position.Y < startY);
+            fixture.StepUntil(() => ball.destroy || !player.weapons.firedShots.Contains(ball), 30);
+
+            Ship target = afloatAIShip();
+            int life = target.life;
+            ball = fireRight("Cannon");
+            // the target sails into the ball's path
+            fixture.StepUntil(() =>
+            {
+                target.position.X = ball.position.X;
+                target.position.Z = ball.position.Z;
+                return target.life != life || !player.weapons.firedShots.Contains(ball);
+            }, 30);
+            Assert.Equal(life - ball.damage, target.life);
+        }
+
+        [Fact]
+        public void ABonusShotReplacesTheCannonBallUntilItsDurationRunsOut()
+        {
+            player.weapons.addNewWeapon(WeaponType.Bonus, WeaponLabel.ChainShot, 120);
+            Assert.True(player.weapons.bonusShotActive);
+            fireRight("ChainShot");
+            fixture.StepUntil(() => !player.weapons.bonusShotActive, 10);
+            Assert.True(player.weapons.bonusShot.expired);
+            fixture.StepFrames(60);
+            fireRight("Cannon");
+        }
+
+        // how far the ship's heading is from the bearing to the target, headings as the sticks give them
+        static float offBearing(Ship ship, Ship target)
+        {
+            float bearing = HelperFunctions.getHeading(new Vector2(target.position.X - ship.position.X, -(target.position.Z - ship.position.Z)));
+            float off = Math.Abs(bearing - ship.heading) % MathHelper.TwoPi;
+            return Math.Min(off, MathHelper.TwoPi - off);
+        }
+
+        [Fact]
+        public void AnAIShipTurnsTowardAPlayerAndFiresTheBroadsideThatBears()
+        {
+            Ship ai = afloatAIShip();
+            // far off and heading away from the player
+            ai.position = player.position + new Vector3(-80, 0, 0);
+            ai.heading = MathHelper.Pi;
+            Assert.True(offBearing(ai, player) > 3);
+            fixture.StepUntil(() => offBearing(ai, player) < 0.3f, 20);
+
+            // close by and side-on: its left broadside (heading + pi/2) looks at the player
+            ai.position = player.position + new Vector3(0, 0, -20);
+            ai.heading = MathHelper.Pi;
+            // a shot fired sets that side's counter back to its full delay
+            int counters = ai.weapons.normalShot.leftFireCounter + ai.weapons.normalShot.rightFireCounter;
+            fixture.StepUntil(() =>
+            {
+                int now = ai.weapons.normalShot.leftFireCounter + ai.weapons.normalShot.rightFireCounter;
+                bool fired = now > counters;
+                counters = now;
+                return fired;
+            }, 20);
+        }
+
+        [Fact]
+        public void AShipSmokesUnderTwoThirdsOfItsLifeHeavilyUnderOneThirdAndStopsWhenHealedOrSunk()
+        {
+            object effects = fixture.Game.effectsManager;
+            player.hitByWeapon(player.life - (int)(player.maxLife * 0.6f));
+            Assert.True(smoked(effects, "smokeEffect", player));
+            player.hitByWeapon(player.life - (int)(player.maxLife * 0.3f));
+            Assert.False(smoked(effects, "smokeEffect", player));
+            Assert.True(smoked(effects, "heavySmokeEffect", player));
+            player.changeHealth(player.maxLife);
+            Assert.False(smoked(effects, "heavySmokeEffect", player));
+
+            Ship ai = afloatAIShip();
+            ai.hitByWeapon(ai.life - ai.maxLife / 4);
+            Assert.True(smoked(effects, "heavySmokeEffect", ai));
+            ai.hitByWeapon(ai.life);
+            Assert.False(smoked(effects, "heavySmokeEffect", ai));
+        }
+    }
+}
