@@ -1,9 +1,8 @@
 // Stand-in for the Xbox 360 pads, which these machines lack: when MOTST_PAD_STANDIN is 1 it
-// attaches SDL virtual game controllers to the SDL that MonoGame runs, so GamePad.GetState reads
-// them as pads One to Four. Pad one is plugged in at start, and pads up to four as they are first
-// used, in order. The keyboard drives one pad at a time (F1-F4 pick it; the keys are in the
-// README), tests drive them through the methods below, and the rumble the game sets with
-// GamePad.SetVibration is kept per pad in Rumble and printed when it changes.
+// attaches four SDL virtual game controllers to the SDL that MonoGame runs, so GamePad.GetState
+// reads them as pads One to Four. The keyboard drives one pad at a time (F1-F4 pick it; the keys
+// are in the README), tests drive them through the methods below, and the rumble the game sets
+// with GamePad.SetVibration is kept per pad in Rumble and printed when it changes.
 using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
@@ -33,7 +32,7 @@ namespace GamePadStandIn
         [DllImport(sdl)] static extern int SDL_JoystickSetVirtualAxis(IntPtr joystick, int axis, short value);
 
         static readonly IntPtr[] joysticks = new IntPtr[4];
-        static int attached;
+        static bool attached;
         static int keyboardPad;
         // the W, A, S and D keys held, for the pad the keyboard drives
         static bool stickUp, stickLeft, stickDown, stickRight;
@@ -53,10 +52,24 @@ namespace GamePadStandIn
         [UnmanagedCallersOnly(CallConvs = new[] { typeof(CallConvCdecl) })]
         static int onEvent(IntPtr userdata, IntPtr sdlEvent)
         {
-            // MonoGame's SDL is up by the first event, so pad one can join it.
-            if (attached == 0)
+            if (!attached)
             {
-                plugIn(PlayerIndex.One);
+                // MonoGame's SDL is up by the first event, so the pads can join it.
+                attached = true;
+                for (int i = 0; i < 4; i++)
+                {
+                    VirtualJoystickDesc desc = new VirtualJoystickDesc();
+                    desc.version = 1;
+                    desc.type = 1;                // a game controller, mapped button for button
+                    desc.naxes = axisCount;
+                    desc.nbuttons = buttonCount;
+                    desc.vendorId = 0x045e;
+                    desc.productId = 0x028e;
+                    desc.name = Marshal.StringToHGlobalAnsi("Virtual Xbox 360 pad " + (i + 1));
+                    desc.userdata = (IntPtr)i;
+                    desc.rumble = (IntPtr)(delegate* unmanaged[Cdecl]<IntPtr, ushort, ushort, int>)&onRumble;
+                    joysticks[i] = SDL_JoystickOpen(SDL_JoystickAttachVirtualEx(ref desc));
+                }
             }
             int type = *(int*)sdlEvent;
             // a key's state and repeat flag are at bytes 12 and 13, its scancode at 16
@@ -65,25 +78,6 @@ namespace GamePadStandIn
                 onKey(*(int*)((byte*)sdlEvent + 16), type == keyDown);
             }
             return 1;
-        }
-
-        // attaches the pads up to this one, so each gets its own PlayerIndex
-        static void plugIn(PlayerIndex pad)
-        {
-            for (; attached <= (int)pad; attached++)
-            {
-                VirtualJoystickDesc desc = new VirtualJoystickDesc();
-                desc.version = 1;
-                desc.type = 1;                    // a game controller, mapped button for button
-                desc.naxes = axisCount;
-                desc.nbuttons = buttonCount;
-                desc.vendorId = 0x045e;
-                desc.productId = 0x028e;
-                desc.name = Marshal.StringToHGlobalAnsi("Virtual Xbox 360 pad " + (attached + 1));
-                desc.userdata = (IntPtr)attached;
-                desc.rumble = (IntPtr)(delegate* unmanaged[Cdecl]<IntPtr, ushort, ushort, int>)&onRumble;
-                joysticks[attached] = SDL_JoystickOpen(SDL_JoystickAttachVirtualEx(ref desc));
-            }
         }
 
         [UnmanagedCallersOnly(CallConvs = new[] { typeof(CallConvCdecl) })]
@@ -104,7 +98,7 @@ namespace GamePadStandIn
             PlayerIndex pad = (PlayerIndex)keyboardPad;
             switch (scancode)
             {
-                case 58: case 59: case 60: case 61: if (down) { keyboardPad = scancode - 58; plugIn((PlayerIndex)keyboardPad); } break;   // F1-F4
+                case 58: case 59: case 60: case 61: if (down) { keyboardPad = scancode - 58; } break;   // F1-F4
                 case 40: SetButton(pad, Buttons.Start, down); break;           // Return
                 case 42: SetButton(pad, Buttons.Back, down); break;            // Backspace
                 case 44: SetButton(pad, Buttons.A, down); break;               // Space
@@ -149,14 +143,12 @@ namespace GamePadStandIn
                 case Buttons.DPadRight: index = 14; break;
                 default: return;
             }
-            plugIn(pad);
             SDL_JoystickSetVirtualButton(joysticks[(int)pad], index, (byte)(down ? 1 : 0));
         }
 
         // x right, y up, each from -1 to 1
         public static void SetLeftStick(PlayerIndex pad, Vector2 stick)
         {
-            plugIn(pad);
             SDL_JoystickSetVirtualAxis(joysticks[(int)pad], 0, (short)(stick.X * 32767));
             SDL_JoystickSetVirtualAxis(joysticks[(int)pad], 1, (short)(-stick.Y * 32767));
         }
@@ -164,7 +156,6 @@ namespace GamePadStandIn
         // a trigger's axis runs from -32768 at rest to 32767 fully pulled
         public static void SetTrigger(PlayerIndex pad, bool left, float value)
         {
-            plugIn(pad);
             SDL_JoystickSetVirtualAxis(joysticks[(int)pad], left ? 4 : 5, (short)(-32768 + value * 65535));
         }
     }

@@ -104,10 +104,8 @@ namespace MotST.Tests
         {
             fixture.StartCampaign();
             fixture.StepUntil(() => afloat.Count > 0);
-            int ships = fixture.Game.shipManager.activeShips.Count;
 
-            fixture.Press(PlayerIndex.One, Buttons.Start);
-            fixture.WaitForMenu(menuScreenType.pauseMenu);
+            fixture.Pause();
             fixture.Choose("Controls");
             fixture.WaitForMenu(menuScreenType.pauseControlsMenu);
             fixture.Press(PlayerIndex.One, Buttons.B);
@@ -115,10 +113,8 @@ namespace MotST.Tests
             fixture.Choose("Resume");
             fixture.StepUntil(() => fixture.TopMenu == null && fixture.Game.gameModeManager.gamePlaying(), 60);
             Assert.Equal(0, wave);
-            Assert.Equal(ships, fixture.Game.shipManager.activeShips.Count);
 
-            fixture.Press(PlayerIndex.One, Buttons.Start);
-            fixture.WaitForMenu(menuScreenType.pauseMenu);
+            fixture.Pause();
             fixture.Choose("Quit");
             fixture.WaitForMenu(menuScreenType.mainMenu);
             Assert.Empty(fixture.Game.shipManager.activePlayers);

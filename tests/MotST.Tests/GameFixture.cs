@@ -114,7 +114,7 @@ namespace MotST.Tests
                 StepFrames(40);
                 if (TopMenu == null)
                 {
-                    Press(Game.menuManager.controllingPlayer, Buttons.Start);
+                    Pause();
                 }
                 else if (TopMenu.screenType == menuScreenType.pauseMenu)
                 {
@@ -136,6 +136,17 @@ namespace MotST.Tests
             WaitForMenu(menuScreenType.singlePlayerMenu);
             Press(PlayerIndex.One, Buttons.A);
             StepUntil(() => Game.gameModeManager.gamePlaying());
+        }
+
+        // Start in a match, pressed again while the camera still glides and the game ignores it
+        public void Pause()
+        {
+            for (int i = 0; i < 20 && !(TopMenu != null && TopMenu.screenType == menuScreenType.pauseMenu); i++)
+            {
+                Press(Game.menuManager.controllingPlayer, Buttons.Start);
+                StepFrames(5);
+            }
+            WaitForMenu(menuScreenType.pauseMenu);
         }
 
         public int Selected

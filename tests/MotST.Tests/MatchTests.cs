@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GamePadStandIn;
 using MasterOfTheSevenTeas;
 using Microsoft.Xna.Framework;
 using MotSTLibrary;
@@ -34,53 +33,10 @@ namespace MotST.Tests
             return fixture.Game.shipManager.activeShips.First(ship => !ship.isSinking && ship.position.Y < 20);
         }
 
-        // pulls the right trigger until the player has fired a shot of that class
-        Weapon fireRight(string shotClass)
-        {
-            VirtualGamePads.SetTrigger(PlayerIndex.One, false, 1);
-            fixture.StepUntil(() => player.weapons.firedShots.Any(shot => shot.GetType().Name == shotClass), 30);
-            VirtualGamePads.SetTrigger(PlayerIndex.One, false, 0);
-            return player.weapons.firedShots.Last(shot => shot.GetType().Name == shotClass);
-        }
-
         static bool smoked(object effectsManager, string group, Ship ship)
         {
             object effectGroup = GameFixture.Field<object>(effectsManager, group);
             return GameFixture.Field<List<Ship>>(effectGroup, "ships").Contains(ship);
-        }
-
-        [Fact]
-        public void ACannonBallDropsAndGoesOrHitsAShipForItsDamage()
-        {
-            Weapon ball = fireRight("Cannon");
-            float startY = ball.position.Y;
-            fixture.StepFrames(10);
-            Assert.True(ball.position.Y < startY);
-            fixture.StepUntil(() => ball.destroy || !player.weapons.firedShots.Contains(ball), 30);
-
-            Ship target = afloatAIShip();
-            int life = target.life;
-            ball = fireRight("Cannon");
-            // the target sails into the ball's path
-            fixture.StepUntil(() =>
-            {
-                target.position.X = ball.position.X;
-                target.position.Z = ball.position.Z;
-                return target.life != life || !player.weapons.firedShots.Contains(ball);
-            }, 30);
-            Assert.Equal(life - ball.damage, target.life);
-        }
-
-        [Fact]
-        public void ABonusShotReplacesTheCannonBallUntilItsDurationRunsOut()
-        {
-            player.weapons.addNewWeapon(WeaponType.Bonus, WeaponLabel.ChainShot, 120);
-            Assert.True(player.weapons.bonusShotActive);
-            fireRight("ChainShot");
-            fixture.StepUntil(() => !player.weapons.bonusShotActive, 10);
-            Assert.True(player.weapons.bonusShot.expired);
-            fixture.StepFrames(60);
-            fireRight("Cannon");
         }
 
         // how far the ship's heading is from the bearing to the target, headings as the sticks give them

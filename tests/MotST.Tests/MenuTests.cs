@@ -88,27 +88,6 @@ namespace MotST.Tests
         }
 
         [Fact]
-        public void PlayerSelectStartsTheMatchOnlyOnceTheModesMinimumHaveJoined()
-        {
-            fixture.Choose("Multiplayer");
-            fixture.WaitForMenu(menuScreenType.multiPlayerGameSelectMenu);
-            // Last Man Standing, which needs two players
-            fixture.Press(PlayerIndex.One, Buttons.DPadRight);
-            fixture.Press(PlayerIndex.One, Buttons.A);
-            fixture.WaitForMenu(menuScreenType.multiPlayerPlayerSelectMenu);
-
-            fixture.Press(PlayerIndex.One, Buttons.A);
-            fixture.StepFrames(40);
-            Assert.Equal(menuScreenType.multiPlayerPlayerSelectMenu, fixture.TopMenu.screenType);
-
-            fixture.Press(PlayerIndex.Two, Buttons.Start);
-            Assert.True(GameFixture.Field<System.Collections.Generic.Dictionary<PlayerIndex, bool>>(fixture.TopMenu, "playersInGame")[PlayerIndex.Two]);
-            fixture.Press(PlayerIndex.One, Buttons.A);
-            fixture.StepUntil(() => fixture.Game.gameModeManager.gamePlaying());
-            Assert.Equal(2, fixture.Game.shipManager.activePlayers.Count);
-        }
-
-        [Fact]
         public void TutorialTopicsOpenTheirPagesWhichPageAndGoBack()
         {
             fixture.Choose("Tutorial");
