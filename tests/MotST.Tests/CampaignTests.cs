@@ -34,18 +34,13 @@ namespace MotST.Tests
             get { return GameFixture.Field<int>(mode, "currentRound"); }
         }
 
-        List<Ship> afloat
-        {
-            get { return fixture.Game.shipManager.activeShips.Where(ship => !ship.isSinking && ship.position.Y < 20).ToList(); }
-        }
-
         // sinks every AI ship on the water until the wave (or the level) moves on
         void sinkWave()
         {
             int startLevel = level, startWave = wave;
             fixture.StepUntil(() =>
             {
-                foreach (Ship ship in afloat)
+                foreach (Ship ship in fixture.AfloatAIShips)
                 {
                     ship.hitByWeapon(ship.life);
                 }
@@ -58,7 +53,7 @@ namespace MotST.Tests
         {
             fixture.StartCampaign();
             Assert.Equal(1, level);
-            fixture.StepUntil(() => afloat.Count > 0);
+            fixture.StepUntil(() => fixture.AfloatAIShips.Count > 0);
 
             sinkWave();
             Assert.Equal(1, wave);
@@ -69,8 +64,8 @@ namespace MotST.Tests
             Assert.True(GameFixture.Field<bool>(mode, "bossWave"));
 
             Scene firstScene = fixture.Game.currentScene;
-            fixture.StepUntil(() => fixture.Game.gameModeManager.gamePlaying() && afloat.Any(ship => ship.IDString == "Boss"));
-            afloat.Single(ship => ship.IDString == "Boss").hitByWeapon(9999);
+            fixture.StepUntil(() => fixture.Game.gameModeManager.gamePlaying() && fixture.AfloatAIShips.Any(ship => ship.IDString == "Boss"));
+            fixture.AfloatAIShips.Single(ship => ship.IDString == "Boss").hitByWeapon(9999);
             fixture.StepUntil(() => level == 2 && fixture.Game.gameModeManager.gamePlaying());
             Assert.NotSame(firstScene, fixture.Game.currentScene);
             Assert.Equal(0, wave);
@@ -80,7 +75,7 @@ namespace MotST.Tests
         public void ThePlayerSinkingEndsTheRunAndAStartsAgainAtLevelOne()
         {
             fixture.StartCampaign();
-            fixture.StepUntil(() => afloat.Count > 0);
+            fixture.StepUntil(() => fixture.AfloatAIShips.Count > 0);
             sinkWave();
 
             Player player = fixture.Game.shipManager.activePlayers[0];
@@ -103,7 +98,7 @@ namespace MotST.Tests
         public void StartPausesTheMatchWhoseMenuResumesShowsControlsAndQuits()
         {
             fixture.StartCampaign();
-            fixture.StepUntil(() => afloat.Count > 0);
+            fixture.StepUntil(() => fixture.AfloatAIShips.Count > 0);
 
             fixture.Pause();
             fixture.Choose("Controls");

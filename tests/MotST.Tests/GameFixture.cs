@@ -1,7 +1,9 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using GamePadStandIn;
 using MasterOfTheSevenTeas;
@@ -126,6 +128,12 @@ namespace MotST.Tests
                 }
             }
             WaitForMenu(menuScreenType.mainMenu);
+        }
+
+        // the AI ships on the water, neither dropping in nor sinking
+        public List<Ship> AfloatAIShips
+        {
+            get { return Game.shipManager.activeShips.Where(ship => !ship.isSinking && ship.position.Y < 20).ToList(); }
         }
 
         // Singleplayer at Very Easy, from the main menu, until the first wave is playing

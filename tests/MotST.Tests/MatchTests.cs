@@ -8,7 +8,7 @@ using Xunit;
 
 namespace MotST.Tests
 {
-    // What ships do in a match: a campaign match, with the player's pad driven through the stand-in.
+    // What ships do in a match: a campaign match.
     [Collection("game")]
     public class MatchTests
     {
@@ -29,8 +29,8 @@ namespace MotST.Tests
 
         Ship afloatAIShip()
         {
-            fixture.StepUntil(() => fixture.Game.shipManager.activeShips.Any(ship => !ship.isSinking && ship.position.Y < 20));
-            return fixture.Game.shipManager.activeShips.First(ship => !ship.isSinking && ship.position.Y < 20);
+            fixture.StepUntil(() => fixture.AfloatAIShips.Count > 0);
+            return fixture.AfloatAIShips[0];
         }
 
         static bool smoked(object effectsManager, string group, Ship ship)
