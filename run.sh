@@ -20,6 +20,9 @@ visual=$(glxinfo -v 2>/dev/null | awk '/^Visual ID:/ { id = $3 } /doubleBuffer=1
 export ALSOFT_CONF="$root/stubs/OpenAL/alsoft.conf"
 export MOTST_PAD_STANDIN=1
 if [ "${1:-}" = test ]; then
+    # The tests check the game, not its pixels: Mesa 22.3's llvmpipe was seen to run freed shader
+    # code (a SIGSEGV) when a match or scene starts, so the tests have it shade no pixels.
+    export LP_PERF=no_shade
     cd "$root"
     exec dotnet test MasterOfTheSevenTeas.sln "${@:2}"
 fi

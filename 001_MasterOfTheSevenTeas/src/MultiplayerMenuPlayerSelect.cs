@@ -160,7 +160,7 @@ namespace MasterOfTheSevenTeas
                 currentPadStates[i] = GamePad.GetState((PlayerIndex)i);
 
                 // The pad driving the menu joins on its first update without pressing Start.
-                if (currentPadStates[i] == controllingGamePadIn && playersInGame[(PlayerIndex)i] == false)
+                if ((PlayerIndex)i == manager.controllingPlayer && playersInGame[(PlayerIndex)i] == false)
                 {
                     playersInGame[(PlayerIndex)i] = true;
                 }

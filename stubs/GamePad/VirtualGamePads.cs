@@ -69,6 +69,9 @@ namespace GamePadStandIn
                     desc.userdata = (IntPtr)i;
                     desc.rumble = (IntPtr)(delegate* unmanaged[Cdecl]<IntPtr, ushort, ushort, int>)&onRumble;
                     joysticks[i] = SDL_JoystickOpen(SDL_JoystickAttachVirtualEx(ref desc));
+                    // a new virtual axis reads 0, which is a half-pulled trigger
+                    SetTrigger((PlayerIndex)i, true, 0);
+                    SetTrigger((PlayerIndex)i, false, 0);
                 }
             }
             int type = *(int*)sdlEvent;

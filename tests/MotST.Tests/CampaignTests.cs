@@ -34,6 +34,16 @@ namespace MotST.Tests
             get { return GameFixture.Field<int>(mode, "currentRound"); }
         }
 
+        // the difficulty (1 to 7) of the level being played
+        int levelDifficulty
+        {
+            get
+            {
+                SinglePlayerLevelData levels = GameFixture.Field<SinglePlayerLevelData>(mode, "levelData");
+                return levels.levels[GameFixture.Field<int>(mode, "currentLevelIndex")].difficulty;
+            }
+        }
+
         // sinks every AI ship on the water until the wave (or the level) moves on
         void sinkWave()
         {
@@ -53,6 +63,7 @@ namespace MotST.Tests
         {
             fixture.StartCampaign();
             Assert.Equal(1, level);
+            Assert.Equal(1, levelDifficulty);
             fixture.StepUntil(() => fixture.AfloatAIShips.Count > 0);
 
             sinkWave();
@@ -69,6 +80,36 @@ namespace MotST.Tests
             fixture.StepUntil(() => level == 2 && fixture.Game.gameModeManager.gamePlaying());
             Assert.NotSame(firstScene, fixture.Game.currentScene);
             Assert.Equal(0, wave);
+            Assert.Equal(2, levelDifficulty);
+        }
+
+        [Fact]
+        public void TheSeventhLevelsBossOpensTheVictoryMenuWhoseBGoesToTheMainMenu()
+        {
+            fixture.StartCampaign();
+            mode.GetType().GetField("currentLevel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(mode, 7);
+            fixture.StepUntil(() => fixture.AfloatAIShips.Count > 0);
+            sinkWave();
+            fixture.StepUntil(() => fixture.Game.gameModeManager.gamePlaying());
+            sinkWave();
+            fixture.StepUntil(() => fixture.Game.gameModeManager.gamePlaying() && fixture.AfloatAIShips.Any(ship => ship.IDString == "Boss"));
+            fixture.AfloatAIShips.Single(ship => ship.IDString == "Boss").hitByWeapon(9999);
+            fixture.WaitForMenu(menuScreenType.victoryMenu);
+            fixture.Press(PlayerIndex.One, Buttons.B);
+            fixture.WaitForMenu(menuScreenType.mainMenu);
+            Assert.Empty(fixture.Game.shipManager.activePlayers);
+        }
+
+        [Fact]
+        public void TheDifficultyScalesTheAIShipsLifeRateOfFireAndDamage()
+        {
+            // Impossible, 200: twice the first wave's frigate (life 100, rate of fire +1, damage x1)
+            fixture.StartCampaign(1);
+            fixture.StepUntil(() => fixture.AfloatAIShips.Count > 0);
+            Ship ai = fixture.AfloatAIShips[0];
+            Assert.Equal(200, ai.maxLife);
+            Assert.Equal(2f, ai.weapons.weaponModifiers.rateOfFire);
+            Assert.Equal(2f, ai.weapons.weaponModifiers.damage);
         }
 
         [Fact]

@@ -22,6 +22,8 @@ namespace MotST.Tests
         readonly object platform;
         readonly MethodInfo pumpEvents;
         readonly MethodInfo runQueuedWork;
+        readonly MethodInfo update;
+        TimeSpan updateTime;
 
         public GameFixture()
         {
@@ -37,6 +39,7 @@ namespace MotST.Tests
             // and the work the loader thread queued for the UI thread.
             platform = typeof(Microsoft.Xna.Framework.Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
             pumpEvents = platform.GetType().GetMethod("SdlRunLoop", BindingFlags.NonPublic | BindingFlags.Instance);
+            update = typeof(MasterOfTheSevenTeas.MotST).GetMethod("Update", BindingFlags.NonPublic | BindingFlags.Instance);
             runQueuedWork = typeof(Microsoft.Xna.Framework.Game).Assembly.GetType("Microsoft.Xna.Framework.Threading").GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static);
         }
 
@@ -56,6 +59,15 @@ namespace MotST.Tests
                 Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out");
                 Step();
             }
+        }
+
+        // one update of the game at 60 a second, without drawing: a frame on this slow renderer
+        // runs many updates, too many to watch a shot fly
+        public void UpdateOnce()
+        {
+            pumpEvents.Invoke(platform, null);
+            updateTime += TimeSpan.FromSeconds(1 / 60.0);
+            update.Invoke(Game, new object[] { new GameTime(updateTime, TimeSpan.FromSeconds(1 / 60.0)) });
         }
 
         public void StepFrames(int frames)
@@ -136,12 +148,17 @@ namespace MotST.Tests
             get { return Game.shipManager.activeShips.Where(ship => !ship.isSinking && ship.position.Y < 20).ToList(); }
         }
 
-        // Singleplayer at Very Easy, from the main menu, until the first wave is playing
-        public void StartCampaign()
+        // Singleplayer at Very Easy, or so many difficulties left of it, from the main menu, until
+        // the first wave is playing
+        public void StartCampaign(int leftPresses = 0)
         {
             ToMainMenu();
             Choose("Singleplayer");
             WaitForMenu(menuScreenType.singlePlayerMenu);
+            for (int i = 0; i < leftPresses; i++)
+            {
+                Press(PlayerIndex.One, Buttons.DPadLeft);
+            }
             Press(PlayerIndex.One, Buttons.A);
             StepUntil(() => Game.gameModeManager.gamePlaying());
         }
