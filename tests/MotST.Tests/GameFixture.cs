@@ -19,6 +19,8 @@ namespace MotST.Tests
     public class GameFixture : IDisposable
     {
         public MasterOfTheSevenTeas.MotST Game;
+        // the checkout, which holds stubs/ and the built game
+        public readonly string Root;
         readonly object platform;
         readonly MethodInfo pumpEvents;
         readonly MethodInfo runQueuedWork;
@@ -27,13 +29,13 @@ namespace MotST.Tests
 
         public GameFixture()
         {
-            string root = AppContext.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(root, "stubs")))
+            Root = AppContext.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(Root, "stubs")))
             {
-                root = Path.GetDirectoryName(root);
+                Root = Path.GetDirectoryName(Root);
             }
             Environment.SetEnvironmentVariable("MOTST_PAD_STANDIN", "1");
-            Environment.SetEnvironmentVariable("ALSOFT_CONF", Path.Combine(root, "stubs", "OpenAL", "alsoft.conf"));
+            Environment.SetEnvironmentVariable("ALSOFT_CONF", Path.Combine(Root, "stubs", "OpenAL", "alsoft.conf"));
             Game = new MasterOfTheSevenTeas.MotST();
             // What MonoGame's run loop does around each frame: SDL's events (pads joining, input)
             // and the work the loader thread queued for the UI thread.
@@ -70,6 +72,35 @@ namespace MotST.Tests
             update.Invoke(Game, new object[] { new GameTime(updateTime, TimeSpan.FromSeconds(1 / 60.0)) });
         }
 
+        // presses and lets go of a button a player holds in a match, then waits out the cannons'
+        // 10 updates between elevation steps
+        public void Tap(PlayerIndex pad, Buttons button)
+        {
+            VirtualGamePads.SetButton(pad, button, true);
+            UpdateOnce();
+            VirtualGamePads.SetButton(pad, button, false);
+            for (int i = 0; i < 12; i++)
+            {
+                UpdateOnce();
+            }
+        }
+
+        // waits out the reload of a player's last broadside, pulls the trigger on that side for
+        // one update and gives back the shots it fired
+        public List<Weapon> Fire(Player player, bool left)
+        {
+            for (int i = 0; i < 120; i++)
+            {
+                UpdateOnce();
+            }
+            List<Weapon> inFlight = player.weapons.firedShots.ToList();
+            VirtualGamePads.SetTrigger(player.playerIndex, left, 1);
+            UpdateOnce();
+            VirtualGamePads.SetTrigger(player.playerIndex, left, 0);
+            UpdateOnce();
+            return player.weapons.firedShots.Except(inFlight).ToList();
+        }
+
         public void StepFrames(int frames)
         {
             for (int i = 0; i < frames; i++)
@@ -87,9 +118,15 @@ namespace MotST.Tests
             StepFrames(3);
         }
 
+        // a field of the owner, declared on its own class or on one it extends
         public static T Field<T>(object owner, string name)
         {
-            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(owner);
+            Type type = owner.GetType();
+            while (type.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance) == null)
+            {
+                type = type.BaseType;
+            }
+            return (T)type.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(owner);
         }
 
         // the menu screen taking input now, if any

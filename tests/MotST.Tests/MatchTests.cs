@@ -20,11 +20,13 @@ namespace MotST.Tests
         public MatchTests(GameFixture fixtureIn)
         {
             fixture = fixtureIn;
-            if (!(fixture.Game.gameModeManager != null && fixture.TopMenu == null && fixture.Game.gameModeManager.gamePlaying()
+            if (!(fixture.Game.gameModeManager != null && fixture.TopMenu == null && fixture.Game.gameModeManager.gameActive()
                   && fixture.Game.shipManager.activePlayers.Count > 0 && !fixture.Game.shipManager.activePlayers[0].isSinking))
             {
                 fixture.StartCampaign();
             }
+            // not between waves, when the controls are off
+            fixture.StepUntil(() => fixture.Game.gameModeManager.gamePlaying());
             player = fixture.Game.shipManager.activePlayers[0];
             player.changeHealth(player.maxLife);
         }
@@ -49,28 +51,14 @@ namespace MotST.Tests
             return Math.Min(off, MathHelper.TwoPi - off);
         }
 
-        // pulls the player's trigger on that side for one update and gives back the shots it fired
         List<Weapon> fire(bool left)
         {
-            List<Weapon> inFlight = player.weapons.firedShots.ToList();
-            VirtualGamePads.SetTrigger(PlayerIndex.One, left, 1);
-            fixture.UpdateOnce();
-            VirtualGamePads.SetTrigger(PlayerIndex.One, left, 0);
-            fixture.UpdateOnce();
-            return player.weapons.firedShots.Except(inFlight).ToList();
+            return fixture.Fire(player, left);
         }
 
-        // presses and lets go of a button on the player's pad, then waits out the cannons' 10
-        // updates between elevation steps
         void pressOnce(Buttons button)
         {
-            VirtualGamePads.SetButton(PlayerIndex.One, button, true);
-            fixture.UpdateOnce();
-            VirtualGamePads.SetButton(PlayerIndex.One, button, false);
-            for (int i = 0; i < 12; i++)
-            {
-                fixture.UpdateOnce();
-            }
+            fixture.Tap(PlayerIndex.One, button);
         }
 
         [Fact]
@@ -108,6 +96,81 @@ namespace MotST.Tests
             Assert.False(player.weapons.specialShotAvailable);
         }
 
+        // the pick-up the manager spawns next, once it floats in the play
+        PickUp nextPickUp()
+        {
+            fixture.Game.pickupManager.resetPickUpManager();
+            fixture.StepUntil(() => fixture.Game.pickupManager.activePickUps.Count > 0, 60);
+            return fixture.Game.pickupManager.activePickUps[0];
+        }
+
+        // sails the player into the pick-up until it is taken
+        void collect(PickUp pickUp)
+        {
+            fixture.StepUntil(() =>
+            {
+                player.position = new Vector3(pickUp.position.X, player.position.Y, pickUp.position.Z);
+                return pickUp.destroy;
+            }, 60);
+        }
+
+        [Fact]
+        public void PickUpsSpawnByTheModesChancesAndSailingIntoOneGivesWhatItHolds()
+        {
+            PickUpManager pickUps = fixture.Game.pickupManager;
+            List<PickUpType> none = new List<PickUpType>();
+            // every roll a special, and the only special the mine
+            pickUps.setPickUpChances(new List<PickUpType> { PickUpType.WeaponSpecialMine }, none, none, 100, 0, 0, 0, 0, 0);
+            PickUp mine = nextPickUp();
+            Assert.Equal(PickUpType.WeaponSpecialMine, mine.pickUpType);
+            collect(mine);
+            Assert.True(player.weapons.specialShotAvailable);
+            Assert.Equal(WeaponLabel.Mine, player.weapons.specialShot.weaponName);
+
+            // every roll health or loot, and of those every one health
+            pickUps.setPickUpChances(none, none, none, 0, 0, 0, 100, 100, 0);
+            PickUp health = nextPickUp();
+            Assert.Equal(PickUpSuperType.Health, health.pickUpSuperType);
+            player.changeHealth(-50);
+            int life = player.life;
+            collect(health);
+            Assert.Equal(life + (int)health.value, player.life);
+
+            GameModeData data = GameFixture.Field<GameModeData>(GameFixture.Field<object>(fixture.Game.gameModeManager, "gameMode"), "gameModeData");
+            pickUps.setPickUpChances(data.specialsAvailable, data.bonusAvailable, data.shotsAvailable, data.specialChance, data.bonusChance, data.shotChance, data.healthOrLootChance, data.healthChance, data.lootChance);
+        }
+
+        [Fact]
+        public void AHazardHurtsAndPushesAwayTheShipThatSailsIntoIt()
+        {
+            List<Hazard> hazards = GameFixture.Field<List<Hazard>>(fixture.Game.collisionManager, "hazards");
+            // one afloat, not sunk or still rising
+            fixture.StepUntil(() => hazards.Any(afloat => Math.Abs(afloat.position.Y) < 5), 120);
+            Hazard hazard = hazards.First(afloat => Math.Abs(afloat.position.Y) < 5);
+            int life = player.life;
+            player.position = new Vector3(hazard.position.X, player.position.Y, hazard.position.Z);
+            fixture.UpdateOnce();
+            Assert.Equal(life - hazard.damage, player.life);
+            Assert.True(GameFixture.Field<bool>(player, "collision"));
+        }
+
+        [Fact]
+        public void ARumMineReversesTheControlsOfTheShipThatSailsIntoIt()
+        {
+            Ship ai = afloatAIShip();
+            ai.changeMaxLife(1000, true);
+            player.weapons.addNewWeapon(WeaponType.Special, WeaponLabel.RumMine, 0);
+            pressOnce(Buttons.X);
+            Weapon mine = fire(false)[0];
+            for (int i = 0; i < 600 && !mine.destroy; i++)
+            {
+                ai.position = new Vector3(mine.position.X, ai.position.Y, mine.position.Z);
+                fixture.UpdateOnce();
+            }
+            Assert.True(mine.destroy);
+            Assert.True(GameFixture.Field<bool>(ai, "reverseControls"));
+        }
+
         [Fact]
         public void AShipEffectIsShakenOffByItsNumberOfBPresses()
         {
@@ -126,12 +189,17 @@ namespace MotST.Tests
         public void CannonBallsDropFasterAsTheyFlyAndHitAShipForTheirDamageOrFallInTheSea()
         {
             Ship ai = afloatAIShip();
-            // heading pi: the left broadside looks along +z, the right along -z
+            // lasting out the test, so the wave goes on
+            ai.changeMaxLife(1000, true);
+            // heading pi from the middle: the left broadside looks along +z, the right along -z
+            player.position = fixture.Game.currentScene.sceneData.centreOfScene + new Vector3(0, player.position.Y, 0);
             player.heading = MathHelper.Pi;
             Vector3 aiPosition = player.position + new Vector3(0, 0, 20);
             int life = ai.life;
             List<Weapon> left = fire(true);
             Assert.NotEmpty(left);
+            // firing shakes the pad
+            Assert.NotEqual(Vector2.Zero, VirtualGamePads.Rumble[0]);
             Assert.All(left, shot => Assert.Equal("Cannon", shot.GetType().Name));
             for (int i = 0; i < 300 && left.Any(shot => !shot.destroy); i++)
             {
@@ -162,17 +230,38 @@ namespace MotST.Tests
         [Fact]
         public void ABonusShotReplacesTheCannonBallUntilItsDurationRunsOut()
         {
-            player.weapons.addNewWeapon(WeaponType.Bonus, WeaponLabel.ChainShot, 40);
+            player.weapons.addNewWeapon(WeaponType.Bonus, WeaponLabel.ChainShot, 200);
             List<Weapon> bonus = fire(true);
             Assert.NotEmpty(bonus);
             Assert.All(bonus, shot => Assert.Equal("ChainShot", shot.GetType().Name));
-            for (int i = 2; i < 40; i++)
+            // firing took 122 updates
+            for (int i = 122; i < 200; i++)
             {
                 Assert.True(player.weapons.bonusShotActive);
                 fixture.UpdateOnce();
             }
             Assert.False(player.weapons.bonusShotActive);
             Assert.All(fire(false), shot => Assert.Equal("Cannon", shot.GetType().Name));
+        }
+
+        [Fact]
+        public void WeaponBonusesStackWithAQuarterOfTheNewDurationAndRunOut()
+        {
+            player.weapons.clearBonus();
+            player.weapons.addBonus(1, 0, 2, 0, 400);
+            // a second bonus adds its damage and rate of fire, and a quarter of its 400 updates
+            player.weapons.addBonus(1, 0, 1, 0, 400);
+            Assert.Equal(2f, player.weapons.weaponModifiers.rateOfFire);
+            List<Weapon> shots = fire(true);
+            Assert.All(shots, shot => Assert.Equal(30, shot.damage));
+            // firing took 122 updates
+            Assert.Equal(500 - 122, player.weapons.weaponModifiers.remainingDuration);
+            for (int i = 122; i < 500; i++)
+            {
+                Assert.True(player.weapons.bonusModifierActive);
+                fixture.UpdateOnce();
+            }
+            Assert.False(player.weapons.bonusModifierActive);
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using MasterOfTheSevenTeas;
 using Microsoft.Xna.Framework;
@@ -83,7 +84,7 @@ namespace MotST.Tests
         {
             startMode(0, 0);
             fixture.StepUntil(() => fixture.AfloatAIShips.Count > 0);
-            Assert.Equal(1, fixture.AfloatAIShips.Count);
+            Assert.Single(fixture.AfloatAIShips);
             sink(player(PlayerIndex.Two));
             fixture.StepUntil(() => player(PlayerIndex.Two).dead);
             fixture.StepUntil(() =>
@@ -140,10 +141,23 @@ namespace MotST.Tests
             fixture.StepUntil(() => two.position.Y > 100, 60);
             fixture.StepUntil(() => !two.isSinking && two.position.Y < 20, 60);
 
-            player(PlayerIndex.One).changeLoot(250);
+            // a tenth of a hit's damage in loot: pad One's left broadside into pad Two
+            Player one = player(PlayerIndex.One);
+            one.heading = MathHelper.Pi;
+            two.position = one.position + new Vector3(0, 0, 20);
+            int loot = one.currentLoot, life = two.life;
+            List<Weapon> shots = fixture.Fire(one, true);
+            for (int i = 0; i < 300 && shots.Any(shot => !shot.destroy); i++)
+            {
+                fixture.UpdateOnce();
+            }
+            Assert.True(two.life < life);
+            Assert.Equal(loot + (life - two.life) / 10, one.currentLoot);
+
+            one.changeLoot(250 - one.currentLoot);
             fixture.StepFrames(3);
             Assert.True(fixture.Game.gameModeManager.gamePlaying());
-            player(PlayerIndex.One).changeLoot(1);
+            one.changeLoot(1);
             fixture.WaitForMenu(menuScreenType.gameEndMenu);
             Assert.Contains("Player One Wins", fixture.TopMenu.menuText);
             Assert.Contains("With 251 Loot!!", fixture.TopMenu.menuText);
@@ -155,9 +169,21 @@ namespace MotST.Tests
             // 250 loot to win
             startMode(3, 1);
             Player one = player(PlayerIndex.One);
-            one.changeLoot(240);
             Guvnor guvnor = GameFixture.Field<Guvnor>(fixture.Game.shipManager, "theGuvnor");
-            one.setPosition(guvnor.position);
+            one.position = guvnor.position;
+            fixture.StepUntil(() => one.currentLoot > 0, 60);
+            Assert.Equal(shipEffect.guvnor, one.shipEffectManager.currentShipEffect.shipEffectType);
+            // three B presses throw him off, and he flies back into play
+            fixture.Tap(PlayerIndex.One, Buttons.B);
+            fixture.Tap(PlayerIndex.One, Buttons.B);
+            Assert.True(one.shipEffectManager.effectActive);
+            fixture.Tap(PlayerIndex.One, Buttons.B);
+            Assert.False(one.shipEffectManager.effectActive);
+            Assert.True(guvnor.inFlight);
+
+            fixture.StepUntil(() => !guvnor.inFlight, 60);
+            one.changeLoot(240 - one.currentLoot);
+            one.position = guvnor.position;
             fixture.StepUntil(() => one.currentLoot > 240, 60);
             fixture.WaitForMenu(menuScreenType.gameEndMenu);
             Assert.Contains("Player One Wins", fixture.TopMenu.menuText);

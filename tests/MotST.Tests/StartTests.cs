@@ -1,3 +1,6 @@
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
 using GamePadStandIn;
 using MasterOfTheSevenTeas;
 using Microsoft.Xna.Framework;
@@ -25,6 +28,43 @@ namespace MotST.Tests
             Assert.Equal(menuScreenType.mainMenu, fixture.TopMenu.screenType);
             Assert.Equal(PlayerIndex.One, fixture.Game.menuManager.controllingPlayer);
             Assert.Equal(new[] { "Multiplayer", "Singleplayer", "Tutorial", "Credits", "Exit" }, fixture.TopMenu.menuText);
+        }
+
+        // holds a key down on the game's window for a second, as the pad stand-in's keyboard
+        static void key(string window, string name)
+        {
+            Process.Start("xdotool", "windowfocus " + window + " keydown " + name).WaitForExit();
+            Thread.Sleep(1000);
+            Process.Start("xdotool", "windowfocus " + window + " keyup " + name).WaitForExit();
+        }
+
+        [Fact]
+        public void ExitOnTheMainMenuClosesTheProgram()
+        {
+            // the built program on its own, from its start: Return (Start) until the main menu
+            // opens, then Up to Exit and Space (A)
+            string folder = Path.Combine(fixture.Root, "001_MasterOfTheSevenTeas", "bin", "Debug", "net10.0");
+            Process game = Process.Start(new ProcessStartInfo(Path.Combine(folder, "MasterOfTheSevenTeas")) { WorkingDirectory = folder });
+            Stopwatch clock = Stopwatch.StartNew();
+            while (!game.WaitForExit(2000) && clock.Elapsed.TotalSeconds < 240)
+            {
+                Process search = Process.Start(new ProcessStartInfo("xdotool", "search --pid " + game.Id) { RedirectStandardOutput = true });
+                string[] windows = search.StandardOutput.ReadToEnd().Split('\n', System.StringSplitOptions.RemoveEmptyEntries);
+                if (windows.Length > 0)
+                {
+                    key(windows[0], "Return");
+                    Thread.Sleep(5000);
+                    key(windows[0], "Up");
+                    key(windows[0], "space");
+                }
+            }
+            bool exited = game.HasExited;
+            if (!exited)
+            {
+                game.Kill();
+            }
+            Assert.True(exited);
+            Assert.Equal(0, game.ExitCode);
         }
     }
 }
