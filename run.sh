@@ -17,20 +17,18 @@ fi
 # the first double-buffered visual with 4 samples, a 24-bit depth and an 8-bit stencil buffer
 visual=$(glxinfo -v 2>/dev/null | awk '/^Visual ID:/ { id = $3 } /doubleBuffer=1/ { db = 1 } /depthSize=24 stencilSize=8/ { ds = 1 } /multiSample=4 / && db && ds { print "0x" id; exit } /^Visual ID:/ { db = 0; ds = 0 }') || true
 [ -n "$visual" ] && export SDL_VIDEO_X11_VISUALID="$visual"
-# Mesa 22.3's llvmpipe was seen to call freed code of its linear rasteriser (a SIGSEGV) when a
-# match or scene starts; the general rasteriser draws the same pictures.
-export LP_PERF=no_rast_linear
 export ALSOFT_CONF="$root/stubs/OpenAL/alsoft.conf"
 export MOTST_PAD_STANDIN=1
 if [ "${1:-}" = test ]; then
     cd "$root"
     [ $# -gt 1 ] && exec dotnet test MasterOfTheSevenTeas.sln "${@:2}"
-    # Should Mesa crash the test host all the same, the tests run in four groups, each with its own
-    # game in its own process, and a group whose test host crashed (and only that) runs once more.
+    # Mesa 22.3's llvmpipe now and then runs freed shader code (a SIGSEGV in the test host) when a
+    # match or scene starts. So the tests run in four groups, each with its own game in its own
+    # process, and a group whose test host crashed (and only that) runs again, up to three times.
     dotnet build MasterOfTheSevenTeas.sln
     status=0
     for group in "LoaderTests|ContentTests|EffectTests|StartTests|MenuTests" MatchTests CampaignTests ModeTests; do
-        for try in 1 2; do
+        for try in 1 2 3; do
             rc=0
             dotnet test MasterOfTheSevenTeas.sln --no-build --filter "FullyQualifiedName~${group//|/|FullyQualifiedName~}" 2>&1 | tee /tmp/motst-tests.log || rc=$?
             grep -q "Test host process crashed" /tmp/motst-tests.log || break

@@ -25,9 +25,9 @@ namespace MotST.Tests
             {
                 fixture.StartCampaign();
             }
-            // not between waves, when the controls are off
-            fixture.StepUntil(() => fixture.Game.gameModeManager.gamePlaying());
             player = fixture.Game.shipManager.activePlayers[0];
+            // not between waves, when the controls are off, nor while the ship drops in
+            fixture.StepUntil(() => fixture.Game.gameModeManager.gamePlaying() && !GameFixture.Field<bool>(player, "isDropping"));
             player.changeHealth(player.maxLife);
         }
 
