@@ -85,17 +85,16 @@ namespace MotST.Tests
             }
         }
 
-        // waits out the reload of a player's last broadside, pulls the trigger on that side for
-        // one update and gives back the shots it fired
+        // holds a player's trigger on that side until that broadside fires (after its reload, at
+        // most two seconds) and gives back the shots it fired
         public List<Weapon> Fire(Player player, bool left)
         {
-            for (int i = 0; i < 120; i++)
+            List<Weapon> inFlight = player.weapons.firedShots.ToList();
+            VirtualGamePads.SetTrigger(player.playerIndex, left, 1);
+            for (int i = 0; i < 120 && !player.weapons.firedShots.Except(inFlight).Any(); i++)
             {
                 UpdateOnce();
             }
-            List<Weapon> inFlight = player.weapons.firedShots.ToList();
-            VirtualGamePads.SetTrigger(player.playerIndex, left, 1);
-            UpdateOnce();
             VirtualGamePads.SetTrigger(player.playerIndex, left, 0);
             UpdateOnce();
             return player.weapons.firedShots.Except(inFlight).ToList();

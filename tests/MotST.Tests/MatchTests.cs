@@ -87,7 +87,9 @@ namespace MotST.Tests
         public void ASpecialFiresOnlyOnceArmedWithXAndIsThenUsedUp()
         {
             player.weapons.addNewWeapon(WeaponType.Special, WeaponLabel.Mine, 0);
-            Assert.All(fire(true), shot => Assert.Equal("Cannon", shot.GetType().Name));
+            List<Weapon> cannon = fire(true);
+            Assert.NotEmpty(cannon);
+            Assert.All(cannon, shot => Assert.Equal("Cannon", shot.GetType().Name));
             pressOnce(Buttons.X);
             Assert.True(player.weapons.specialShotArmed);
             List<Weapon> special = fire(false);
@@ -234,14 +236,15 @@ namespace MotST.Tests
             List<Weapon> bonus = fire(true);
             Assert.NotEmpty(bonus);
             Assert.All(bonus, shot => Assert.Equal("ChainShot", shot.GetType().Name));
-            // firing took 122 updates
-            for (int i = 122; i < 200; i++)
+            for (int left = player.weapons.bonusShot.remainingDuration; left > 0; left--)
             {
                 Assert.True(player.weapons.bonusShotActive);
                 fixture.UpdateOnce();
             }
             Assert.False(player.weapons.bonusShotActive);
-            Assert.All(fire(false), shot => Assert.Equal("Cannon", shot.GetType().Name));
+            List<Weapon> cannon = fire(false);
+            Assert.NotEmpty(cannon);
+            Assert.All(cannon, shot => Assert.Equal("Cannon", shot.GetType().Name));
         }
 
         [Fact]
@@ -252,11 +255,11 @@ namespace MotST.Tests
             // a second bonus adds its damage and rate of fire, and a quarter of its 400 updates
             player.weapons.addBonus(1, 0, 1, 0, 400);
             Assert.Equal(2f, player.weapons.weaponModifiers.rateOfFire);
+            Assert.Equal(500, player.weapons.weaponModifiers.remainingDuration);
             List<Weapon> shots = fire(true);
+            Assert.NotEmpty(shots);
             Assert.All(shots, shot => Assert.Equal(30, shot.damage));
-            // firing took 122 updates
-            Assert.Equal(500 - 122, player.weapons.weaponModifiers.remainingDuration);
-            for (int i = 122; i < 500; i++)
+            for (int left = player.weapons.weaponModifiers.remainingDuration; left > 0; left--)
             {
                 Assert.True(player.weapons.bonusModifierActive);
                 fixture.UpdateOnce();
