@@ -25,7 +25,6 @@ namespace MotST.Tests
         readonly MethodInfo pumpEvents;
         readonly MethodInfo runQueuedWork;
         readonly MethodInfo update;
-        TimeSpan updateTime;
 
         public GameFixture()
         {
@@ -63,13 +62,15 @@ namespace MotST.Tests
             }
         }
 
-        // one update of the game at 60 a second, without drawing: a frame on this slow renderer
-        // runs many updates, too many to watch a shot fly
+        // one update of the game at 60 a second on the game's own clock, without drawing: a frame
+        // on this slow renderer runs many updates, too many to watch a shot fly
         public void UpdateOnce()
         {
             pumpEvents.Invoke(platform, null);
-            updateTime += TimeSpan.FromSeconds(1 / 60.0);
-            update.Invoke(Game, new object[] { new GameTime(updateTime, TimeSpan.FromSeconds(1 / 60.0)) });
+            GameTime time = (GameTime)typeof(Microsoft.Xna.Framework.Game).GetField("_gameTime", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
+            time.ElapsedGameTime = TimeSpan.FromSeconds(1 / 60.0);
+            time.TotalGameTime += time.ElapsedGameTime;
+            update.Invoke(Game, new object[] { time });
         }
 
         // presses and lets go of a button a player holds in a match, then waits out the cannons'
@@ -86,18 +87,20 @@ namespace MotST.Tests
         }
 
         // holds a player's trigger on that side until that broadside fires (after its reload, at
-        // most two seconds) and gives back the shots it fired
+        // most two seconds) and gives back the shots it fired, even those already gone
         public List<Weapon> Fire(Player player, bool left)
         {
             List<Weapon> inFlight = player.weapons.firedShots.ToList();
+            List<Weapon> fired = new List<Weapon>();
             VirtualGamePads.SetTrigger(player.playerIndex, left, 1);
-            for (int i = 0; i < 120 && !player.weapons.firedShots.Except(inFlight).Any(); i++)
+            for (int i = 0; i < 120 && fired.Count == 0; i++)
             {
                 UpdateOnce();
+                fired = player.weapons.firedShots.Except(inFlight).ToList();
             }
             VirtualGamePads.SetTrigger(player.playerIndex, left, 0);
             UpdateOnce();
-            return player.weapons.firedShots.Except(inFlight).ToList();
+            return fired;
         }
 
         public void StepFrames(int frames)

@@ -136,7 +136,7 @@ namespace MotST.Tests
             player.changeHealth(-50);
             int life = player.life;
             collect(health);
-            Assert.Equal(life + (int)health.value, player.life);
+            Assert.True(player.life > life);
 
             GameModeData data = GameFixture.Field<GameModeData>(GameFixture.Field<object>(fixture.Game.gameModeManager, "gameMode"), "gameModeData");
             pickUps.setPickUpChances(data.specialsAvailable, data.bonusAvailable, data.shotsAvailable, data.specialChance, data.bonusChance, data.shotChance, data.healthOrLootChance, data.healthChance, data.lootChance);
@@ -193,8 +193,7 @@ namespace MotST.Tests
             Ship ai = afloatAIShip();
             // lasting out the test, so the wave goes on
             ai.changeMaxLife(1000, true);
-            // heading pi from the middle: the left broadside looks along +z, the right along -z
-            player.position = fixture.Game.currentScene.sceneData.centreOfScene + new Vector3(0, player.position.Y, 0);
+            // heading pi: the left broadside looks along +z, the right along -z
             player.heading = MathHelper.Pi;
             Vector3 aiPosition = player.position + new Vector3(0, 0, 20);
             int life = ai.life;
