@@ -19,19 +19,14 @@ namespace MotST.Tests
             fixture = fixtureIn;
         }
 
-        object mode
-        {
-            get { return GameFixture.Field<object>(fixture.Game.gameModeManager, "gameMode"); }
-        }
-
         int level
         {
-            get { return GameFixture.Field<int>(mode, "currentLevel"); }
+            get { return GameFixture.Field<int>(fixture.Mode, "currentLevel"); }
         }
 
         int wave
         {
-            get { return GameFixture.Field<int>(mode, "currentRound"); }
+            get { return GameFixture.Field<int>(fixture.Mode, "currentRound"); }
         }
 
         // the difficulty (1 to 7) of the level being played
@@ -39,8 +34,8 @@ namespace MotST.Tests
         {
             get
             {
-                SinglePlayerLevelData levels = GameFixture.Field<SinglePlayerLevelData>(mode, "levelData");
-                return levels.levels[GameFixture.Field<int>(mode, "currentLevelIndex")].difficulty;
+                SinglePlayerLevelData levels = GameFixture.Field<SinglePlayerLevelData>(fixture.Mode, "levelData");
+                return levels.levels[GameFixture.Field<int>(fixture.Mode, "currentLevelIndex")].difficulty;
             }
         }
 
@@ -68,11 +63,11 @@ namespace MotST.Tests
 
             sinkWave();
             Assert.Equal(1, wave);
-            Assert.Equal("Wave 1 completed!", GameFixture.Field<string>(mode, "displayText"));
+            Assert.Equal("Wave 1 completed!", GameFixture.Field<string>(fixture.Mode, "displayText"));
 
             fixture.StepUntil(() => fixture.Game.gameModeManager.gamePlaying());
             sinkWave();
-            Assert.True(GameFixture.Field<bool>(mode, "bossWave"));
+            Assert.True(GameFixture.Field<bool>(fixture.Mode, "bossWave"));
 
             Scene firstScene = fixture.Game.currentScene;
             fixture.StepUntil(() => fixture.Game.gameModeManager.gamePlaying() && fixture.AfloatAIShips.Any(ship => ship.IDString == "Boss"));
@@ -87,7 +82,7 @@ namespace MotST.Tests
         public void TheSeventhLevelsBossOpensTheVictoryMenuWhoseBGoesToTheMainMenu()
         {
             fixture.StartCampaign();
-            mode.GetType().GetField("currentLevel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(mode, 7);
+            fixture.Mode.GetType().GetField("currentLevel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(fixture.Mode, 7);
             fixture.StepUntil(() => fixture.AfloatAIShips.Count > 0);
             sinkWave();
             fixture.StepUntil(() => fixture.Game.gameModeManager.gamePlaying());

@@ -25,6 +25,7 @@ namespace MotST.Tests
         readonly MethodInfo pumpEvents;
         readonly MethodInfo runQueuedWork;
         readonly MethodInfo update;
+        readonly FieldInfo gameTime;
 
         public GameFixture()
         {
@@ -41,6 +42,7 @@ namespace MotST.Tests
             platform = typeof(Microsoft.Xna.Framework.Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
             pumpEvents = platform.GetType().GetMethod("SdlRunLoop", BindingFlags.NonPublic | BindingFlags.Instance);
             update = typeof(MasterOfTheSevenTeas.MotST).GetMethod("Update", BindingFlags.NonPublic | BindingFlags.Instance);
+            gameTime = typeof(Microsoft.Xna.Framework.Game).GetField("_gameTime", BindingFlags.NonPublic | BindingFlags.Instance);
             runQueuedWork = typeof(Microsoft.Xna.Framework.Game).Assembly.GetType("Microsoft.Xna.Framework.Threading").GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static);
         }
 
@@ -67,7 +69,7 @@ namespace MotST.Tests
         public void UpdateOnce()
         {
             pumpEvents.Invoke(platform, null);
-            GameTime time = (GameTime)typeof(Microsoft.Xna.Framework.Game).GetField("_gameTime", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
+            GameTime time = (GameTime)gameTime.GetValue(Game);
             time.ElapsedGameTime = TimeSpan.FromSeconds(1 / 60.0);
             time.TotalGameTime += time.ElapsedGameTime;
             update.Invoke(Game, new object[] { time });
@@ -129,6 +131,12 @@ namespace MotST.Tests
                 type = type.BaseType;
             }
             return (T)type.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(owner);
+        }
+
+        // the game mode being played or last played
+        public object Mode
+        {
+            get { return Field<object>(Game.gameModeManager, "gameMode"); }
         }
 
         // the menu screen taking input now, if any

@@ -138,7 +138,7 @@ namespace MotST.Tests
             collect(health);
             Assert.True(player.life > life);
 
-            GameModeData data = GameFixture.Field<GameModeData>(GameFixture.Field<object>(fixture.Game.gameModeManager, "gameMode"), "gameModeData");
+            GameModeData data = GameFixture.Field<GameModeData>(fixture.Mode, "gameModeData");
             pickUps.setPickUpChances(data.specialsAvailable, data.bonusAvailable, data.shotsAvailable, data.specialChance, data.bonusChance, data.shotChance, data.healthOrLootChance, data.healthChance, data.lootChance);
         }
 

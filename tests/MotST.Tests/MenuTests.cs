@@ -79,7 +79,7 @@ namespace MotST.Tests
             fixture.Press(PlayerIndex.One, Buttons.A);
             fixture.WaitForMenu(menuScreenType.multiPlayerPlayerSelectMenu);
             Assert.Equal(GameModeEnum.GAME_MODE_LOOT, fixture.Game.menuManager.selectedGameMode);
-            Assert.Equal("LootMode", GameFixture.Field<object>(fixture.Game.gameModeManager, "gameMode").GetType().Name);
+            Assert.Equal("LootMode", fixture.Mode.GetType().Name);
 
             fixture.Press(PlayerIndex.One, Buttons.B);
             fixture.WaitForMenu(menuScreenType.multiPlayerGameSelectMenu);

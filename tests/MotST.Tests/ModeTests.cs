@@ -19,11 +19,6 @@ namespace MotST.Tests
             fixture = fixtureIn;
         }
 
-        object mode
-        {
-            get { return GameFixture.Field<object>(fixture.Game.gameModeManager, "gameMode"); }
-        }
-
         Player player(PlayerIndex pad)
         {
             return fixture.Game.shipManager.activePlayers.Single(ship => ship.playerIndex == pad);
@@ -90,9 +85,9 @@ namespace MotST.Tests
             fixture.StepUntil(() =>
             {
                 fixture.AfloatAIShips.ForEach(sink);
-                return GameFixture.Field<int>(mode, "currentRound") == 2;
+                return GameFixture.Field<int>(fixture.Mode, "currentRound") == 2;
             });
-            Assert.Equal("Wave 1 completed!", GameFixture.Field<string>(mode, "displayText"));
+            Assert.Equal("Wave 1 completed!", GameFixture.Field<string>(fixture.Mode, "displayText"));
             fixture.StepUntil(() => fixture.Game.gameModeManager.gamePlaying());
             Assert.False(player(PlayerIndex.Two).dead);
             fixture.StepUntil(() => fixture.AfloatAIShips.Count == 2);
@@ -110,7 +105,7 @@ namespace MotST.Tests
             // three rounds to win
             startMode(1, 0);
             sink(player(PlayerIndex.Two));
-            fixture.StepUntil(() => GameFixture.Field<string>(mode, "displayText") == "Player One Wins this Round!!");
+            fixture.StepUntil(() => GameFixture.Field<string>(fixture.Mode, "displayText") == "Player One Wins this Round!!");
             Assert.Equal(1, player(PlayerIndex.One).score);
 
             fixture.StepUntil(() => fixture.Game.gameModeManager.gamePlaying());
