@@ -362,7 +362,7 @@ namespace MasterOfTheSevenTeas
                         GamePad.GetState(PlayerIndex.Four).Buttons.Start == ButtonState.Pressed)
                     {
                         //Config and start at main menu
-                        if (!contentLoader.threadActive && showPressStart)
+                        if (!contentLoader.threadActive && showPressStart && menuManager.menuContentLoaded)
                         {
                             // Create the main menu only if no menu is already open and menu
                             // content has finished loading. This avoids stacking duplicate menus.

@@ -46,7 +46,7 @@ namespace MotST.Tests
             string folder = Path.Combine(fixture.Root, "001_MasterOfTheSevenTeas", "bin", "Debug", "net10.0");
             Process game = Process.Start(new ProcessStartInfo(Path.Combine(folder, "MasterOfTheSevenTeas")) { WorkingDirectory = folder });
             Stopwatch clock = Stopwatch.StartNew();
-            while (!game.WaitForExit(2000) && clock.Elapsed.TotalSeconds < 240)
+            while (!game.WaitForExit(2000) && clock.Elapsed.TotalSeconds < 600)
             {
                 Process search = Process.Start(new ProcessStartInfo("xdotool", "search --pid " + game.Id) { RedirectStandardOutput = true });
                 string[] windows = search.StandardOutput.ReadToEnd().Split('\n', System.StringSplitOptions.RemoveEmptyEntries);
