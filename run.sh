@@ -19,19 +19,29 @@ visual=$(glxinfo -v 2>/dev/null | awk '/^Visual ID:/ { id = $3 } /doubleBuffer=1
 [ -n "$visual" ] && export SDL_VIDEO_X11_VISUALID="$visual"
 export ALSOFT_CONF="$root/stubs/OpenAL/alsoft.conf"
 export MOTST_PAD_STANDIN=1
+# .NET's default GC reserves one ~48 GB range, and llvmpipe's JIT code and data then land on both
+# sides of it now and then: more than the 4 GB that LLVM 15's aarch64 relocations span, and the
+# process dies with a SIGSEGV in shader code. The segment GC shipped with .NET reserves as it grows.
+export DOTNET_GCName=libclrgc.so
 if [ "${1:-}" = test ]; then
     cd "$root"
     [ $# -gt 1 ] && exec dotnet test MasterOfTheSevenTeas.sln "${@:2}"
-    # Mesa 22.3's llvmpipe now and then runs freed shader code (a SIGSEGV in the test host) when a
-    # match or scene starts. So the tests run in four groups, each with its own game in its own
-    # process, and a group whose test host crashed (and only that) runs again, up to three times.
+    # Should a test host still crash, the tests run in four groups, each with its own game in its
+    # own process, and when a group's test host crashed, the tests of it that had not passed run
+    # again, up to four more times. A test that failed counts as failed even if its host then
+    # crashed.
     dotnet build MasterOfTheSevenTeas.sln
     status=0
     for group in "LoaderTests|ContentTests|EffectTests|StartTests|MenuTests" MatchTests CampaignTests ModeTests; do
-        for try in 1 2 3; do
+        filter="(FullyQualifiedName~${group//|/|FullyQualifiedName~})"
+        for try in 1 2 3 4 5; do
             rc=0
-            dotnet test MasterOfTheSevenTeas.sln --no-build --filter "FullyQualifiedName~${group//|/|FullyQualifiedName~}" 2>&1 | tee /tmp/motst-tests.log || rc=$?
+            dotnet test MasterOfTheSevenTeas.sln --no-build --logger "console;verbosity=normal" --filter "$filter" 2>&1 | tee /tmp/motst-tests.log || rc=$?
             grep -q "Test host process crashed" /tmp/motst-tests.log || break
+            ! grep -q "^ *Failed MotST" /tmp/motst-tests.log || status=1
+            for passed in $(sed -n 's/^ *Passed \(MotST[^ (]*\) \[.*/\1/p' /tmp/motst-tests.log); do
+                filter="$filter&FullyQualifiedName!=$passed"
+            done
         done
         [ "$rc" = 0 ] || status=1
     done
