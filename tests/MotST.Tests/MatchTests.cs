@@ -5,6 +5,7 @@ using GamePadStandIn;
 using MasterOfTheSevenTeas;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
 using MotSTLibrary;
 using Xunit;
 
@@ -28,7 +29,8 @@ namespace MotST.Tests
             player = fixture.Game.shipManager.activePlayers[0];
             // not between waves, when the controls are off, nor while the ship drops in
             fixture.StepUntil(() => fixture.Game.gameModeManager.gamePlaying() && !GameFixture.Field<bool>(player, "isDropping"));
-            player.changeHealth(player.maxLife);
+            // the AI ships fire on the player the whole time; it must outlast a test's minutes of play
+            player.changeMaxLife(1000, true);
         }
 
         Ship afloatAIShip()
@@ -106,14 +108,27 @@ namespace MotST.Tests
             return fixture.Game.pickupManager.activePickUps[0];
         }
 
-        // sails the player into the pick-up until it is taken
-        void collect(PickUp pickUp)
+        // back to the mode's own pick-up chances
+        void restorePickUpChances()
         {
+            GameModeData data = GameFixture.Field<GameModeData>(fixture.Mode, "gameModeData");
+            fixture.Game.pickupManager.setPickUpChances(data.specialsAvailable, data.bonusAvailable, data.shotsAvailable, data.specialChance, data.bonusChance, data.shotChance, data.healthOrLootChance, data.healthChance, data.lootChance);
+        }
+
+        // sails the player into the pick-up until it is taken; the player's life just before
+        int collect(PickUp pickUp)
+        {
+            int life = player.life;
             fixture.StepUntil(() =>
             {
                 player.position = new Vector3(pickUp.position.X, player.position.Y, pickUp.position.Z);
+                if (!pickUp.destroy)
+                {
+                    life = player.life;
+                }
                 return pickUp.destroy;
             }, 60);
+            return life;
         }
 
         [Fact]
@@ -134,12 +149,48 @@ namespace MotST.Tests
             PickUp health = nextPickUp();
             Assert.Equal(PickUpSuperType.Health, health.pickUpSuperType);
             player.changeHealth(-50);
-            int life = player.life;
-            collect(health);
-            Assert.True(player.life > life);
+            Assert.True(player.life > collect(health));
 
-            GameModeData data = GameFixture.Field<GameModeData>(fixture.Mode, "gameModeData");
-            pickUps.setPickUpChances(data.specialsAvailable, data.bonusAvailable, data.shotsAvailable, data.specialChance, data.bonusChance, data.shotChance, data.healthOrLootChance, data.healthChance, data.lootChance);
+            restorePickUpChances();
+        }
+
+        // the next pick-up, every roll a bonus of the one kind, once the player has sailed into it
+        PickUp collectBonus(PickUpType type)
+        {
+            List<PickUpType> none = new List<PickUpType>();
+            fixture.Game.pickupManager.setPickUpChances(none, new List<PickUpType> { type }, none, 0, 100, 0, 0, 0, 0);
+            PickUp bonus = nextPickUp();
+            Assert.Equal(type, bonus.pickUpType);
+            collect(bonus);
+            return bonus;
+        }
+
+        [Fact]
+        public void ASpeedPickUpFitsAnOutboardASlowingOneAnAnchorAndAWeaponBonusShowsItsIconOnTheHUD()
+        {
+            ShipSpeedModifier modifier = player.shipSpeedBonus;
+            while (modifier.effectActive)
+            {
+                fixture.UpdateOnce();
+            }
+            PickUp outboard = collectBonus(PickUpType.BonusShipSpeed);
+            Assert.Equal(outboard.value, modifier.speedBoost);
+            Assert.Contains(GameFixture.Field<modifierVisualType>(modifier, "currentVisualType"), new[] { modifierVisualType.outBoard, modifierVisualType.outBoardStill });
+            // the boost and its outboard run out after the pick-up's duration
+            for (int i = 0; i < outboard.duration * 2 && modifier.effectActive; i++)
+            {
+                fixture.UpdateOnce();
+            }
+            Assert.False(modifier.effectActive);
+            PickUp anchor = collectBonus(PickUpType.BonusShipSlow);
+            Assert.Equal(anchor.value, modifier.speedBoost);
+            Assert.Contains(GameFixture.Field<modifierVisualType>(modifier, "currentVisualType"), new[] { modifierVisualType.anchor, modifierVisualType.anchorStill });
+
+            collectBonus(PickUpType.BonusDamage);
+            object hud = GameFixture.Field<System.Collections.IDictionary>(GameFixture.Field<object>(player, "HUD"), "activePlayerHUDs")[PlayerIndex.One];
+            Assert.True(GameFixture.Field<Dictionary<PickUpType, bool>>(hud, "activeBonus")[PickUpType.BonusDamage]);
+
+            restorePickUpChances();
         }
 
         [Fact]
@@ -156,21 +207,42 @@ namespace MotST.Tests
             Assert.True(GameFixture.Field<bool>(player, "collision"));
         }
 
+        // arms and fires the special, keeping the ship under the shot until the shot is gone
+        Weapon fireSpecialAt(Ship ai, WeaponLabel special)
+        {
+            player.weapons.addNewWeapon(WeaponType.Special, special, 0);
+            pressOnce(Buttons.X);
+            Weapon shot = fire(false)[0];
+            for (int i = 0; i < 600 && !shot.destroy; i++)
+            {
+                ai.position = new Vector3(shot.position.X, ai.position.Y, shot.position.Z);
+                fixture.UpdateOnce();
+            }
+            Assert.True(shot.destroy);
+            return shot;
+        }
+
         [Fact]
         public void ARumMineReversesTheControlsOfTheShipThatSailsIntoIt()
         {
             Ship ai = afloatAIShip();
             ai.changeMaxLife(1000, true);
-            player.weapons.addNewWeapon(WeaponType.Special, WeaponLabel.RumMine, 0);
-            pressOnce(Buttons.X);
-            Weapon mine = fire(false)[0];
-            for (int i = 0; i < 600 && !mine.destroy; i++)
-            {
-                ai.position = new Vector3(mine.position.X, ai.position.Y, mine.position.Z);
-                fixture.UpdateOnce();
-            }
-            Assert.True(mine.destroy);
+            fireSpecialAt(ai, WeaponLabel.RumMine);
             Assert.True(GameFixture.Field<bool>(ai, "reverseControls"));
+        }
+
+        [Fact]
+        public void TheNinjaAndTheSharkPutTheirEffectOnTheShipTheyReachAndATorpedoBlowsUpOnIt()
+        {
+            Ship ai = afloatAIShip();
+            ai.changeMaxLife(1000, true);
+            fireSpecialAt(ai, WeaponLabel.Ninja);
+            Assert.Equal(shipEffect.ninja, ai.shipEffectManager.currentShipEffect.shipEffectType);
+            fireSpecialAt(ai, WeaponLabel.Shark);
+            Assert.Equal(shipEffect.shark, ai.shipEffectManager.currentShipEffect.shipEffectType);
+            int life = ai.life;
+            fireSpecialAt(ai, WeaponLabel.Torpedo);
+            Assert.True(ai.life < life);
         }
 
         [Fact]
@@ -264,6 +336,22 @@ namespace MotST.Tests
                 fixture.UpdateOnce();
             }
             Assert.False(player.weapons.bonusModifierActive);
+        }
+
+        [Fact]
+        public void TheScenesMusicPlaysAndAShotPlaysItsSound()
+        {
+            object sounds = GameFixture.Field<object>(fixture.Game, "soundManager");
+            Assert.Equal(fixture.Game.currentScene.sceneData.sceneMusicName, GameFixture.Field<string>(sounds, "currentMusicTrack"));
+            Assert.Equal(MediaState.Playing, MediaPlayer.State);
+
+            // a sound that played waits out its repeat throttle before it plays again
+            Func<string, int> throttle = id => GameFixture.Field<System.Collections.IList>(sounds, "soundList").Cast<object>()
+                .Where(sound => GameFixture.Field<string>(sound, "iD") == id).Select(sound => GameFixture.Field<int>(sound, "lastPlayed")).Single();
+            string cannon = player.weapons.normalShot.soundName;
+            fixture.StepUntil(() => throttle(cannon) == 0);
+            fire(true);
+            Assert.True(throttle(cannon) > 0);
         }
 
         [Fact]
