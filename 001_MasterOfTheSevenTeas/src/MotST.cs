@@ -536,8 +536,8 @@ namespace MasterOfTheSevenTeas
                         spriteBatch.Draw(loadingPressStart, new Rectangle(0, 0, loadingPressStart.Width, loadingPressStart.Height), Color.White);
 
                         // Menu music starts once, the first time the press-start screen is drawn
-                        // after loading.
-                        if (!musicStarted)
+                        // after the menus have taken their content (and so the music's name).
+                        if (!musicStarted && menuManager.menuContentLoaded)
                         {
                             menuManager.playMenuMusic();
                             musicStarted = true;

@@ -5,6 +5,7 @@ using GamePadStandIn;
 using MasterOfTheSevenTeas;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
 using MotSTLibrary;
 using Xunit;
 
@@ -28,6 +29,10 @@ namespace MotST.Tests
             Assert.Equal(menuScreenType.mainMenu, fixture.TopMenu.screenType);
             Assert.Equal(PlayerIndex.One, fixture.Game.menuManager.controllingPlayer);
             Assert.Equal(new[] { "Multiplayer", "Singleplayer", "Tutorial", "Credits", "Exit" }, fixture.TopMenu.menuText);
+            // the menu music, from the press-start screen on
+            object sounds = GameFixture.Field<object>(fixture.Game, "soundManager");
+            Assert.Equal(GameFixture.Field<string>(fixture.Game.menuManager, "standardMenuMusicName"), GameFixture.Field<string>(sounds, "currentMusicTrack"));
+            Assert.Equal(MediaState.Playing, MediaPlayer.State);
         }
 
         // holds a key down on the game's window for a second, as the pad stand-in's keyboard
