@@ -100,12 +100,10 @@ namespace MotST.Tests
             Assert.False(player.weapons.specialShotAvailable);
         }
 
-        // the pick-up the manager spawns next, once it floats in the play
-        PickUp nextPickUp()
+        // pad One's part of the HUD
+        object hud()
         {
-            fixture.Game.pickupManager.resetPickUpManager();
-            fixture.StepUntil(() => fixture.Game.pickupManager.activePickUps.Count > 0, 60);
-            return fixture.Game.pickupManager.activePickUps[0];
+            return GameFixture.Field<System.Collections.IDictionary>(GameFixture.Field<object>(player, "HUD"), "activePlayerHUDs")[PlayerIndex.One];
         }
 
         // back to the mode's own pick-up chances
@@ -115,20 +113,32 @@ namespace MotST.Tests
             fixture.Game.pickupManager.setPickUpChances(data.specialsAvailable, data.bonusAvailable, data.shotsAvailable, data.specialChance, data.bonusChance, data.shotChance, data.healthOrLootChance, data.healthChance, data.lootChance);
         }
 
-        // sails the player into the pick-up until it is taken; the player's life just before
-        int collect(PickUp pickUp)
+        // The pick-ups the manager spawns, one at a time, each sailed into by the player until it
+        // is gone, until one gives what given checks (given gets the player's life just before
+        // the pick-up went). Now and then a hazard drifts into a pick-up and sinks it first.
+        PickUp take(Func<int, bool> given)
         {
-            int life = player.life;
-            fixture.StepUntil(() =>
+            for (int tries = 0; tries < 3; tries++)
             {
-                player.position = new Vector3(pickUp.position.X, player.position.Y, pickUp.position.Z);
-                if (!pickUp.destroy)
+                fixture.Game.pickupManager.resetPickUpManager();
+                fixture.StepUntil(() => fixture.Game.pickupManager.activePickUps.Count > 0, 60);
+                PickUp pickUp = fixture.Game.pickupManager.activePickUps[0];
+                int life = player.life;
+                fixture.StepUntil(() =>
                 {
-                    life = player.life;
+                    player.position = new Vector3(pickUp.position.X, player.position.Y, pickUp.position.Z);
+                    if (!pickUp.destroy)
+                    {
+                        life = player.life;
+                    }
+                    return pickUp.destroy;
+                }, 60);
+                if (given(life))
+                {
+                    return pickUp;
                 }
-                return pickUp.destroy;
-            }, 60);
-            return life;
+            }
+            throw new Xunit.Sdk.XunitException("three pick-ups went without giving the player what they hold");
         }
 
         [Fact]
@@ -138,30 +148,32 @@ namespace MotST.Tests
             List<PickUpType> none = new List<PickUpType>();
             // every roll a special, and the only special the mine
             pickUps.setPickUpChances(new List<PickUpType> { PickUpType.WeaponSpecialMine }, none, none, 100, 0, 0, 0, 0, 0);
-            PickUp mine = nextPickUp();
+            player.weapons.specialShotAvailable = false;
+            GameFixture.Field<HUDManager>(player, "HUD").removeSpecial(PlayerIndex.One);
+            PickUp mine = take(life => player.weapons.specialShotAvailable);
             Assert.Equal(PickUpType.WeaponSpecialMine, mine.pickUpType);
-            collect(mine);
-            Assert.True(player.weapons.specialShotAvailable);
             Assert.Equal(WeaponLabel.Mine, player.weapons.specialShot.weaponName);
+            // and its icon on the player's HUD
+            Assert.True(GameFixture.Field<bool>(hud(), "drawSpecialTexture"));
 
             // every roll health or loot, and of those every one health
             pickUps.setPickUpChances(none, none, none, 0, 0, 0, 100, 100, 0);
-            PickUp health = nextPickUp();
-            Assert.Equal(PickUpSuperType.Health, health.pickUpSuperType);
             player.changeHealth(-50);
-            Assert.True(player.life > collect(health));
+            PickUp health = take(life => player.life > life);
+            Assert.Equal(PickUpSuperType.Health, health.pickUpSuperType);
+            // shown over the ship as the pick-up's sprite
+            Assert.NotEmpty(GameFixture.Field<System.Collections.IList>(fixture.Game.effectsManager, "activeBonusPointSprites"));
 
             restorePickUpChances();
         }
 
-        // the next pick-up, every roll a bonus of the one kind, once the player has sailed into it
-        PickUp collectBonus(PickUpType type)
+        // every roll a bonus of the one kind, until the player has taken one that gives what given checks
+        PickUp takeBonus(PickUpType type, Func<bool> given)
         {
             List<PickUpType> none = new List<PickUpType>();
             fixture.Game.pickupManager.setPickUpChances(none, new List<PickUpType> { type }, none, 0, 100, 0, 0, 0, 0);
-            PickUp bonus = nextPickUp();
+            PickUp bonus = take(life => given());
             Assert.Equal(type, bonus.pickUpType);
-            collect(bonus);
             return bonus;
         }
 
@@ -173,7 +185,7 @@ namespace MotST.Tests
             {
                 fixture.UpdateOnce();
             }
-            PickUp outboard = collectBonus(PickUpType.BonusShipSpeed);
+            PickUp outboard = takeBonus(PickUpType.BonusShipSpeed, () => modifier.effectActive);
             Assert.Equal(outboard.value, modifier.speedBoost);
             Assert.Contains(GameFixture.Field<modifierVisualType>(modifier, "currentVisualType"), new[] { modifierVisualType.outBoard, modifierVisualType.outBoardStill });
             // the boost and its outboard run out after the pick-up's duration
@@ -182,13 +194,11 @@ namespace MotST.Tests
                 fixture.UpdateOnce();
             }
             Assert.False(modifier.effectActive);
-            PickUp anchor = collectBonus(PickUpType.BonusShipSlow);
+            PickUp anchor = takeBonus(PickUpType.BonusShipSlow, () => modifier.effectActive);
             Assert.Equal(anchor.value, modifier.speedBoost);
             Assert.Contains(GameFixture.Field<modifierVisualType>(modifier, "currentVisualType"), new[] { modifierVisualType.anchor, modifierVisualType.anchorStill });
 
-            collectBonus(PickUpType.BonusDamage);
-            object hud = GameFixture.Field<System.Collections.IDictionary>(GameFixture.Field<object>(player, "HUD"), "activePlayerHUDs")[PlayerIndex.One];
-            Assert.True(GameFixture.Field<Dictionary<PickUpType, bool>>(hud, "activeBonus")[PickUpType.BonusDamage]);
+            takeBonus(PickUpType.BonusDamage, () => GameFixture.Field<Dictionary<PickUpType, bool>>(hud(), "activeBonus")[PickUpType.BonusDamage]);
 
             restorePickUpChances();
         }
@@ -197,9 +207,11 @@ namespace MotST.Tests
         public void AHazardHurtsAndPushesAwayTheShipThatSailsIntoIt()
         {
             List<Hazard> hazards = GameFixture.Field<List<Hazard>>(fixture.Game.collisionManager, "hazards");
-            // one afloat, not sunk or still rising
-            fixture.StepUntil(() => hazards.Any(afloat => Math.Abs(afloat.position.Y) < 5), 120);
-            Hazard hazard = hazards.First(afloat => Math.Abs(afloat.position.Y) < 5);
+            // one afloat (not sunk or still rising), with no other hazard that the ship would touch too
+            Func<Hazard, bool> alone = afloat => Math.Abs(afloat.position.Y) < 5 && hazards.All(other => other == afloat
+                || Vector3.Distance(other.position, afloat.position) > other.collisionSphereRadius + afloat.collisionSphereRadius + 2 * player.sphereRadius);
+            fixture.StepUntil(() => hazards.Any(alone), 120);
+            Hazard hazard = hazards.First(alone);
             int life = player.life;
             player.position = new Vector3(hazard.position.X, player.position.Y, hazard.position.Z);
             fixture.UpdateOnce();
@@ -232,7 +244,7 @@ namespace MotST.Tests
         }
 
         [Fact]
-        public void TheNinjaAndTheSharkPutTheirEffectOnTheShipTheyReachAndATorpedoBlowsUpOnIt()
+        public void TheNinjaSharkAndSquidPutTheirEffectOnTheShipTheyReachAndATorpedoBlowsUpOnIt()
         {
             Ship ai = afloatAIShip();
             ai.changeMaxLife(1000, true);
@@ -240,9 +252,12 @@ namespace MotST.Tests
             Assert.Equal(shipEffect.ninja, ai.shipEffectManager.currentShipEffect.shipEffectType);
             fireSpecialAt(ai, WeaponLabel.Shark);
             Assert.Equal(shipEffect.shark, ai.shipEffectManager.currentShipEffect.shipEffectType);
+            fireSpecialAt(ai, WeaponLabel.Squid);
+            Assert.Equal(shipEffect.squid, ai.shipEffectManager.currentShipEffect.shipEffectType);
             int life = ai.life;
             fireSpecialAt(ai, WeaponLabel.Torpedo);
             Assert.True(ai.life < life);
+            Assert.NotEmpty(GameFixture.Field<System.Collections.IList>(fixture.Game.effectsManager, "activeAnimatedPointSprites"));
         }
 
         [Fact]
@@ -250,6 +265,9 @@ namespace MotST.Tests
         {
             // the squid's effect takes five presses
             player.shipEffectManager.addNewEffect(shipEffect.squid, player, afloatAIShip());
+            // the B prompt shows over the ship
+            fixture.UpdateOnce();
+            Assert.NotEmpty(GameFixture.Field<System.Collections.IList>(fixture.Game.effectsManager, "activeMovingAnimatedPointSprites"));
             for (int i = 0; i < 4; i++)
             {
                 pressOnce(Buttons.B);
@@ -257,6 +275,7 @@ namespace MotST.Tests
             }
             pressOnce(Buttons.B);
             Assert.False(player.shipEffectManager.effectActive);
+            Assert.Empty(GameFixture.Field<System.Collections.IList>(fixture.Game.effectsManager, "activeMovingAnimatedPointSprites"));
         }
 
         [Fact]
