@@ -33,10 +33,12 @@ namespace MotST.Tests
             player.changeMaxLife(1000, true);
         }
 
+        // an AI ship afloat that has finished dropping in (one still dropping is above the shots)
         Ship afloatAIShip()
         {
-            fixture.StepUntil(() => fixture.AfloatAIShips.Count > 0);
-            return fixture.AfloatAIShips[0];
+            Func<Ship, bool> landed = ship => !GameFixture.Field<bool>(ship, "isDropping");
+            fixture.StepUntil(() => fixture.AfloatAIShips.Any(landed));
+            return fixture.AfloatAIShips.First(landed);
         }
 
         static bool smoked(object effectsManager, string group, Ship ship)
