@@ -19,8 +19,8 @@ visual=$(glxinfo -v 2>/dev/null | awk '/^Visual ID:/ { id = $3 } /doubleBuffer=1
 [ -n "$visual" ] && export SDL_VIDEO_X11_VISUALID="$visual"
 export ALSOFT_CONF="$root/stubs/OpenAL/alsoft.conf"
 export MOTST_PAD_STANDIN=1
-# .NET's default GC reserves one ~48 GB range, and llvmpipe's JIT code and data then land on both
-# sides of it now and then: more than the 4 GB that LLVM 15's aarch64 relocations span, and the
+# .NET's default GC reserves one ~48 GB range, and llvmpipe's JIT code was seen mapped on both
+# sides of it: more than the 4 GB that LLVM 15's aarch64 relocations span, and the
 # process dies with a SIGSEGV in shader code. The segment GC shipped with .NET reserves as it grows.
 export DOTNET_GCName=libclrgc.so
 if [ "${1:-}" = test ]; then

@@ -102,6 +102,12 @@ namespace MotST.Tests
             Assert.False(player.weapons.specialShotAvailable);
         }
 
+        // one of the effects manager's lists of sprites shown
+        System.Collections.IList effects(string list)
+        {
+            return GameFixture.Field<System.Collections.IList>(fixture.Game.effectsManager, list);
+        }
+
         // pad One's part of the HUD
         object hud()
         {
@@ -164,7 +170,7 @@ namespace MotST.Tests
             PickUp health = take(life => player.life > life);
             Assert.Equal(PickUpSuperType.Health, health.pickUpSuperType);
             // shown over the ship as the pick-up's sprite
-            Assert.NotEmpty(GameFixture.Field<System.Collections.IList>(fixture.Game.effectsManager, "activeBonusPointSprites"));
+            Assert.NotEmpty(effects("activeBonusPointSprites"));
 
             restorePickUpChances();
         }
@@ -222,7 +228,7 @@ namespace MotST.Tests
         }
 
         // arms and fires the special, keeping the ship under the shot until the shot is gone
-        Weapon fireSpecialAt(Ship ai, WeaponLabel special)
+        void fireSpecialAt(Ship ai, WeaponLabel special)
         {
             player.weapons.addNewWeapon(WeaponType.Special, special, 0);
             pressOnce(Buttons.X);
@@ -233,7 +239,6 @@ namespace MotST.Tests
                 fixture.UpdateOnce();
             }
             Assert.True(shot.destroy);
-            return shot;
         }
 
         [Fact]
@@ -259,7 +264,7 @@ namespace MotST.Tests
             int life = ai.life;
             fireSpecialAt(ai, WeaponLabel.Torpedo);
             Assert.True(ai.life < life);
-            Assert.NotEmpty(GameFixture.Field<System.Collections.IList>(fixture.Game.effectsManager, "activeAnimatedPointSprites"));
+            Assert.NotEmpty(effects("activeAnimatedPointSprites"));
         }
 
         [Fact]
@@ -269,7 +274,7 @@ namespace MotST.Tests
             player.shipEffectManager.addNewEffect(shipEffect.squid, player, afloatAIShip());
             // the B prompt shows over the ship
             fixture.UpdateOnce();
-            Assert.NotEmpty(GameFixture.Field<System.Collections.IList>(fixture.Game.effectsManager, "activeMovingAnimatedPointSprites"));
+            Assert.NotEmpty(effects("activeMovingAnimatedPointSprites"));
             for (int i = 0; i < 4; i++)
             {
                 pressOnce(Buttons.B);
@@ -277,7 +282,7 @@ namespace MotST.Tests
             }
             pressOnce(Buttons.B);
             Assert.False(player.shipEffectManager.effectActive);
-            Assert.Empty(GameFixture.Field<System.Collections.IList>(fixture.Game.effectsManager, "activeMovingAnimatedPointSprites"));
+            Assert.Empty(effects("activeMovingAnimatedPointSprites"));
         }
 
         [Fact]
