@@ -32,7 +32,7 @@ if [ "${1:-}" = test ]; then
     # crashed.
     dotnet build MasterOfTheSevenTeas.sln
     status=0
-    for group in "LoaderTests|ContentTests|EffectTests|StartTests|MenuTests" MatchTests CampaignTests ModeTests; do
+    for group in "LoaderTests|ContentTests|EffectTests|HazardTests|MenuSlideTests|StartTests|MenuTests" MatchTests CampaignTests ModeTests; do
         filter="(FullyQualifiedName~${group//|/|FullyQualifiedName~})"
         for try in 1 2 3 4 5; do
             rc=0

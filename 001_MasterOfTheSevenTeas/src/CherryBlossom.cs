@@ -190,9 +190,9 @@ namespace MasterOfTheSevenTeas
                 if (!hasReorientated)
                 {
                     int ticks = (int)(150 * dropSpeedY);
-                    // Divided by the number of ticks so the turn finishes around the time it
-                    // reaches the water.
-                    dropRotationStep = (rotation - floatRotation) / (float)(ticks);
+                    // From the current rotation towards the floating angle, divided by the number
+                    // of ticks so the turn finishes around the time it reaches the water.
+                    dropRotationStep = (floatRotation - rotation) / (float)(ticks);
                     hasReorientated = true;
                 }
 
@@ -272,9 +272,13 @@ namespace MasterOfTheSevenTeas
         public void resetDrop()
         {
             // -1 parks the state machine; dropFinished makes the next update start a fresh drop.
+            // The surface is left alone until the new drop reaches it.
             state = -1;
             dropFinished = true;
             rotation = floatRotation;
+            surfaceInteract = false;
+            isFloating = false;
+            surfaceInteractMultiplier = 0f;
         }
 
         private void setLifetime(int lifetimeIn, Random rNG)

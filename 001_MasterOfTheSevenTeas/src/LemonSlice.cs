@@ -373,10 +373,14 @@ namespace MasterOfTheSevenTeas
             public void resetDrop()
             {
                 // Both are needed: state -1 stops the current step, and dropFinished makes the
-                // next active update start a fresh drop.
+                // next active update start a fresh drop. The surface is left alone until the new
+                // drop reaches it.
                 state = -1;
                 dropFinished = true;
                 drawTarget = false;
+                surfaceInteract = false;
+                isFloating = false;
+                surfaceInteractMultiplier = 0;
             }
         #endregion
 

@@ -103,10 +103,11 @@ namespace MasterOfTheSevenTeas
                     if (surfaceInteract)
                     {
                         // Surface interaction is only sent inside the 0 to 175 square on X and Z;
-                        // outside it the stalk is placed again instead.
+                        // outside it the drop ends, and the next update starts a new one, with a
+                        // new spot and lifetime.
                         if (position.X < 0 || position.X > 175 || position.Z < 0 || position.Z > 175)
                         {
-                            initialiseDrop(rNG);
+                            resetDrop();
                         }
                         else
                         {
@@ -295,6 +296,9 @@ namespace MasterOfTheSevenTeas
         {
             state = -1;
             dropFinished = true;
+            surfaceInteract = false;
+            isFloating = false;
+            surfaceInteractMultiplier = 0;
         }
 
         /// <summary>

@@ -268,6 +268,9 @@ namespace MasterOfTheSevenTeas
         {
             state = -1;
             dropFinished = true;
+            surfaceInteract = false;
+            isFloating = false;
+            surfaceInteractMultiplier = 0;
         }
 
         public void setParameters(int lifetimeIn, Vector3 centrePointIn, float maxRadiusIn, Effect effectIn, GraphicsDevice deviceIn, string splashSoundIDIn, string sinkingSoundIDIn)

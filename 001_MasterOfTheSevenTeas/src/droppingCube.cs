@@ -394,6 +394,9 @@ namespace MasterOfTheSevenTeas
             state = -1;
             dropFinished = true;
             drawTarget = false;
+            surfaceInteract = false;
+            isFloating = false;
+            surfaceInteractMultiplier = 0.0f;
         }
 
         public override void setActive(bool activeIn)
