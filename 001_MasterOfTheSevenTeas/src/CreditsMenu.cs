@@ -49,9 +49,9 @@ namespace MasterOfTheSevenTeas
             this.position += transitionStep;
             this.rotation += this.transitionRotationStep;
 
-            // Arrival is judged to within one step's X length of the target, then snapped, so the
-            // last step cannot leave the page short or past it.
-            if (HelperFunctions.checkVector2InBoundary(Math.Abs(transitionStep.X), Math.Abs(transitionStep.X), this.stillPosition, this.position))
+            // Arrival is judged to within one step's larger component of the target, then snapped,
+            // so the last step cannot leave the page short or past it.
+            if (HelperFunctions.checkVector2InBoundary(Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), this.stillPosition, this.position))
             {
                 this.position = this.stillPosition;
                 this.rotation = this.stillRotation;
@@ -84,7 +84,7 @@ namespace MasterOfTheSevenTeas
 
             if (transitionDirectionForward)
             {
-                if (HelperFunctions.checkVector2InBoundary(Math.Abs(transitionStep.X), Math.Abs(transitionStep.X), this.transitionOffFinishPosition, this.position))
+                if (HelperFunctions.checkVector2InBoundary(Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), this.transitionOffFinishPosition, this.position))
                 {
                     this.position = this.transitionOffFinishPosition;
                     this.rotation = this.transitionOffFinishRotation;
@@ -99,7 +99,7 @@ namespace MasterOfTheSevenTeas
             }
             else
             {
-                if (HelperFunctions.checkVector2InBoundary(Math.Abs(transitionStep.X), Math.Abs(transitionStep.X), this.transitionOnStartPosition, this.position))
+                if (HelperFunctions.checkVector2InBoundary(Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), this.transitionOnStartPosition, this.position))
                 {
                     this.position = this.transitionOnStartPosition;
                     this.rotation = this.transitionOnStartRotation;

@@ -48,9 +48,9 @@ namespace MasterOfTheSevenTeas
             // moves 10 pixels per tick.
             position = position + transitionStep;
             rotation = rotation + transitionRotationStep;
-            // The snap check uses the X step as the tolerance on both axes, so a purely vertical
-            // slide has a zero tolerance and relies on an exact float match.
-            if (HelperFunctions.checkVector2InBoundary(Math.Abs(transitionStep.X), Math.Abs(transitionStep.X), stillPosition, position))
+            // The snap check uses the step's larger component as the tolerance on both axes, so a
+            // slide along either axis alone still arrives.
+            if (HelperFunctions.checkVector2InBoundary(Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), stillPosition, position))
             {
                 // Snapping to the rest pose removes accumulated float error before input is
                 // enabled.
@@ -86,7 +86,7 @@ namespace MasterOfTheSevenTeas
             // back to the on start pose.
             if (transitionDirectionForward)
             {
-                if (HelperFunctions.checkVector2InBoundary(Math.Abs(transitionStep.X), Math.Abs(transitionStep.X), transitionOffFinishPosition, position))
+                if (HelperFunctions.checkVector2InBoundary(Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), transitionOffFinishPosition, position))
                 {
                     position = transitionOffFinishPosition;
                     rotation = transitionOffFinishRotation;
@@ -104,7 +104,7 @@ namespace MasterOfTheSevenTeas
             }
             else
             {
-                if (HelperFunctions.checkVector2InBoundary(Math.Abs(transitionStep.X), Math.Abs(transitionStep.X), transitionOnStartPosition, position))
+                if (HelperFunctions.checkVector2InBoundary(Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), transitionOnStartPosition, position))
                 {
                     position = transitionOnStartPosition;
                     rotation = transitionOnStartRotation;

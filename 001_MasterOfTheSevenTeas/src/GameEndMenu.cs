@@ -49,9 +49,9 @@ namespace MasterOfTheSevenTeas
             position += transitionStep;
             rotation += transitionRotationStep;
 
-            // The snap tolerance equals the size of the X step, so a single frame cannot jump past
-            // the target. Y uses the X size as well.
-            if (HelperFunctions.checkVector2InBoundary(Math.Abs(transitionStep.X), Math.Abs(transitionStep.X), stillPosition, position))
+            // The snap tolerance equals the step's larger component, on both axes, so a single
+            // frame cannot jump past the target.
+            if (HelperFunctions.checkVector2InBoundary(Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), stillPosition, position))
             {
                 // when we've reached the surrounding boundary then set the position to exact same as the original to ensure
                 // not difference between buttons in terms of where they have stopped, and make it an option
@@ -83,7 +83,7 @@ namespace MasterOfTheSevenTeas
 
             if (transitionDirectionForward)
             {
-                if (HelperFunctions.checkVector2InBoundary(Math.Abs(transitionStep.X), Math.Abs(transitionStep.X), transitionOffFinishPosition, position))
+                if (HelperFunctions.checkVector2InBoundary(Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), transitionOffFinishPosition, position))
                 {
                     // when we've reached the surrounding boundary then set the position to exact same as the original to ensure
                     // not difference between buttons in terms of where they have stopped, and make it an option
@@ -99,6 +99,7 @@ namespace MasterOfTheSevenTeas
                     // released.
                     if (killOnTransitionOff)
                     {
+                        killOnTransitionOff = false;
                         manager.resumeGameMode(true);
                         manager.sendGameEvent("ResetToStart");
                         manager.killActiveMenus();
@@ -111,7 +112,7 @@ namespace MasterOfTheSevenTeas
             }
             else
             {
-                if (HelperFunctions.checkVector2InBoundary(Math.Abs(transitionStep.X), Math.Abs(transitionStep.X), transitionOnStartPosition, position))
+                if (HelperFunctions.checkVector2InBoundary(Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), transitionOnStartPosition, position))
                 {
                     // when we've reached the surrounding boundary then set the position to exact same as the original to ensure
                     // not difference between buttons in terms of where they have stopped, and make it an option
@@ -133,6 +134,9 @@ namespace MasterOfTheSevenTeas
             // if the a button has been released
             if (buttons.A == ButtonState.Released && previousState.Buttons.A == ButtonState.Pressed)
             {
+                // This class keeps its own direction, so it is set forward here for the exit
+                // that restarts the game.
+                transitionDirectionForward = true;
                 killOnTransitionOff = true;
                 startTransitionOff(true);
             }
@@ -152,6 +156,7 @@ namespace MasterOfTheSevenTeas
         public override void startTransitionOn()
         {
             base.startTransitionOn();
+            drawExtraTextures = false;
             if (manager.useExtraMenuText)
             {
                 // Relies on extraMenuTextPositions having at least as many entries as
@@ -161,8 +166,8 @@ namespace MasterOfTheSevenTeas
                     menuText.Add(manager.extraMenuText[i]);
                     menuTextPositions.Add(manager.extraMenuTextPositions[i]);
                     extraText++;
-                    // This exact string switches on the extra textures. The flag is never cleared
-                    // again in this class.
+                    // This exact string switches on the extra textures, for this showing of
+                    // the screen.
                     if (manager.extraMenuText[i] == "You have been defeated")
                     {
                         drawExtraTextures = true;

@@ -44,9 +44,9 @@ namespace MasterOfTheSevenTeas
             position += transitionStep;
             rotation += transitionRotationStep;
 
-            // Snap onto the resting pose once within one step's X distance of it, so rounding in
-            // the step cannot leave the menu drifting past it.
-            if (HelperFunctions.checkVector2InBoundary((float)Math.Abs(transitionStep.X), (float)Math.Abs(transitionStep.X), stillPosition, position))
+            // Snap onto the resting pose once within one step's larger component of it, so
+            // rounding in the step cannot leave the menu drifting past it.
+            if (HelperFunctions.checkVector2InBoundary(Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), stillPosition, position))
             {
                 position = stillPosition;
                 rotation = stillRotation;
@@ -81,7 +81,7 @@ namespace MasterOfTheSevenTeas
             // test must match the direction used.
             if (transitionDirectionForward)
             {
-                if (HelperFunctions.checkVector2InBoundary((float)Math.Abs(transitionStep.X), (float)Math.Abs(transitionStep.X), transitionOffFinishPosition, position))
+                if (HelperFunctions.checkVector2InBoundary(Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), transitionOffFinishPosition, position))
                 {
                     position = transitionOffFinishPosition;
                     rotation = transitionOffFinishRotation;
@@ -101,7 +101,7 @@ namespace MasterOfTheSevenTeas
             }
             else
             {
-                if (HelperFunctions.checkVector2InBoundary((float)Math.Abs(transitionStep.X), (float)Math.Abs(transitionStep.X), transitionOnStartPosition, position))
+                if (HelperFunctions.checkVector2InBoundary(Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), transitionOnStartPosition, position))
                 {
                     position = transitionOnStartPosition;
                     rotation = transitionOnStartRotation;

@@ -59,10 +59,10 @@ namespace MasterOfTheSevenTeas
             position += transitionStep;
             rotation += transitionRotationStep;
 
-            // Arrival is tested with a tolerance of one step's X size on both axes, so the snap
-            // below catches the overshoot left by float rounding. A slide that is purely vertical
-            // has a zero X step and relies on an exact match.
-            if(HelperFunctions.checkVector2InBoundary(Math.Abs(transitionStep.X),Math.Abs(transitionStep.X),stillPosition,position) == true)
+            // Arrival is tested with a tolerance of the step's larger component on both axes, so
+            // the snap below catches the overshoot left by float rounding, on a slide along either
+            // axis alone too.
+            if(HelperFunctions.checkVector2InBoundary(Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)),Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)),stillPosition,position) == true)
             {
                 // Snap exactly to the still position so the exact-equality test in
                 // updateTransitionOff matches next time.
@@ -103,7 +103,7 @@ namespace MasterOfTheSevenTeas
             if (transitionDirectionForward == true)
             {
                 //check if position has reached transition off finish
-                if (HelperFunctions.checkVector2InBoundary(Math.Abs(transitionStep.X), Math.Abs(transitionStep.X), transitionOffFinishPosition, position) == true)
+                if (HelperFunctions.checkVector2InBoundary(Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), transitionOffFinishPosition, position) == true)
                 {
                     position = transitionOffFinishPosition;
                     rotation = transitionOffFinishRotation;
@@ -115,7 +115,7 @@ namespace MasterOfTheSevenTeas
             else
             {
                 //check if position has reached transition on start
-                if (HelperFunctions.checkVector2InBoundary(Math.Abs(transitionStep.X), Math.Abs(transitionStep.X), transitionOnStartPosition, position) == true)
+                if (HelperFunctions.checkVector2InBoundary(Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), transitionOnStartPosition, position) == true)
                 {
                     position = transitionOnStartPosition;
                     rotation = transitionOnStartRotation;

@@ -292,7 +292,6 @@ namespace MasterOfTheSevenTeas
                         activeMenuScreens.RemoveAt(i);
                         i--;
                         // numberOfActiveMenus is kept in step with the list by hand.
-                        // killActiveMenus clears the list but does not reset this count.
                         numberOfActiveMenus--;
                     }
                     else
@@ -834,6 +833,7 @@ namespace MasterOfTheSevenTeas
         {
             //kill all menus when returning to main menu as a safety measure
             activeMenuScreens.Clear();
+            numberOfActiveMenus = 0;
         }
 
 

@@ -89,6 +89,8 @@ namespace MasterOfTheSevenTeas
                     position = transitionOffFinishPosition;
                     rotation = transitionOffFinishRotation;
                     finishedTransitionOff = true;
+                    // The next slide on comes back from this side.
+                    transitionDirectionForward = false;
                 }
             }
             else
@@ -100,6 +102,7 @@ namespace MasterOfTheSevenTeas
                     position = transitionOnStartPosition;
                     rotation = transitionOnStartRotation;
                     finishedTransitionOff = true;
+                    transitionDirectionForward = true;
                 }
             }
         }

@@ -100,10 +100,9 @@ namespace MasterOfTheSevenTeas
             position = position + transitionStep;
             rotation = rotation + transitionRotationStep;
 
-            // Snaps once within one step's X size of the rest point on both axes, since repeated
-            // float steps may not land on it exactly. Only X sizes the box, so a purely vertical
-            // slide gives a zero-size box.
-            if (HelperFunctions.checkVector2InBoundary(Math.Abs(transitionStep.X), Math.Abs(transitionStep.X), stillPosition, position))
+            // Snaps once within the step's larger component of the rest point on both axes, since
+            // repeated float steps may not land on it exactly.
+            if (HelperFunctions.checkVector2InBoundary(Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), stillPosition, position))
             {
                 position = stillPosition;
                 rotation = stillRotation;
@@ -135,7 +134,7 @@ namespace MasterOfTheSevenTeas
 
             if (transitionDirectionForward)
             {
-                if (HelperFunctions.checkVector2InBoundary(Math.Abs(transitionStep.X), Math.Abs(transitionStep.X), transitionOffFinishPosition, position))
+                if (HelperFunctions.checkVector2InBoundary(Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), transitionOffFinishPosition, position))
                 {
                     position = transitionOffFinishPosition;
                     rotation = transitionOffFinishRotation;
@@ -151,7 +150,7 @@ namespace MasterOfTheSevenTeas
             }
             else if (!transitionDirectionForward)
             {
-                if (HelperFunctions.checkVector2InBoundary(Math.Abs(transitionStep.X), Math.Abs(transitionStep.X), transitionOnStartPosition, position))
+                if (HelperFunctions.checkVector2InBoundary(Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), transitionOnStartPosition, position))
                 {
                     position = transitionOnStartPosition;
                     rotation = transitionOnStartRotation;

@@ -74,7 +74,7 @@ namespace MasterOfTheSevenTeas
 
             // Snaps once within one step of the target, because a float step may overshoot and
             // never land exactly on it.
-            if (HelperFunctions.checkVector2InBoundary(Math.Abs(transitionStep.X), Math.Abs(transitionStep.X), stillPosition, position))
+            if (HelperFunctions.checkVector2InBoundary(Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), stillPosition, position))
             {
                 position = stillPosition;
                 rotation = stillRotation;
@@ -106,7 +106,7 @@ namespace MasterOfTheSevenTeas
             {
                 // A forward exit ends at the finish position and flips the direction, so the next
                 // slide comes back from that side.
-                if (HelperFunctions.checkVector2InBoundary(Math.Abs(transitionStep.X), Math.Abs(transitionStep.X), transitionOffFinishPosition, position))
+                if (HelperFunctions.checkVector2InBoundary(Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), transitionOffFinishPosition, position))
                 {
                     position = transitionOffFinishPosition;
                     rotation = transitionOffFinishRotation;
@@ -142,7 +142,7 @@ namespace MasterOfTheSevenTeas
             {
                 // A backward exit returns to the start position and resets the direction to
                 // forward.
-                if (HelperFunctions.checkVector2InBoundary(Math.Abs(transitionStep.X), Math.Abs(transitionStep.X), transitionOnStartPosition, position))
+                if (HelperFunctions.checkVector2InBoundary(Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), transitionOnStartPosition, position))
                 {
                     position = transitionOnStartPosition;
                     rotation = transitionOnStartRotation;

@@ -51,9 +51,9 @@ namespace MasterOfTheSevenTeas
             position += transitionStep;
             rotation += transitionRotationStep;
 
-            // Tolerance is one X step on both axes, so an overshoot from float rounding still
-            // snaps into place.
-            if (HelperFunctions.checkVector2InBoundary(Math.Abs(transitionStep.X), Math.Abs(transitionStep.X), stillPosition, position) == true)
+            // Tolerance is the step's larger component on both axes, so an overshoot from float
+            // rounding still snaps into place.
+            if (HelperFunctions.checkVector2InBoundary(Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), stillPosition, position) == true)
             {
                 // The exact snap keeps the equality check in updateTransitionOff working.
                 position = stillPosition;
@@ -90,7 +90,7 @@ namespace MasterOfTheSevenTeas
             if (transitionDirectionForward == true)
             {
                 //check if position has reached transition off finish
-                if (HelperFunctions.checkVector2InBoundary(Math.Abs(transitionStep.X), Math.Abs(transitionStep.X), transitionOffFinishPosition, position) == true)
+                if (HelperFunctions.checkVector2InBoundary(Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), transitionOffFinishPosition, position) == true)
                 {
                     position = transitionOffFinishPosition;
                     rotation = transitionOffFinishRotation;
@@ -102,7 +102,7 @@ namespace MasterOfTheSevenTeas
             else
             {
                 //check if position has reached transition on start
-                if (HelperFunctions.checkVector2InBoundary(Math.Abs(transitionStep.X), Math.Abs(transitionStep.X), transitionOnStartPosition, position) == true)
+                if (HelperFunctions.checkVector2InBoundary(Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), transitionOnStartPosition, position) == true)
                 {
                     position = transitionOnStartPosition;
                     rotation = transitionOnStartRotation;

@@ -41,9 +41,9 @@ namespace MasterOfTheSevenTeas
             }
             position += transitionStep;
             rotation += transitionRotationStep;
-            // Snap tolerance is 1.1 times the X step here, which is a little wider than the plain
-            // step the exit checks use.
-            if (HelperFunctions.checkVector2InBoundary(Math.Abs(transitionStep.X * 1.1f), Math.Abs(transitionStep.X * 1.1f), stillPosition, position))
+            // Snap tolerance is 1.1 times the step's larger component here, which is a little wider
+            // than the plain step the exit checks use.
+            if (HelperFunctions.checkVector2InBoundary(Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)) * 1.1f, Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)) * 1.1f, stillPosition, position))
             {
                 position = stillPosition;
                 rotation = stillRotation;
@@ -71,7 +71,7 @@ namespace MasterOfTheSevenTeas
             rotation += transitionRotationStep;
             if (transitionDirectionForward)
             {
-                if (HelperFunctions.checkVector2InBoundary(Math.Abs(transitionStep.X), Math.Abs(transitionStep.X), transitionOffFinishPosition, position))
+                if (HelperFunctions.checkVector2InBoundary(Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), transitionOffFinishPosition, position))
                 {
                     position = transitionOffFinishPosition;
                     rotation = transitionOffFinishRotation;
@@ -88,7 +88,7 @@ namespace MasterOfTheSevenTeas
             }
             else
             {
-                if (HelperFunctions.checkVector2InBoundary(Math.Abs(transitionStep.X), Math.Abs(transitionStep.X), transitionOnStartPosition, position))
+                if (HelperFunctions.checkVector2InBoundary(Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), Math.Max(Math.Abs(transitionStep.X), Math.Abs(transitionStep.Y)), transitionOnStartPosition, position))
                 {
                     position = transitionOnStartPosition;
                     rotation = transitionOnStartRotation;
