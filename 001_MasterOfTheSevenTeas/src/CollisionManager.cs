@@ -219,8 +219,10 @@ namespace MasterOfTheSevenTeas
                         }
                         else
                         {
-                            Vector2 displacement = getDisplacementVector(new Vector2(ships[j].position.X, ships[j].position.Z), new Vector2(hazards[i].position.X, hazards[i].position.Z), ships[j].sphereRadius, hazards[i].collisionSphereRadius);
-                            ships[j].collisionWithObject(HelperFunctions.getHeading(displacement), HelperFunctions.getMagnitude(displacement) * 1.05f);
+                            // Pushed from the hazard towards the ship, off it; a ship's heading
+                            // counts Z the other way round.
+                            Vector2 displacement = getDisplacementVector(new Vector2(hazards[i].position.X, hazards[i].position.Z), new Vector2(ships[j].position.X, ships[j].position.Z), hazards[i].collisionSphereRadius, ships[j].sphereRadius);
+                            ships[j].collisionWithObject(HelperFunctions.getHeading(new Vector2(displacement.X, -displacement.Y)), HelperFunctions.getMagnitude(displacement) * 1.05f);
                             ships[j].changeHealth(-hazards[i].damage);
                             hazards[i].collisionWithObject(0, 0);
                         }
@@ -244,8 +246,8 @@ namespace MasterOfTheSevenTeas
                         }
                         else
                         {
-                            Vector2 displacement = getDisplacementVector(new Vector2(players[j].position.X, players[j].position.Z), new Vector2(hazards[i].position.X, hazards[i].position.Z), players[j].sphereRadius, hazards[i].collisionSphereRadius);
-                            players[j].collisionWithObject(HelperFunctions.getHeading(displacement), HelperFunctions.getMagnitude(displacement) * 1.05f + 0.75f);
+                            Vector2 displacement = getDisplacementVector(new Vector2(hazards[i].position.X, hazards[i].position.Z), new Vector2(players[j].position.X, players[j].position.Z), hazards[i].collisionSphereRadius, players[j].sphereRadius);
+                            players[j].collisionWithObject(HelperFunctions.getHeading(new Vector2(displacement.X, -displacement.Y)), HelperFunctions.getMagnitude(displacement) * 1.05f + 0.75f);
                             players[j].changeHealth(-hazards[i].damage);
                             hazards[i].collisionWithObject(0, 0);
                         }

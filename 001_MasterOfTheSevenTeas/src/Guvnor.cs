@@ -89,9 +89,11 @@ namespace MasterOfTheSevenTeas
             float xFromOrigin = (float)Math.Abs(position.X - currentScene.sceneData.centreOfScene.X);
             float zFromOrigin = (float)Math.Abs(position.Z - currentScene.sceneData.centreOfScene.Z);
             // Squared distances are compared so no square root is needed. A pickup pushed outside
-            // the play circle is flung again from where it now stands.
+            // the play circle is flung again from where it now stands, out of the collisions until
+            // its flight registers it again.
             if (Math.Pow(xFromOrigin, 2) + Math.Pow(zFromOrigin, 2) > Math.Pow(currentScene.sceneData.playRadius, 2))
             {
+                removeFromCollisionManager();
                 ejectGuvnor(position);
             }
         }

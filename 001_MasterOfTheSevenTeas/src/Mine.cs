@@ -260,7 +260,7 @@ namespace MasterOfTheSevenTeas
                 bobCounter = 5;
 
                 //work out multiple for wake interaction - do it here for efficiency
-                heightMultiplier = 0.3f * ((float)Math.Abs(position.Y + floatHeight) + 0.5f);
+                heightMultiplier = 0.3f * ((float)Math.Abs(position.Y - floatHeight) + 0.5f);
             }
             bobCounter--;
         }

@@ -34,8 +34,8 @@ namespace MasterOfTheSevenTeas
             float zDifference = (float)Math.Abs(this.position.Z - centrePoint.Z);
 
             // The squared distance on the X/Z plane is compared with the squared radius, so height
-            // is ignored and no square root is needed.
-            if ((Math.Pow(xDifference, 2) + Math.Pow(zDifference, 2)) > Math.Pow(maxRadius, 2))
+            // is ignored and no square root is needed. It explodes only once.
+            if ((Math.Pow(xDifference, 2) + Math.Pow(zDifference, 2)) > Math.Pow(maxRadius, 2) && isExploding == false)
             {
                 explodeShot();
                 weaponManager.playWeaponHitCupSound();
@@ -186,8 +186,8 @@ namespace MasterOfTheSevenTeas
                     }
                 }
                 bobCounter = 5;
-                // Sets the ripple strength from the current height, plus a base of 0.5.
-                heightMultiplier = 0.3f * ((float)Math.Abs(position.Y + floatHeight) + 0.5f);
+                // Sets the ripple strength from the offset from floatHeight, plus a base of 0.5.
+                heightMultiplier = 0.3f * ((float)Math.Abs(position.Y - floatHeight) + 0.5f);
 
             }
 

@@ -252,9 +252,9 @@ namespace MasterOfTheSevenTeas
             //update direction of travel
             if (!HelperFunctions.checkHeadingInRange(0.035f, 0.035f, headingToTarget, heading))
             {
-                // The comparison is on raw angles with no wrap-around. When the target is near the
-                // 0/2π seam, the shark turns the long way round.
-                if (headingToTarget > heading)
+                // The difference is wrapped to -π..π, so the shark turns the short way round, also
+                // across the 0/2π seam.
+                if (MathHelper.WrapAngle(headingToTarget - heading) > 0)
                 {
                     heading += 0.025f;
                 }

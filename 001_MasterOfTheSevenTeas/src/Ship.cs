@@ -653,7 +653,7 @@ namespace MasterOfTheSevenTeas
             soundManager.playSound(soundIDs[0]);
 
             //eject the guvnor!
-            if (shipEffectManager.effectActive && shipEffectManager.currentShipEffect.shipEffectType == shipEffect.guvnor)
+            if (hasShipEffects && shipEffectManager.effectActive && shipEffectManager.currentShipEffect.shipEffectType == shipEffect.guvnor)
             {
                 ejectGuvnor();
             }
@@ -720,7 +720,7 @@ namespace MasterOfTheSevenTeas
 
         public void ejectGuvnor()
         {
-            if (shipEffectManager.effectActive && shipEffectManager.currentShipEffect.shipEffectType == shipEffect.guvnor)
+            if (hasShipEffects && shipEffectManager.effectActive && shipEffectManager.currentShipEffect.shipEffectType == shipEffect.guvnor)
             {
                 shipManager.theGuvnor.ejectGuvnor(position);
                 shipEffectManager.killEffect();

@@ -225,6 +225,16 @@ namespace MotST.Tests
             fixture.UpdateOnce();
             Assert.Equal(life - hazard.damage, player.life);
             Assert.True(GameFixture.Field<bool>(player, "collision"));
+
+            // one above the surface (still dropping in) pushes the ship off it too, on both axes
+            Vector3 centre = player.getCollisionSphere().Center;
+            hazard.position = new Vector3(centre.X + 2, 7, centre.Z + 1);
+            typeof(Hazard).GetField("collisionSphere", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(hazard, new BoundingSphere(hazard.position, Vector3.Distance(hazard.position, centre)));
+            fixture.Game.collisionManager.updateCollisionManager();
+            // a ship in a collision moves by cos and -sin of its heading in X and Z
+            float heading = GameFixture.Field<float>(player, "collisionHeading");
+            Assert.True(Math.Cos(heading) < 0 && -Math.Sin(heading) < 0);
         }
 
         // arms and fires the special, keeping the ship under the shot until the shot is gone
@@ -248,6 +258,42 @@ namespace MotST.Tests
             ai.changeMaxLife(1000, true);
             fireSpecialAt(ai, WeaponLabel.RumMine);
             Assert.True(GameFixture.Field<bool>(ai, "reverseControls"));
+
+            // one out of the play area blows up against the cup and is gone three updates later
+            player.weapons.addNewWeapon(WeaponType.Special, WeaponLabel.RumMine, 0);
+            pressOnce(Buttons.X);
+            Weapon mine = fire(false)[0];
+            SceneData scene = fixture.Game.currentScene.sceneData;
+            mine.position = scene.centreOfScene + new Vector3(scene.playRadius + 10, mine.position.Y, 0);
+            for (int i = 0; i < 5 && !mine.destroy; i++)
+            {
+                fixture.UpdateOnce();
+            }
+            Assert.True(mine.destroy);
+        }
+
+        [Fact]
+        public void ASharkTurnsTheShortWayRoundToItsTarget()
+        {
+            Ship ai = afloatAIShip();
+            ai.changeMaxLife(1000, true);
+            player.weapons.addNewWeapon(WeaponType.Special, WeaponLabel.Shark, 0);
+            pressOnce(Buttons.X);
+            Weapon shark = fire(false)[0];
+            // heading just under a full turn, the target just past a heading of 0, taken at once
+            shark.heading = MathHelper.TwoPi - 0.3f;
+            Vector3 target = shark.position + new Vector3(12 * (float)Math.Cos(0.3), 0, -12 * (float)Math.Sin(0.3));
+            shark.GetType().GetField("updateTargetCounter", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(shark, 0);
+            Func<float> off = () => Math.Abs(MathHelper.WrapAngle(HelperFunctions.getHeading(new Vector2(ai.position.X - shark.position.X, -(ai.position.Z - shark.position.Z))) - shark.heading));
+            ai.position = new Vector3(target.X, ai.position.Y, target.Z);
+            float before = off();
+            for (int i = 0; i < 4; i++)
+            {
+                ai.position = new Vector3(target.X, ai.position.Y, target.Z);
+                fixture.UpdateOnce();
+            }
+            Assert.Same(ai, GameFixture.Field<Ship>(shark, "target"));
+            Assert.True(off() < before);
         }
 
         [Fact]

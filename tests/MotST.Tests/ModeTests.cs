@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using MasterOfTheSevenTeas;
@@ -165,6 +166,18 @@ namespace MotST.Tests
             startMode(3, 1);
             Player one = player(PlayerIndex.One);
             Guvnor guvnor = GameFixture.Field<Guvnor>(fixture.Game.shipManager, "theGuvnor");
+
+            // pushed over the edge of play as he floats, he is flung back in, and cannot be caught
+            // until he is clear of the edge
+            Func<Guvnor> catchable = () => GameFixture.Field<Guvnor>(fixture.Game.collisionManager, "theGuvnor");
+            fixture.StepUntil(() => !guvnor.inFlight && catchable() == guvnor, 60);
+            SceneData scene = fixture.Game.currentScene.sceneData;
+            Vector3 fromCentre = guvnor.position - scene.centreOfScene;
+            guvnor.collisionWithObject((float)Math.Atan2(fromCentre.Z, fromCentre.X), scene.playRadius + 1 - new Vector2(fromCentre.X, fromCentre.Z).Length());
+            Assert.True(guvnor.inFlight);
+            Assert.Null(catchable());
+            fixture.StepUntil(() => !guvnor.inFlight, 60);
+            Assert.Same(guvnor, catchable());
             one.position = guvnor.position;
             fixture.StepUntil(() => one.currentLoot > 0, 60);
             Assert.Equal(shipEffect.guvnor, one.shipEffectManager.currentShipEffect.shipEffectType);
