@@ -52,25 +52,30 @@ namespace MasterOfTheSevenTeas
             newLoadRequest.requestedExtraTextures = requestedExtraTexturesIn;
             newLoadRequest.content = contentIn;
 
-            // When idle, the request goes in the queue the new thread will read. When busy, it
-            // goes in the other queue, picked up once the current one is finished. useA true and
-            // idle, or false and busy, means A.
-            if (useA == true && threadActive == false || useA == false && threadActive == true)
+            // The queues, useA, threadActive and loadedItems are shared with the worker, which
+            // switches queues or stops under the same lock.
+            lock (loadedItems)
             {
-                itemsToLoadA.Add(newLoadRequest);
-            }
-            else if (useA == true && threadActive == true || useA == false && threadActive == false)
-            {
-                itemsToLoadB.Add(newLoadRequest);
-            }
+                // When idle, the request goes in the queue the new thread will read. When busy, it
+                // goes in the other queue, picked up once the current one is finished. useA true
+                // and idle, or false and busy, means A.
+                if (useA == true && threadActive == false || useA == false && threadActive == true)
+                {
+                    itemsToLoadA.Add(newLoadRequest);
+                }
+                else if (useA == true && threadActive == true || useA == false && threadActive == false)
+                {
+                    itemsToLoadB.Add(newLoadRequest);
+                }
 
-            // Only one worker runs. While it is active, new requests are picked up by its loop
-            // instead of by a second thread.
-            if (threadActive == false)
-            {
-                threadActive = true;
-                thread = new Thread(new ThreadStart(threadedLoadContent));
-                thread.Start();
+                // Only one worker runs. While it is active, new requests are picked up by its loop
+                // instead of by a second thread.
+                if (threadActive == false)
+                {
+                    threadActive = true;
+                    thread = new Thread(new ThreadStart(threadedLoadContent));
+                    thread.Start();
+                }
             }
         }
 
@@ -173,7 +178,10 @@ namespace MasterOfTheSevenTeas
 
                         // The item keeps the lists it was given. The fresh lists created below
                         // stop the next request from appending into them.
-                        loadedItems.Add(tempLoadedItem);
+                        lock (loadedItems)
+                        {
+                            loadedItems.Add(tempLoadedItem);
+                        }
 
                         loadedTextures = new List<List<Texture2D>>();
                         texture2DTemp = new List<Texture2D>();
@@ -189,12 +197,16 @@ namespace MasterOfTheSevenTeas
                         songs = new List<Song>();
                     }
                     // Cleared after the pass. The check below then decides whether to switch
-                    // queues or stop.
-                    itemsToLoadA.Clear();
-                    if (itemsToLoadB.Count > 0)
+                    // queues or stop, under the lock, so no request lands unseen in between.
+                    lock (loadedItems)
                     {
-                        keepLooping = true;
-                        useA = false;
+                        itemsToLoadA.Clear();
+                        if (itemsToLoadB.Count > 0)
+                        {
+                            keepLooping = true;
+                            useA = false;
+                        }
+                        threadActive = keepLooping;
                     }
                 }
                 else
@@ -260,7 +272,10 @@ namespace MasterOfTheSevenTeas
                         tempLoadedItem.loadedExtraTextures = loadedExtraTextures;
                         tempLoadedItem.counter = 0;
 
-                        loadedItems.Add(tempLoadedItem);
+                        lock (loadedItems)
+                        {
+                            loadedItems.Add(tempLoadedItem);
+                        }
 
                         loadedTextures = new List<List<Texture2D>>();
                         texture2DTemp = new List<Texture2D>();
@@ -275,17 +290,20 @@ namespace MasterOfTheSevenTeas
                         soundEffects = new List<SoundEffect>();
                         songs = new List<Song>();
                     }
-                    itemsToLoadB.Clear();
-                    if (itemsToLoadA.Count > 0)
+                    lock (loadedItems)
                     {
-                        keepLooping = true;
-                        useA = true;
+                        itemsToLoadB.Clear();
+                        if (itemsToLoadA.Count > 0)
+                        {
+                            keepLooping = true;
+                            useA = true;
+                        }
+                        // Cleared only as the other queue is seen empty at the end of a pass.
+                        // Consumers check this flag before reading loadedItems.
+                        threadActive = keepLooping;
                     }
                 }
             }
-            // Set only after the other queue was seen empty at the end of a pass. Consumers check
-            // this flag before reading loadedItems.
-            threadActive = false;
         }
 
         /// <summary>
@@ -294,23 +312,26 @@ namespace MasterOfTheSevenTeas
         /// </summary>
         public void updateLoader()
         {
-            for (int i = 0; i < this.loadedItems.Count; i++)
+            lock (loadedItems)
             {
-                if (loadedItems[i].dataRetrieved == true)
+                for (int i = 0; i < this.loadedItems.Count; i++)
                 {
-                    // Steps back after RemoveAt so the item that moved into slot i is not skipped.
-                    this.loadedItems.RemoveAt(i);
-                    i--;
-                }
-                else
-                {
-                    if (this.loadedItems[i].counter < 3)
+                    if (loadedItems[i].dataRetrieved == true)
                     {
-                        // Copy, change and write back, which is needed when loadedData is a value
-                        // type.
-                        loadedData loadedDataTemp = loadedItems[i];
-                        loadedDataTemp.counter++;
-                        loadedItems[i] = loadedDataTemp;
+                        // Steps back after RemoveAt so the item that moved into slot i is not skipped.
+                        this.loadedItems.RemoveAt(i);
+                        i--;
+                    }
+                    else
+                    {
+                        if (this.loadedItems[i].counter < 3)
+                        {
+                            // Copy, change and write back, which is needed when loadedData is a value
+                            // type.
+                            loadedData loadedDataTemp = loadedItems[i];
+                            loadedDataTemp.counter++;
+                            loadedItems[i] = loadedDataTemp;
+                        }
                     }
                 }
             }
