@@ -81,16 +81,13 @@ namespace MasterOfTheSevenTeas
             // Also checks all the human controlled player ships to see if they are closer than the current nearest ship
             for (int i = 0; i < shipManager.activePlayers.Count; i++)
             {
-                // In this loop the height test sits inside the exceptions loop, so with an empty
-                // exceptions array a raised player is still considered.
                 for (int j = 0; j < exceptions.Length; j++)
                 {
                     if (shipManager.activePlayers[i] == exceptions[j]) { exclude = true; break; }
-
-                    // Used to check for dead / recently destroyed ships
-                    if (shipManager.activePlayers[i].position.Y > 20) { exclude = true; break; }
-
                 }
+
+                // Used to check for dead / recently destroyed ships
+                if (shipManager.activePlayers[i].position.Y > 20) { exclude = true; }
 
                 // Players are only compared once all the AI ships are done, so on an exact tie the
                 // earlier AI ship is kept because the comparison is strict.

@@ -276,11 +276,13 @@ namespace MasterOfTheSevenTeas
                     // together.
                     activeMovingAnimatedPointSprites[i].setPosition(activeMovingAnimatedPointSpritePositions[i].position + new Vector3(0, 20, 0));
 
-                    // Removal here drops only the sprite, not the matching player, so from then on
-                    // the two lists may no longer line up.
+                    // The sprite goes with its player and the player's flag, so the two lists
+                    // stay in step and the player can be given a new sprite.
                     if (activeMovingAnimatedPointSprites[i].destroy == true)
                     {
+                        playerHasPointSprite[activeMovingAnimatedPointSpritePositions[i].playerIndex] = false;
                         activeMovingAnimatedPointSprites.RemoveAt(i);
+                        activeMovingAnimatedPointSpritePositions.RemoveAt(i);
                         i--;
                     }
                 }

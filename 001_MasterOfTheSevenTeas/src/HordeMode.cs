@@ -220,11 +220,9 @@ namespace MasterOfTheSevenTeas
                         //move players back to start
                         shipManager.activePlayers[i].resetPlayer(false);
                         shipManager.hudManager.resetPlayerHUD(shipManager.activePlayers[i].playerIndex, false);
-                        // This indexes the start points by list position, while setUpGameMode uses
-                        // playerIndex, so the two agree only when active players are stored in
-                        // controller order from index 0.
-                        shipManager.activePlayers[i].setPosition(playerStartingPositions[(PlayerIndex)i]);
-                        shipManager.activePlayers[i].setRotation(playerStartingRotations[(PlayerIndex)i], new Vector3(1f, 0f, 1f));
+                        // The start point is the player's own, by playerIndex, as in setUpGameMode.
+                        shipManager.activePlayers[i].setPosition(playerStartingPositions[shipManager.activePlayers[i].playerIndex]);
+                        shipManager.activePlayers[i].setRotation(playerStartingRotations[shipManager.activePlayers[i].playerIndex], new Vector3(1f, 0f, 1f));
                         // Dead players were taken out of collision when the wave ended, so they
                         // must be added back here.
                         collisionManager.addPlayer(shipManager.activePlayers[i]);

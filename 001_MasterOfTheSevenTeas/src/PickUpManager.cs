@@ -364,7 +364,7 @@ namespace MasterOfTheSevenTeas
                     newPickUp.lifespan = rNG.Next(900, 1800);
 
                     //give it a random start
-                    float polarAngle = rNG.Next(0, 360);
+                    float polarAngle = MathHelper.ToRadians(rNG.Next(0, 360));
                     // The truncated playRadius is an exclusive bound. A radius below 1 gives
                     // distance 0.
                     float polarDistance = rNG.Next(0, (int)currentScene.sceneData.playRadius);

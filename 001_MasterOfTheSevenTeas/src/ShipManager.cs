@@ -280,6 +280,17 @@ namespace MasterOfTheSevenTeas
                         AIship.generateWeapons(weaponCacheIn, rNGIn);
                         AIship.setWeaponDrawVariables(effect, deviceIn);
                         AIship.setupShipEffects(shipEffectCache);
+                        // speedModifierContent is indexed by modifierType and filled only after
+                        // loading, so this step needs updateShipManager to have finished a load.
+                        for (int speedModifierIndex = 0; speedModifierIndex < speedModifierData.shipSpeedModifierData.Count; speedModifierIndex++) //Should guarrantee this is caled as it wont exectue unless there is ship boost data i the list
+                        {
+                            AIship.shipSpeedBonus.setNewVisual(speedModifierContent.shipSpeedModifierContent[speedModifierData.shipSpeedModifierData[speedModifierIndex].modifierType].textures,
+                                speedModifierContent.shipSpeedModifierContent[speedModifierData.shipSpeedModifierData[speedModifierIndex].modifierType].normalMaps, speedModifierContent.shipSpeedModifierContent[speedModifierData.shipSpeedModifierData[speedModifierIndex].modifierType].model,
+                                speedModifierData.shipSpeedModifierData[speedModifierIndex].meshNames, speedModifierData.shipSpeedModifierData[speedModifierIndex].animationNames, speedModifierData.shipSpeedModifierData[speedModifierIndex].position, speedModifierData.shipSpeedModifierData[speedModifierIndex].scale,
+                                speedModifierData.shipSpeedModifierData[speedModifierIndex].rotation, speedModifierData.shipSpeedModifierData[speedModifierIndex].soundName, speedModifierData.shipSpeedModifierData[speedModifierIndex].modifierType,
+                                speedModifierData.shipSpeedModifierData[speedModifierIndex].offsetPosition);
+                            AIship.shipSpeedBonus.setupAnimations(speedModifierData.shipSpeedModifierData[speedModifierIndex].modifierType);
+                        }
                         AIship.setAIController();
                         activeShips.Add(AIship);
                         collisionManager.addShip(AIship);
@@ -855,7 +866,7 @@ namespace MasterOfTheSevenTeas
         {
             for (int i = 0; i < activePlayers.Count; i++)
             {
-                collisionManager.removeShip(activePlayers[i]);
+                collisionManager.removePlayer(activePlayers[i]);
                 activePlayers[i].clearParticleEffect();
                 activePlayers[i].vibrationController.stopAllVibrations();
             }

@@ -330,10 +330,11 @@ namespace MasterOfTheSevenTeas
             }
             else
             {
-                // With no time left, the new bonus replaces the old one and increments are not
-                // reset here.
+                // With no time left, the new bonus replaces the old one and counts as the first of
+                // the four increments.
                 this.speedBoost = speedBonusIn;
                 this.turnSpeedBoost = turnSpeedBonusIn;
+                this.increments = 1;
             }
             this.remainingDuration = duration;
             this.effectActive = true;

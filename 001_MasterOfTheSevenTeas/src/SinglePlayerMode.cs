@@ -643,10 +643,9 @@ namespace MasterOfTheSevenTeas
                         currentScene.sceneData.centreOfScene.Z - shipManager.activePlayers[i].position.Z);
                     float resultantHeading = HelperFunctions.getHeading(difference);
                     // Places the player just inside the radius, using the heading from the player
-                    // toward the centre. The result is built from the heading and length only,
-                    // with no centre added, so it is measured from the origin.
+                    // toward the centre, measured from the scene's centre.
                     Vector2 newPosition = HelperFunctions.getVelocity(resultantHeading, currentScene.sceneData.playRadius - 2.0f);
-                    shipManager.activePlayers[i].position = new Vector3(newPosition.X, shipManager.activePlayers[i].position.Y, newPosition.Y);
+                    shipManager.activePlayers[i].position = new Vector3(newPosition.X + currentScene.sceneData.centreOfScene.X, shipManager.activePlayers[i].position.Y, newPosition.Y + currentScene.sceneData.centreOfScene.Z);
                 }
             }
         }

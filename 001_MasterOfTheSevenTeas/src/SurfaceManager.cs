@@ -300,6 +300,12 @@ namespace MasterOfTheSevenTeas
             float xMax = (float)Math.Floor((centrePoint.X + halfDiagonal) / nodeSpacing);
             float zMax = (float)Math.Floor((centrePoint.Z + halfDiagonal) / nodeSpacing);
 
+            // Near the far edge the box can reach past the last node, so it is clamped to the grid.
+            if (xMax > surface.numX - 1)
+                xMax = surface.numX - 1;
+            if (zMax > surface.numY - 1)
+                zMax = surface.numY - 1;
+
             Vector3[] nodeNumbers = new Vector3[1];
                        
 

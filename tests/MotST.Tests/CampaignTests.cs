@@ -149,6 +149,8 @@ namespace MotST.Tests
             fixture.Choose("Quit");
             fixture.WaitForMenu(menuScreenType.mainMenu);
             Assert.Empty(fixture.Game.shipManager.activePlayers);
+            // nor does the collision manager keep them
+            Assert.Empty(GameFixture.Field<System.Collections.IList>(fixture.Game.collisionManager, "players"));
         }
 
         [Fact]

@@ -36,18 +36,18 @@ namespace Fluid_360
             numX = numXIn;
             numY = numYIn;
 
-            // Outer array length is numX but it is filled numY times, so this needs numX >= numY.
+            // Indexed [x][y], as the liquid surface reads it: numX columns of numY each.
             forceMatrix = new float[numX][];
 
-            for (int y = 0; y < numY; y++)
+            for (int x = 0; x < numX; x++)
             {
-                float[] column = new float[numX];
+                float[] column = new float[numY];
 
-                for (int x = 0; x < numX; x++)
+                for (int y = 0; y < numY; y++)
                 {
-                    column[x] = 0;         
+                    column[y] = 0;         
                 }
-                forceMatrix[y] = column;
+                forceMatrix[x] = column;
             }
           
             surface = new simpleLiquidSurface(numX,numY);
