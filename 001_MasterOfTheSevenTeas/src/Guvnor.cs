@@ -206,6 +206,11 @@ namespace MasterOfTheSevenTeas
                 doBob = true;
                 inFlight = false;
                 rotation = startingRotation;
+                // Flung from low in its bob it can land before frame 30, so it is registered here.
+                if (flightLifetime < 30)
+                {
+                    addToCollisionManager();
+                }
             }
         }
 

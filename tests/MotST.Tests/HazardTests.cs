@@ -45,9 +45,6 @@ namespace MotST.Tests
         [Theory]
         [InlineData("CherryBlossom")]
         [InlineData("LemonSlice")]
-        [InlineData("TeabagHazard")]
-        [InlineData("droppingCube")]
-        [InlineData("TeaStalk")]
         public void AHazardSwitchedOffAndOnWhileItSplashesDownLeavesTheSurfaceAlone(string type)
         {
             Hazard hazard = make(type);

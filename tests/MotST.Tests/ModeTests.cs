@@ -167,17 +167,23 @@ namespace MotST.Tests
             Player one = player(PlayerIndex.One);
             Guvnor guvnor = GameFixture.Field<Guvnor>(fixture.Game.shipManager, "theGuvnor");
 
-            // pushed over the edge of play as he floats, he is flung back in, and cannot be caught
-            // until he is clear of the edge
+            // pushed over the edge of play as he floats, he is flung back in and cannot be caught
+            // until his flight has taken him clear of the edge, or he has landed: at once when
+            // flung from low in his bob, just outside the edge
             Func<Guvnor> catchable = () => GameFixture.Field<Guvnor>(fixture.Game.collisionManager, "theGuvnor");
-            fixture.StepUntil(() => !guvnor.inFlight && catchable() == guvnor, 60);
             SceneData scene = fixture.Game.currentScene.sceneData;
-            Vector3 fromCentre = guvnor.position - scene.centreOfScene;
-            guvnor.collisionWithObject((float)Math.Atan2(fromCentre.Z, fromCentre.X), scene.playRadius + 1 - new Vector2(fromCentre.X, fromCentre.Z).Length());
-            Assert.True(guvnor.inFlight);
-            Assert.Null(catchable());
-            fixture.StepUntil(() => !guvnor.inFlight, 60);
-            Assert.Same(guvnor, catchable());
+            void pushOverTheEdge(Func<bool> when)
+            {
+                fixture.StepUntil(() => !guvnor.inFlight && catchable() == guvnor && when(), 60);
+                Vector3 fromCentre = guvnor.position - scene.centreOfScene;
+                guvnor.collisionWithObject((float)Math.Atan2(fromCentre.Z, fromCentre.X), Math.Max(0.1f, scene.playRadius + 1 - new Vector2(fromCentre.X, fromCentre.Z).Length()));
+                Assert.Null(catchable());
+                fixture.StepUntil(() => !guvnor.inFlight, 60);
+                Assert.Same(guvnor, catchable());
+            }
+            pushOverTheEdge(() => guvnor.position.Y < -3.05f);
+            pushOverTheEdge(() => guvnor.position.Y > -2.5f);
+            Assert.True(new Vector2(guvnor.position.X - scene.centreOfScene.X, guvnor.position.Z - scene.centreOfScene.Z).Length() < scene.playRadius);
             one.position = guvnor.position;
             fixture.StepUntil(() => one.currentLoot > 0, 60);
             Assert.Equal(shipEffect.guvnor, one.shipEffectManager.currentShipEffect.shipEffectType);
