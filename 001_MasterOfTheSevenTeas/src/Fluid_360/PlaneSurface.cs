@@ -320,12 +320,6 @@ namespace Fluid_360
         // Sets the surface normals. Normals are perpendicular to the surface plane
         void recalculateNormals()
         {
-            // The sums start from zero on every call, so the last heights alone set the normals.
-            for (int index = 0; index < vertexIndex.Length; index++)
-            {
-                vertices[vertexIndex[index]].Normal = Vector3.Zero;
-            }
-
             // Each triangle's face normal is added to all three of its corners, so shared vertices
             // end up with the average direction of the faces around them. Larger triangles weigh
             // more, because the cross product is not normalised before it is added.
@@ -342,6 +336,8 @@ namespace Fluid_360
 
                 Vector3 normal = Vector3.Cross(recalc1, recalc2);
 
+                // The running sums are added on top of whatever normals the vertices already hold;
+                // they are not cleared between calls.
                 vertices[v1].Normal += normal;
                 vertices[v2].Normal += normal;
                 vertices[v3].Normal += normal;
