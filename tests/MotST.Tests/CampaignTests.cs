@@ -82,7 +82,7 @@ namespace MotST.Tests
         public void TheSeventhLevelsBossOpensTheVictoryMenuWhoseBGoesToTheMainMenu()
         {
             fixture.StartCampaign();
-            fixture.Mode.GetType().GetField("currentLevel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(fixture.Mode, 7);
+            GameFixture.SetField(fixture.Mode, "currentLevel", 7);
             fixture.StepUntil(() => fixture.AfloatAIShips.Count > 0);
             sinkWave();
             fixture.StepUntil(() => fixture.Game.gameModeManager.gamePlaying());

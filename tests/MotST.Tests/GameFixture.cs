@@ -133,6 +133,17 @@ namespace MotST.Tests
             return (T)type.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(owner);
         }
 
+        // sets a field of the owner, declared on its own class or on one it extends
+        public static void SetField(object owner, string name, object value)
+        {
+            Type type = owner.GetType();
+            while (type.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance) == null)
+            {
+                type = type.BaseType;
+            }
+            type.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).SetValue(owner, value);
+        }
+
         // the game mode being played or last played
         public object Mode
         {

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using MasterOfTheSevenTeas;
 using Microsoft.Xna.Framework;
 using Xunit;
@@ -12,11 +11,6 @@ namespace MotST.Tests
         static Hazard make(string type)
         {
             return (Hazard)Activator.CreateInstance(typeof(Hazard).Assembly.GetType("MasterOfTheSevenTeas." + type), new object[] { null });
-        }
-
-        static void set(object owner, string name, object value)
-        {
-            owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).SetValue(owner, value);
         }
 
         [Fact]
@@ -49,9 +43,9 @@ namespace MotST.Tests
         {
             Hazard hazard = make(type);
             // as it is while it splashes down and floats
-            set(hazard, "surfaceInteract", true);
-            set(hazard, "isFloating", true);
-            set(hazard, "surfaceInteractMultiplier", -3.5f);
+            GameFixture.SetField(hazard, "surfaceInteract", true);
+            GameFixture.SetField(hazard, "isFloating", true);
+            GameFixture.SetField(hazard, "surfaceInteractMultiplier", -3.5f);
             hazard.setActive(false);
             hazard.setActive(true);
             Assert.False(GameFixture.Field<bool>(hazard, "surfaceInteract"));

@@ -229,20 +229,25 @@ namespace MotST.Tests
             // one above the surface (still dropping in) pushes the ship off it too, on both axes
             Vector3 centre = player.getCollisionSphere().Center;
             hazard.position = new Vector3(centre.X + 2, 7, centre.Z + 1);
-            typeof(Hazard).GetField("collisionSphere", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .SetValue(hazard, new BoundingSphere(hazard.position, Vector3.Distance(hazard.position, centre)));
+            GameFixture.SetField(hazard, "collisionSphere", new BoundingSphere(hazard.position, Vector3.Distance(hazard.position, centre)));
             fixture.Game.collisionManager.updateCollisionManager();
             // a ship in a collision moves by cos and -sin of its heading in X and Z
             float heading = GameFixture.Field<float>(player, "collisionHeading");
             Assert.True(Math.Cos(heading) < 0 && -Math.Sin(heading) < 0);
         }
 
-        // arms and fires the special, keeping the ship under the shot until the shot is gone
-        void fireSpecialAt(Ship ai, WeaponLabel special)
+        // gives the player the special, arms it with X and fires it
+        Weapon fireSpecial(WeaponLabel special)
         {
             player.weapons.addNewWeapon(WeaponType.Special, special, 0);
             pressOnce(Buttons.X);
-            Weapon shot = fire(false)[0];
+            return fire(false)[0];
+        }
+
+        // arms and fires the special, keeping the ship under the shot until the shot is gone
+        void fireSpecialAt(Ship ai, WeaponLabel special)
+        {
+            Weapon shot = fireSpecial(special);
             for (int i = 0; i < 600 && !shot.destroy; i++)
             {
                 ai.position = new Vector3(shot.position.X, ai.position.Y, shot.position.Z);
@@ -260,9 +265,7 @@ namespace MotST.Tests
             Assert.True(GameFixture.Field<bool>(ai, "reverseControls"));
 
             // one out of the play area blows up against the cup and is gone three updates later
-            player.weapons.addNewWeapon(WeaponType.Special, WeaponLabel.RumMine, 0);
-            pressOnce(Buttons.X);
-            Weapon mine = fire(false)[0];
+            Weapon mine = fireSpecial(WeaponLabel.RumMine);
             SceneData scene = fixture.Game.currentScene.sceneData;
             mine.position = scene.centreOfScene + new Vector3(scene.playRadius + 10, mine.position.Y, 0);
             for (int i = 0; i < 5 && !mine.destroy; i++)
@@ -277,13 +280,11 @@ namespace MotST.Tests
         {
             Ship ai = afloatAIShip();
             ai.changeMaxLife(1000, true);
-            player.weapons.addNewWeapon(WeaponType.Special, WeaponLabel.Shark, 0);
-            pressOnce(Buttons.X);
-            Weapon shark = fire(false)[0];
+            Weapon shark = fireSpecial(WeaponLabel.Shark);
             // heading just under a full turn, the target just past a heading of 0, taken at once
             shark.heading = MathHelper.TwoPi - 0.3f;
             Vector3 target = shark.position + new Vector3(12 * (float)Math.Cos(0.3), 0, -12 * (float)Math.Sin(0.3));
-            shark.GetType().GetField("updateTargetCounter", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(shark, 0);
+            GameFixture.SetField(shark, "updateTargetCounter", 0);
             Func<float> off = () => Math.Abs(MathHelper.WrapAngle(HelperFunctions.getHeading(new Vector2(ai.position.X - shark.position.X, -(ai.position.Z - shark.position.Z))) - shark.heading));
             ai.position = new Vector3(target.X, ai.position.Y, target.Z);
             float before = off();
