@@ -32,11 +32,13 @@ if [ "${1:-}" = test ]; then
     # crashed.
     dotnet build MasterOfTheSevenTeas.sln
     status=0
+    : > /tmp/motst-failed.log
     for group in "LoaderTests|ContentTests|EffectTests|HazardTests|MenuSlideTests|StartTests|MenuTests" MatchTests CampaignTests ModeTests; do
         filter="(FullyQualifiedName~${group//|/|FullyQualifiedName~})"
         for try in 1 2 3 4 5; do
             rc=0
             dotnet test MasterOfTheSevenTeas.sln --no-build --logger "console;verbosity=normal" --filter "$filter" 2>&1 | tee /tmp/motst-tests.log || rc=$?
+            grep -E -A4 "^ *Failed MotST|Test host process crashed" /tmp/motst-tests.log >> /tmp/motst-failed.log || true
             grep -q "Test host process crashed" /tmp/motst-tests.log || break
             ! grep -q "^ *Failed MotST" /tmp/motst-tests.log || status=1
             for passed in $(sed -n 's/^ *Passed \(MotST[^ (]*\) \[.*/\1/p' /tmp/motst-tests.log); do
@@ -45,6 +47,8 @@ if [ "${1:-}" = test ]; then
         done
         [ "$rc" = 0 ] || status=1
     done
+    # what failed or crashed, last, where a log's tail shows it
+    cat /tmp/motst-failed.log
     exit $status
 fi
 cd "$root/001_MasterOfTheSevenTeas/bin/Debug/net10.0"

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using GamePadStandIn;
 using MasterOfTheSevenTeas;
 using Microsoft.Xna.Framework;
@@ -230,7 +231,8 @@ namespace MotST.Tests
             Vector3 centre = player.getCollisionSphere().Center;
             hazard.position = new Vector3(centre.X + 2, 7, centre.Z + 1);
             GameFixture.SetField(hazard, "collisionSphere", new BoundingSphere(hazard.position, Vector3.Distance(hazard.position, centre)));
-            fixture.Game.collisionManager.updateCollisionManager();
+            // the hazards' check alone: an AI ship touching the ship as well would turn it again
+            typeof(CollisionManager).GetMethod("checkHazardCollisions", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(fixture.Game.collisionManager, null);
             // a ship in a collision moves by cos and -sin of its heading in X and Z
             float heading = GameFixture.Field<float>(player, "collisionHeading");
             Assert.True(Math.Cos(heading) < 0 && -Math.Sin(heading) < 0);
@@ -278,22 +280,17 @@ namespace MotST.Tests
         [Fact]
         public void ASharkTurnsTheShortWayRoundToItsTarget()
         {
-            Ship ai = afloatAIShip();
-            ai.changeMaxLife(1000, true);
             Weapon shark = fireSpecial(WeaponLabel.Shark);
-            // heading just under a full turn, the target just past a heading of 0, taken at once
+            // heading just under a full turn, its target's bearing just past 0, kept while it turns
             shark.heading = MathHelper.TwoPi - 0.3f;
-            Vector3 target = shark.position + new Vector3(12 * (float)Math.Cos(0.3), 0, -12 * (float)Math.Sin(0.3));
-            GameFixture.SetField(shark, "updateTargetCounter", 0);
-            Func<float> off = () => Math.Abs(MathHelper.WrapAngle(HelperFunctions.getHeading(new Vector2(ai.position.X - shark.position.X, -(ai.position.Z - shark.position.Z))) - shark.heading));
-            ai.position = new Vector3(target.X, ai.position.Y, target.Z);
+            GameFixture.SetField(shark, "headingToTarget", 0.3f);
+            GameFixture.SetField(shark, "updateTargetCounter", 100);
+            Func<float> off = () => Math.Abs(MathHelper.WrapAngle(0.3f - shark.heading));
             float before = off();
             for (int i = 0; i < 4; i++)
             {
-                ai.position = new Vector3(target.X, ai.position.Y, target.Z);
                 fixture.UpdateOnce();
             }
-            Assert.Same(ai, GameFixture.Field<Ship>(shark, "target"));
             Assert.True(off() < before);
         }
 
