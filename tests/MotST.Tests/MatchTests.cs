@@ -72,9 +72,15 @@ namespace MotST.Tests
             player.heading = MathHelper.PiOver2;
             Vector3 start = player.position;
             VirtualGamePads.SetLeftStick(PlayerIndex.One, new Vector2(0, 1));
-            for (int i = 0; i < 60; i++)
+            // 60 updates in a row out of collisions: a hazard or ship that runs into it pushes it
+            for (int i = 0, free = 0; i < 600 && free < 60; i++)
             {
                 fixture.UpdateOnce();
+                free = GameFixture.Field<bool>(player, "collision") ? 0 : free + 1;
+                if (free == 0)
+                {
+                    start = player.position;
+                }
             }
             VirtualGamePads.SetLeftStick(PlayerIndex.One, Vector2.Zero);
             // heading pi/2 sails toward -z
@@ -337,9 +343,10 @@ namespace MotST.Tests
             ai.changeMaxLife(1000, true);
             // heading pi: the left broadside looks along +z, the right along -z
             player.heading = MathHelper.Pi;
-            Vector3 aiPosition = player.position + new Vector3(0, 0, 20);
             int life = ai.life;
             List<Weapon> left = fire(true);
+            // from where it fired: a collision can move the ship while the broadside reloads
+            Vector3 aiPosition = player.position + new Vector3(0, 0, 20);
             Assert.NotEmpty(left);
             // firing shakes the pad
             Assert.NotEqual(Vector2.Zero, VirtualGamePads.Rumble[0]);
@@ -391,6 +398,9 @@ namespace MotST.Tests
         [Fact]
         public void WeaponBonusesStackWithAQuarterOfTheNewDurationAndRunOut()
         {
+            // no pick-up about to sail into while the bonus runs out
+            fixture.Game.pickupManager.setPickupsActive(false);
+            fixture.Game.pickupManager.resetPickUpManager();
             player.weapons.clearBonus();
             player.weapons.addBonus(1, 0, 2, 0, 400);
             // a second bonus adds its damage and rate of fire, and a quarter of its 400 updates
@@ -405,6 +415,7 @@ namespace MotST.Tests
                 Assert.True(player.weapons.bonusModifierActive);
                 fixture.UpdateOnce();
             }
+            fixture.Game.pickupManager.setPickupsActive(true);
             Assert.False(player.weapons.bonusModifierActive);
         }
 
