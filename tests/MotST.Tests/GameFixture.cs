@@ -123,25 +123,24 @@ namespace MotST.Tests
         }
 
         // a field of the owner, declared on its own class or on one it extends
-        public static T Field<T>(object owner, string name)
+        static FieldInfo field(object owner, string name)
         {
             Type type = owner.GetType();
             while (type.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance) == null)
             {
                 type = type.BaseType;
             }
-            return (T)type.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(owner);
+            return type.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
         }
 
-        // sets a field of the owner, declared on its own class or on one it extends
+        public static T Field<T>(object owner, string name)
+        {
+            return (T)field(owner, name).GetValue(owner);
+        }
+
         public static void SetField(object owner, string name, object value)
         {
-            Type type = owner.GetType();
-            while (type.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance) == null)
-            {
-                type = type.BaseType;
-            }
-            type.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).SetValue(owner, value);
+            field(owner, name).SetValue(owner, value);
         }
 
         // the game mode being played or last played
