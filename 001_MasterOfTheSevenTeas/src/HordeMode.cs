@@ -65,26 +65,26 @@ namespace MasterOfTheSevenTeas
             playerStartingPositions = new Dictionary<PlayerIndex, Vector3>();
             // Start points sit at the four corners of the 46 to 146 square that new AI ships also
             // spawn inside, one per controller index.
-            playerStartingPositions.Add((PlayerIndex)0, new Vector3(46f, 0f, 146f));
-            playerStartingPositions.Add((PlayerIndex)1, new Vector3(46f, 0f, 46f));
-            playerStartingPositions.Add((PlayerIndex)2, new Vector3(146f, 0f, 146f));
-            playerStartingPositions.Add((PlayerIndex)3, new Vector3(146f, 0f, 46f));
+            playerStartingPositions.Add(PlayerIndex.One, new Vector3(46f, 0f, 146f));
+            playerStartingPositions.Add(PlayerIndex.Two, new Vector3(46f, 0f, 46f));
+            playerStartingPositions.Add(PlayerIndex.Three, new Vector3(146f, 0f, 146f));
+            playerStartingPositions.Add(PlayerIndex.Four, new Vector3(146f, 0f, 46f));
 
             //instantiate player rotations
             playerStartingRotations = new Dictionary<PlayerIndex, Vector3>();
             // Each start heading is a multiple of about pi/4 (2.356 is 3pi/4, 0.785 is pi/4), so
             // every corner ship begins turned diagonally.
-            playerStartingRotations.Add((PlayerIndex)0, new Vector3(0f, 2.356f, 0f));
-            playerStartingRotations.Add((PlayerIndex)1, new Vector3(0f, 0.785f, 0f));
-            playerStartingRotations.Add((PlayerIndex)2, new Vector3(0f, -2.356f, 0f));
-            playerStartingRotations.Add((PlayerIndex)3, new Vector3(0f, -0.785f, 0f));
+            playerStartingRotations.Add(PlayerIndex.One, new Vector3(0f, 2.356f, 0f));
+            playerStartingRotations.Add(PlayerIndex.Two, new Vector3(0f, 0.785f, 0f));
+            playerStartingRotations.Add(PlayerIndex.Three, new Vector3(0f, -2.356f, 0f));
+            playerStartingRotations.Add(PlayerIndex.Four, new Vector3(0f, -0.785f, 0f));
 
             //set player colours, match this to the colour overrides in the explosion and the customshipindicator!
             playerColors = new Dictionary<PlayerIndex, Color>();
-            playerColors.Add((PlayerIndex)0, new Color(252, 234, 15));
-            playerColors.Add((PlayerIndex)1, new Color(33, 98, 131));
-            playerColors.Add((PlayerIndex)2, new Color(84, 153, 113));
-            playerColors.Add((PlayerIndex)3, new Color(198, 74, 74));
+            playerColors.Add(PlayerIndex.One, new Color(252, 234, 15));
+            playerColors.Add(PlayerIndex.Two, new Color(33, 98, 131));
+            playerColors.Add(PlayerIndex.Three, new Color(84, 153, 113));
+            playerColors.Add(PlayerIndex.Four, new Color(198, 74, 74));
         
          
         }
