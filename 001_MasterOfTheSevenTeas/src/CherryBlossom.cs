@@ -150,7 +150,7 @@ namespace MasterOfTheSevenTeas
             // 526. dropVector spreads the whole gap from spawn to target over that count.
             int ticksY = (int)((distanceY) / dropSpeedY);
 
-            dropVector = (position - dropTarget) / ((float)(ticksY));
+            dropVector = (position - dropTarget) / ticksY;
 
 
             floatRotation = rotation;
@@ -192,7 +192,7 @@ namespace MasterOfTheSevenTeas
                     int ticks = (int)(150 * dropSpeedY);
                     // From the current rotation towards the floating angle, divided by the number
                     // of ticks so the turn finishes around the time it reaches the water.
-                    dropRotationStep = (floatRotation - rotation) / (float)(ticks);
+                    dropRotationStep = (floatRotation - rotation) / ticks;
                     hasReorientated = true;
                 }
 

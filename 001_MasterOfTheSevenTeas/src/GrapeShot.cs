@@ -42,7 +42,7 @@ namespace MasterOfTheSevenTeas
                 // The heading is randomised in ten-thousandths of a radian, within ±0.0872 rad of
                 // the firing heading, and then wrapped back into 0 to 2π. Random.Next excludes the
                 // upper bound, so the spread is slightly uneven.
-                float angle = (float)rNG.Next((int)(headingIn * 10000f) - 872, (int)(headingIn * 10000f) + 872) / 10000f;
+                float angle = rNG.Next((int)(headingIn * 10000f) - 872, (int)(headingIn * 10000f) + 872) / 10000f;
 
                 if (angle > MathHelper.TwoPi)
                 {
@@ -59,7 +59,7 @@ namespace MasterOfTheSevenTeas
 
                 // Each pellet's starting vertical speed varies by ±0.02 from the starting drop-off
                 // rate, giving a vertical scatter.
-                float shotDropOff = (float)rNG.Next((int)(startingDropOffRate * 1000f - 20), (int)(startingDropOffRate * 1000f + 20)) / 1000f; 
+                float shotDropOff = rNG.Next((int)(startingDropOffRate * 1000f - 20), (int)(startingDropOffRate * 1000f + 20)) / 1000f; 
                 shotCurrentDropOffs.Add(shotDropOff);
                 shotDestroy.Add(false);
 

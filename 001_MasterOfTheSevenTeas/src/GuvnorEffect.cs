@@ -25,7 +25,7 @@ namespace MasterOfTheSevenTeas
             Player player = (Player)effectedShip;
 
             //give player loot
-            player.changeLoot((int)((float)value * lootMultiplier));
+            player.changeLoot((int)(value * lootMultiplier));
 
             //increase multiplier for guvnors captured in a row
             lootMultiplier *= lootMultiplierIncrease;

@@ -571,7 +571,7 @@ namespace MasterOfTheSevenTeas
                 // Switch back to the back buffer before using the target as a texture, since a
                 // render target cannot be read while it is still set.
                 GraphicsDevice.SetRenderTarget(null);
-                Texture2D reflectionMap = (Texture2D)reflectionRenderTarget;
+                Texture2D reflectionMap = reflectionRenderTarget;
 
                 //Draw the refraction image
                 GraphicsDevice.SetRenderTarget(refractionRenderTarget);
@@ -582,7 +582,7 @@ namespace MasterOfTheSevenTeas
                 pickupManager.drawPickUps(GraphicsDevice, projectionMatrix, viewMatrix, new Plane(new Vector3(0, -1, 0), 0), true, "TexturedClipped", noTexture, cameraPosition);
                 shipManager.drawShips(GraphicsDevice, projectionMatrix, viewMatrix, new Plane(new Vector3(0, -1, 0), 0), true, "TexturedClipped", noTexture, cameraPosition);
                 GraphicsDevice.SetRenderTarget(null);
-                Texture2D refractionMap = (Texture2D)refractionRenderTarget;
+                Texture2D refractionMap = refractionRenderTarget;
 
                 //Draw the Shadow Map
                 GraphicsDevice.SetRenderTarget(shadowRenderTarget);
@@ -595,7 +595,7 @@ namespace MasterOfTheSevenTeas
                 GraphicsDevice.SetRenderTarget(null);
                 // noTexture now carries the shadow map. Every later pass receives it through this
                 // same variable, so it must be assigned before the final passes.
-                noTexture = (Texture2D)shadowRenderTarget;
+                noTexture = shadowRenderTarget;
 
                 //Draw Final Scene
                 GraphicsDevice.SetRenderTarget(null);

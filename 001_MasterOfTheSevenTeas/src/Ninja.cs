@@ -129,11 +129,11 @@ namespace MasterOfTheSevenTeas
 
             if (!grappleModeActive)
             {
-                float xPos = speed * (float)Math.Cos((double)heading);
-                float zPos = -1 * speed * (float)Math.Sin((double)heading);
+                float xPos = speed * (float)Math.Cos(heading);
+                float zPos = -1 * speed * (float)Math.Sin(heading);
 
                 //creating drop off effect
-                currentDropOfRate += dropOffRate * ((float)Math.Pow((double)firedLifetime, 2d) / 1000f);
+                currentDropOfRate += dropOffRate * ((float)Math.Pow(firedLifetime, 2d) / 1000f);
 
                 position += new Vector3(xPos, currentDropOfRate, zPos);
 

@@ -591,7 +591,7 @@ namespace MasterOfTheSevenTeas
                     }
                 }
 
-                else if (life < ((double)maxLife * 0.33))
+                else if (life < (maxLife * 0.33))
                 {
                     if (hasDamageEffect == true)
                     {
@@ -604,7 +604,7 @@ namespace MasterOfTheSevenTeas
                         hasHeavyDamageEffect = true;
                     }
                 }
-                else if (life < ((double)maxLife * 0.66))
+                else if (life < (maxLife * 0.66))
                 {
                     if (hasDamageEffect == false)
                     {
@@ -701,7 +701,7 @@ namespace MasterOfTheSevenTeas
                     // if we can never find a shift just return a vector of 0's
                     if (shiftBy > 10)
                     {
-                        return new Vector3((float)0, (float)0, (float)0);
+                        return new Vector3(0, 0, 0);
                     }
                 }
             }

@@ -277,14 +277,14 @@ namespace MasterOfTheSevenTeas
             Vector3 deltaX = new Vector3();
             // The X offset is rotated by the heading into world X and Z; Z is negated, so a
             // heading of pi/2 with offset X 4 gives a delta of (0, 0, -4).
-            deltaX.X = (offsetPosition.X) * (float)Math.Cos((float)effectedShip.heading);
-            deltaX.Z = -1 * ((offsetPosition.X) * (float)Math.Sin((float)effectedShip.heading));
+            deltaX.X = (offsetPosition.X) * (float)Math.Cos(effectedShip.heading);
+            deltaX.Z = -1 * ((offsetPosition.X) * (float)Math.Sin(effectedShip.heading));
 
             Vector3 deltaZ = new Vector3();
             // The Z offset goes along the axis 90 degrees from the X offset, so the effect stays
             // at the same spot on the hull as the ship turns.
-            deltaZ.X = (offsetPosition.Z) * (float)Math.Cos((float)effectedShip.heading + MathHelper.PiOver2);
-            deltaZ.Z = -1 * ((offsetPosition.Z) * (float)Math.Sin((float)effectedShip.heading + MathHelper.PiOver2));
+            deltaZ.X = (offsetPosition.Z) * (float)Math.Cos(effectedShip.heading + MathHelper.PiOver2);
+            deltaZ.Z = -1 * ((offsetPosition.Z) * (float)Math.Sin(effectedShip.heading + MathHelper.PiOver2));
 
             position = effectedShip.position + deltaX + deltaZ;
             this.position.Y += offsetPosition.Y;

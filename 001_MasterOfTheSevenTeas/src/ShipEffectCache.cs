@@ -68,8 +68,8 @@ namespace MasterOfTheSevenTeas{
             {
                 // The casts assume the data lists are concrete List<string> instances; any other
                 // IList type would throw InvalidCastException here.
-                textureNames.Add((List<string>)shipEffectData.effectData[count].textureNames);
-                normalMapNames.Add((List<string>)shipEffectData.effectData[count].normalMapNames);
+                textureNames.Add(shipEffectData.effectData[count].textureNames);
+                normalMapNames.Add(shipEffectData.effectData[count].normalMapNames);
                 modelNames.Add(shipEffectData.effectData[count].modelName);
                 dummySoundNames.Add(shipEffectData.effectData[count].soundName);
             }

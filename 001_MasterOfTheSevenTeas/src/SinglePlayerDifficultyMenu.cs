@@ -37,13 +37,13 @@ namespace MasterOfTheSevenTeas
                     // Steps are worked out only at an end point, so each transition moves a fixed
                     // amount per frame for transitionTime frames (30 frames, for example 600
                     // pixels at 20 per frame).
-                    transitionStep = (stillPosition - transitionOnStartPosition) / (float)transitionTime;
-                    transitionRotationStep = (stillRotation - transitionOnStartRotation) / (float)transitionTime;
+                    transitionStep = (stillPosition - transitionOnStartPosition) / transitionTime;
+                    transitionRotationStep = (stillRotation - transitionOnStartRotation) / transitionTime;
                 }
                 else
                 {
-                    transitionStep = (stillPosition - transitionOffFinishPosition) / (float)transitionTime;
-                    transitionRotationStep = (stillRotation - transitionOffFinishRotation) / (float)transitionTime;
+                    transitionStep = (stillPosition - transitionOffFinishPosition) / transitionTime;
+                    transitionRotationStep = (stillRotation - transitionOffFinishRotation) / transitionTime;
                 }
             }
 
@@ -67,13 +67,13 @@ namespace MasterOfTheSevenTeas
             {
                 if (transitionDirectionForward)
                 {
-                    transitionStep = (transitionOffFinishPosition - stillPosition) / (float)transitionTime;
-                    transitionRotationStep = (transitionOffFinishRotation - stillRotation) / (float)transitionTime;
+                    transitionStep = (transitionOffFinishPosition - stillPosition) / transitionTime;
+                    transitionRotationStep = (transitionOffFinishRotation - stillRotation) / transitionTime;
                 }
                 else
                 {
-                    transitionStep = (transitionOnStartPosition - stillPosition) / (float)transitionTime;
-                    transitionRotationStep = (transitionOnStartRotation - stillRotation) / (float)transitionTime;
+                    transitionStep = (transitionOnStartPosition - stillPosition) / transitionTime;
+                    transitionRotationStep = (transitionOnStartRotation - stillRotation) / transitionTime;
                 }
             }
 

@@ -504,7 +504,7 @@ namespace MasterOfTheSevenTeas
         {
             // Spawns above the field at a random X and Z from 46 to 145, because the upper bound
             // of Next is exclusive.
-            shipManager.addNewAIShip(shipType, difficultyModifier * lifeModifier, new Vector3((float)rNG.Next(46, 146), 150, (float)rNG.Next(46, 146)),
+            shipManager.addNewAIShip(shipType, difficultyModifier * lifeModifier, new Vector3(rNG.Next(46, 146), 150, rNG.Next(46, 146)),
                 weaponType, (int)(difficultyModifier * rOFModifier), difficultyModifier * damageModifier, typeID);
         }
 

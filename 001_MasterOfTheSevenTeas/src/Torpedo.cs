@@ -134,8 +134,8 @@ namespace MasterOfTheSevenTeas
                     {
                         if (mesh.Name == meshNames[x])
                         {
-                            effect.Parameters["xTexture"].SetValue((Texture)textures[x]);
-                            effect.Parameters["xNormalMap"].SetValue((Texture)normalMaps[x]);
+                            effect.Parameters["xTexture"].SetValue(textures[x]);
+                            effect.Parameters["xNormalMap"].SetValue(normalMaps[x]);
                         }
                     }
 
@@ -150,7 +150,7 @@ namespace MasterOfTheSevenTeas
                     effect.Parameters["xAmbient"].SetValue(weaponManager.ship.currentScene.sceneData.ambientLight);
                     effect.Parameters["xLightPos"].SetValue(weaponManager.ship.currentScene.sceneData.lightPosition);
                     effect.Parameters["xSMapLightsViewProjection"].SetValue(weaponManager.ship.currentScene.lightsViewProjection);
-                    effect.Parameters["xShadowMap"].SetValue((Texture)shadowMap);
+                    effect.Parameters["xShadowMap"].SetValue(shadowMap);
                     
                 }
                 mesh.Draw();

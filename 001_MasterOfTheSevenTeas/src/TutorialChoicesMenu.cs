@@ -43,12 +43,12 @@ namespace MasterOfTheSevenTeas
                 if (transitionDirectionForward)
                 {
                     //Work out transition step
-                    transitionStep = (stillPosition - transitionOnStartPosition) / (float)transitionTime;
+                    transitionStep = (stillPosition - transitionOnStartPosition) / transitionTime;
                     transitionRotationStep = (stillRotation - transitionOnStartRotation) / transitionTime;
                 }
                 else
                 {
-                    transitionStep = (stillPosition - transitionOffFinishPosition) / (float)transitionTime;
+                    transitionStep = (stillPosition - transitionOffFinishPosition) / transitionTime;
                     transitionRotationStep = (stillRotation - transitionOffFinishRotation) / transitionTime;
                 }
             }
@@ -75,11 +75,11 @@ namespace MasterOfTheSevenTeas
                 if (transitionDirectionForward)
                 {
                     //Work out transition step
-                    transitionStep = (transitionOffFinishPosition - stillPosition) / (float)transitionTime;
+                    transitionStep = (transitionOffFinishPosition - stillPosition) / transitionTime;
                     transitionRotationStep = (transitionOffFinishRotation - stillRotation) / transitionTime;
                 }
                 else{
-                    transitionStep = (transitionOnStartPosition - stillPosition) / (float)transitionTime;
+                    transitionStep = (transitionOnStartPosition - stillPosition) / transitionTime;
                     transitionRotationStep = (transitionOnStartRotation- stillRotation) / transitionTime;
                 }
             }

@@ -476,7 +476,7 @@ namespace MasterOfTheSevenTeas
                             // sit in the water.
                             newMine.setStartingAttributes(new Vector3(shotPosition.X, -1.0f, shotPosition.Z), cannonAngle, specialShot.dropOffRate, specialShot.damage, specialShot.speed, specialShot.rateOfFire, cannonElevation);
                             newMine.setFired();
-                            firedShots.Add((Weapon)newMine);
+                            firedShots.Add(newMine);
                         }
 
                         // Ninja
@@ -486,7 +486,7 @@ namespace MasterOfTheSevenTeas
                             newNinja.setContent(specialShot.textures, specialShot.normalMaps, specialShot.model, specialShot.meshNames, specialShot.animationNames, specialShot.position, specialShot.scale, specialShot.rotation, specialShot.weaponType, specialShot.weaponName, specialShot.sphereRadius, specialShot.soundName);
                             newNinja.setStartingAttributes(shotPosition, cannonAngle, specialShot.dropOffRate, specialShot.damage, specialShot.speed, specialShot.rateOfFire, cannonElevation);
                             newNinja.setFired();
-                            firedShots.Add((Weapon)newNinja);
+                            firedShots.Add(newNinja);
                         }
 
                         // Rum Mine
@@ -503,7 +503,7 @@ namespace MasterOfTheSevenTeas
                             newRumMine.setContent(specialShot.textures, specialShot.normalMaps, specialShot.model, specialShot.meshNames, specialShot.animationNames, specialShot.position, specialShot.scale, specialShot.rotation, specialShot.weaponType, specialShot.weaponName, specialShot.sphereRadius, specialShot.soundName);
                             newRumMine.setStartingAttributes(new Vector3(shotPosition.X, -1.0f, shotPosition.Z), cannonAngle, specialShot.dropOffRate, specialShot.damage, specialShot.speed, specialShot.rateOfFire, cannonElevation);
                             newRumMine.setFired();
-                            firedShots.Add((Weapon)newRumMine);
+                            firedShots.Add(newRumMine);
                         }
 
                         // Shark
@@ -516,7 +516,7 @@ namespace MasterOfTheSevenTeas
                             // fired.
                             newShark.setupAnimations();
                             newShark.setFired();
-                            firedShots.Add((Weapon)newShark);
+                            firedShots.Add(newShark);
                         }
 
                         // Squid
@@ -527,7 +527,7 @@ namespace MasterOfTheSevenTeas
                             newSquid.setStartingAttributes(shotPosition, cannonAngle, specialShot.dropOffRate, specialShot.damage, specialShot.speed, specialShot.rateOfFire, cannonElevation);
                             newSquid.setupAnimations();
                             newSquid.setFired();
-                            firedShots.Add((Weapon)newSquid);
+                            firedShots.Add(newSquid);
                         }
 
                         // Torpedo
@@ -537,7 +537,7 @@ namespace MasterOfTheSevenTeas
                             newTorpedo.setContent(specialShot.textures, specialShot.normalMaps, specialShot.model, specialShot.meshNames, specialShot.animationNames, specialShot.position, specialShot.scale, specialShot.rotation, specialShot.weaponType, specialShot.weaponName, specialShot.sphereRadius, specialShot.soundName);
                             newTorpedo.setStartingAttributes(shotPosition, cannonAngle, specialShot.dropOffRate, specialShot.damage, specialShot.speed, specialShot.rateOfFire, cannonElevation);
                             newTorpedo.setFired();
-                            firedShots.Add((Weapon)newTorpedo);
+                            firedShots.Add(newTorpedo);
                         }
 
 
@@ -591,7 +591,7 @@ namespace MasterOfTheSevenTeas
                                 fireRate = bonusShot.rateOfFire;
                             }
                             newChainShot.setFired();
-                            firedShots.Add((Weapon)newChainShot);
+                            firedShots.Add(newChainShot);
                             if (leftShot)
                             {
                                 // With 60 update calls per second this is the delay in frames, for
@@ -626,7 +626,7 @@ namespace MasterOfTheSevenTeas
                                 fireRate = bonusShot.rateOfFire;
                             }
                             newGrapeShot.setFired();
-                            firedShots.Add((Weapon)newGrapeShot);
+                            firedShots.Add(newGrapeShot);
                             if (leftShot)
                             {
                                 bonusShot.leftFireCounter = (int)(60 / fireRate);
@@ -659,7 +659,7 @@ namespace MasterOfTheSevenTeas
                                 fireRate = bonusShot.rateOfFire;
                             }
                             newExplosiveShot.setFired();
-                            firedShots.Add((Weapon)newExplosiveShot);
+                            firedShots.Add(newExplosiveShot);
                             if (leftShot)
                             {
                                 bonusShot.leftFireCounter = (int)(60 / fireRate);
@@ -690,7 +690,7 @@ namespace MasterOfTheSevenTeas
                             fireRate = normalShot.rateOfFire;
                         }
                         newCannon.setFired();
-                        firedShots.Add((Weapon)newCannon);
+                        firedShots.Add(newCannon);
 
                         if (leftShot)
                         {
