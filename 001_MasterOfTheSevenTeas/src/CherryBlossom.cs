@@ -225,10 +225,10 @@ namespace MasterOfTheSevenTeas
                 floatTargetChange = 150;
                 floatTarget = new Vector3(rNGIn.Next(46, 146), 0, rNGIn.Next(46, 146));
 
-                Vector3 vectorThing = (floatTarget - position);
-                vectorThing.Normalize();
+                Vector3 floatDirection = (floatTarget - position);
+                floatDirection.Normalize();
 
-                floatStep = vectorThing * floatSpeed;
+                floatStep = floatDirection * floatSpeed;
 
                 momentum = HelperFunctions.getMagnitude(new Vector2(floatStep.X, floatStep.Z));
                 heading = HelperFunctions.getHeading(new Vector2(floatStep.X, floatStep.Z));
