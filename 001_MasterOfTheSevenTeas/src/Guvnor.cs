@@ -86,8 +86,8 @@ namespace MasterOfTheSevenTeas
             position += new Vector3(newMagnitude * (float)Math.Cos(newHeading), 0, newMagnitude * (float)Math.Sin(newHeading));
 
             // check that it hasn't gone beyond play area
-            float xFromOrigin = (float)Math.Abs(position.X - currentScene.sceneData.centreOfScene.X);
-            float zFromOrigin = (float)Math.Abs(position.Z - currentScene.sceneData.centreOfScene.Z);
+            float xFromOrigin = Math.Abs(position.X - currentScene.sceneData.centreOfScene.X);
+            float zFromOrigin = Math.Abs(position.Z - currentScene.sceneData.centreOfScene.Z);
             // Squared distances are compared so no square root is needed. A pickup pushed outside
             // the play circle is flung again from where it now stands, out of the collisions until
             // its flight registers it again.

@@ -43,8 +43,8 @@ namespace MasterOfTheSevenTeas
         {
             //explode the mine when it is out of bounds
             //check if shot is in bounds
-            float xDifferential = (float)Math.Abs(position.X - centrePoint.X);
-            float zDifferential = (float)Math.Abs(position.Z - centrePoint.Z);
+            float xDifferential = Math.Abs(position.X - centrePoint.X);
+            float zDifferential = Math.Abs(position.Z - centrePoint.Z);
             // Squared XZ distance against maxRadius. The isExploding check below stops the sound
             // and particle effect repeating on every later update.
             if (Math.Pow(xDifferential, 2) + Math.Pow(zDifferential, 2) > Math.Pow(maxRadius, 2))
@@ -260,7 +260,7 @@ namespace MasterOfTheSevenTeas
                 bobCounter = 5;
 
                 //work out multiple for wake interaction - do it here for efficiency
-                heightMultiplier = 0.3f * ((float)Math.Abs(position.Y - floatHeight) + 0.5f);
+                heightMultiplier = 0.3f * (Math.Abs(position.Y - floatHeight) + 0.5f);
             }
             bobCounter--;
         }

@@ -157,7 +157,7 @@ namespace MasterOfTheSevenTeas
             
             // Sprites are authored for 1920x1080 and scaled to the real viewport. A 1280x720
             // viewport gives a scale of about 0.667 on both axes.
-            spriteBatchScale = Matrix.CreateScale((float)(GraphicsDevice.Viewport.Width / 1920f), (float)(GraphicsDevice.Viewport.Height / 1080f), 1);
+            spriteBatchScale = Matrix.CreateScale(GraphicsDevice.Viewport.Width / 1920f, GraphicsDevice.Viewport.Height / 1080f, 1);
 
             //call initialize on all the game components (this is used for things that are not specifically tied to specific sections (eg. mainmenu, clientmenu, ingame), like... input/effects)
             base.Initialize();

@@ -183,8 +183,8 @@ namespace MasterOfTheSevenTeas
         public override void checkShotOutOfBounds(ref Vector3 centrePoint, ref float maxRadius)
         {
             //carry on shot if it is still with in playarea around cup
-            float distanceX = Math.Abs((float)(position.X - centrePoint.X));
-            float distanceZ = Math.Abs((float)(position.Z - centrePoint.Z));
+            float distanceX = Math.Abs(position.X - centrePoint.X);
+            float distanceZ = Math.Abs(position.Z - centrePoint.Z);
 
             //check outer range
             if (Math.Pow((double)distanceX, 2d) + Math.Pow((double)distanceZ, 2d) > Math.Pow((double)maxRadius, 2d))

@@ -30,8 +30,8 @@ namespace MasterOfTheSevenTeas
         /// </summary>
         public override void checkShotOutOfBounds(ref Vector3 centrePoint, ref float maxRadius)
         {
-            float xDifference = (float)Math.Abs(this.position.X - centrePoint.X);
-            float zDifference = (float)Math.Abs(this.position.Z - centrePoint.Z);
+            float xDifference = Math.Abs(this.position.X - centrePoint.X);
+            float zDifference = Math.Abs(this.position.Z - centrePoint.Z);
 
             // The squared distance on the X/Z plane is compared with the squared radius, so height
             // is ignored and no square root is needed. It explodes only once.
@@ -187,7 +187,7 @@ namespace MasterOfTheSevenTeas
                 }
                 bobCounter = 5;
                 // Sets the ripple strength from the offset from floatHeight, plus a base of 0.5.
-                heightMultiplier = 0.3f * ((float)Math.Abs(position.Y - floatHeight) + 0.5f);
+                heightMultiplier = 0.3f * (Math.Abs(position.Y - floatHeight) + 0.5f);
 
             }
 

@@ -323,8 +323,8 @@ namespace MasterOfTheSevenTeas
         public override void checkShotOutOfBounds(ref Vector3 centrePoint, ref float maxRadius)
         {
             //check if shot is in bounds
-            float xDifferential = (float)Math.Abs(position.X - centrePoint.X);
-            float zDifferential = (float)Math.Abs(position.Z - centrePoint.Z);
+            float xDifferential = Math.Abs(position.X - centrePoint.X);
+            float zDifferential = Math.Abs(position.Z - centrePoint.Z);
             // Squared distance in the XZ plane only; height is ignored. No square root is needed.
             if (Math.Pow(xDifferential, 2) + Math.Pow(zDifferential, 2) > Math.Pow(maxRadius, 2))
             {

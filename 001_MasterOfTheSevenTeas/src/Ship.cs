@@ -314,8 +314,8 @@ namespace MasterOfTheSevenTeas
             }
 
             //get new x and z values and see if the object has gone past the playboundary
-            float newXPosition = (float)Math.Abs(position.X + xMovement - currentScene.sceneData.centreOfScene.X);
-            float newZPosition = (float)Math.Abs(position.Z + yMovement - currentScene.sceneData.centreOfScene.Z);
+            float newXPosition = Math.Abs(position.X + xMovement - currentScene.sceneData.centreOfScene.X);
+            float newZPosition = Math.Abs(position.Z + yMovement - currentScene.sceneData.centreOfScene.Z);
 
             // check if the new position would be going outside of the play boundary, dont let it if so. otherwise change the position and momentum val
             if ((Math.Pow(newXPosition, 2) + Math.Pow(newZPosition, 2)) < Math.Pow(currentScene.sceneData.playRadius, 2))
@@ -666,8 +666,8 @@ namespace MasterOfTheSevenTeas
             Vector3 tempPosition = position + shiftVector;
 
             //get new x and z values and see if the object has gone past the playboundary
-            float newXPosition = (float)Math.Abs(tempPosition.X - currentScene.sceneData.centreOfScene.X);
-            float newZPosition = (float)Math.Abs(tempPosition.Z - currentScene.sceneData.centreOfScene.Z);
+            float newXPosition = Math.Abs(tempPosition.X - currentScene.sceneData.centreOfScene.X);
+            float newZPosition = Math.Abs(tempPosition.Z - currentScene.sceneData.centreOfScene.Z);
 
             // check if the new position would be going outside of the play boundary, dont let it if so
             if ((Math.Pow(newXPosition, 2) + Math.Pow(newZPosition, 2)) < Math.Pow(currentScene.sceneData.playRadius, 2))
@@ -682,11 +682,11 @@ namespace MasterOfTheSevenTeas
             while (!foundScaleOfShift)
             {
                 // scale position by 1 / shiftBy and try again
-                tempPosition = position + (shiftVector * (float)(1 / (float)shiftBy));
+                tempPosition = position + (shiftVector * (1 / (float)shiftBy));
 
                 //get new x and z values and see if the object has gone past the playboundary
-                newXPosition = (float)Math.Abs(tempPosition.X - currentScene.sceneData.centreOfScene.X);
-                newZPosition = (float)Math.Abs(tempPosition.Z - currentScene.sceneData.centreOfScene.Z);
+                newXPosition = Math.Abs(tempPosition.X - currentScene.sceneData.centreOfScene.X);
+                newZPosition = Math.Abs(tempPosition.Z - currentScene.sceneData.centreOfScene.Z);
 
                 // check if the new position would be going outside of the play boundary, dont let it if so
                 if ((Math.Pow(newXPosition, 2) + Math.Pow(newZPosition, 2)) < Math.Pow(currentScene.sceneData.playRadius, 2))
@@ -707,7 +707,7 @@ namespace MasterOfTheSevenTeas
             }
 
             // if we found the shift lets move by the appropriate amount
-            return (shiftVector * (float)(1 / (float)shiftBy));         
+            return (shiftVector * (1 / (float)shiftBy));         
         }
 
         // shift the ship by the value sent in

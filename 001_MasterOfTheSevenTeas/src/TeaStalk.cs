@@ -254,7 +254,7 @@ namespace MasterOfTheSevenTeas
                 bobCounter = 5;
                 // The ripple grows with distance from the float height; e.g. an offset of 1.0
                 // gives 0.3 × 1.5 = 0.45.
-                heightMultiplier = 0.3f * ((float)(Math.Abs(position.Y + floatHeight)) + surfaceDeflection);
+                heightMultiplier = 0.3f * (Math.Abs(position.Y + floatHeight) + surfaceDeflection);
             }
 
             bobCounter--;

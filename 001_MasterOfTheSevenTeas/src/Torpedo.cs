@@ -159,8 +159,8 @@ namespace MasterOfTheSevenTeas
 
         public override void checkShotOutOfBounds(ref Vector3 centrePoint, ref float maxRadius)
         {
-            float xDif = (float)Math.Abs(position.X - centrePoint.X);
-            float zDif = (float)Math.Abs(position.Z - centrePoint.Z);
+            float xDif = Math.Abs(position.X - centrePoint.X);
+            float zDif = Math.Abs(position.Z - centrePoint.Z);
 
             // Out of bounds means outside a circle in the XZ plane around centrePoint, with height
             // ignored. It explodes only once.

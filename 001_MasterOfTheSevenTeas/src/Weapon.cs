@@ -172,8 +172,8 @@ namespace MasterOfTheSevenTeas
         /// </summary>
         public virtual void checkShotOutOfBounds(ref Vector3 centrePoint, ref float maxRadius)
         {
-            float distX = (float)Math.Abs(position.X - (centrePoint.X));
-            float distZ = (float)Math.Abs(position.Z - (centrePoint.Z));
+            float distX = Math.Abs(position.X - (centrePoint.X));
+            float distZ = Math.Abs(position.Z - (centrePoint.Z));
 
             // e.g. distances 3 and 4 give 25, which is out of bounds when maxRadius is below 5.
             if ((Math.Pow(distX, 2) + Math.Pow(distZ, 2)) > Math.Pow(maxRadius, 2))

@@ -220,8 +220,8 @@ namespace MasterOfTheSevenTeas
             // theta is in [0, 6.282], almost a full turn.
             float theta = ((float)randomNum.Next(0, 6283) / 1000);
 
-            float xPos = (float)(r * Math.Cos((double)theta));
-            float zPos = (float)(r * Math.Sin((double)theta));
+            float xPos = (float)(r * Math.Cos(theta));
+            float zPos = (float)(r * Math.Sin(theta));
 
             objectAlpha = 1.0f;
             position = new Vector3(xPos, 1000.0f, zPos);
@@ -238,8 +238,8 @@ namespace MasterOfTheSevenTeas
                 float r = ((float)randomNum.Next(0, (int)dropRadius * 100) / 100) - modelRadius;
                 float theta = ((float)randomNum.Next(0, 6283) / 1000);
 
-                float xPos = (float)(r * Math.Cos((double)theta));
-                float zPos = (float)(r * Math.Sin((double)theta));
+                float xPos = (float)(r * Math.Cos(theta));
+                float zPos = (float)(r * Math.Sin(theta));
 
                 // check that the drop zone doesn't coincide with a floating object
                 if (preDropTime == 17)
@@ -254,8 +254,8 @@ namespace MasterOfTheSevenTeas
                             r = ((float)randomNum.Next(0, (int)dropRadius * 100) / 100) - modelRadius;
                             theta = ((float)randomNum.Next(0, 6283) / 1000);
 
-                            xPos = (float)(r * Math.Cos((double)theta));
-                            zPos = (float)(r * Math.Sin((double)theta));
+                            xPos = (float)(r * Math.Cos(theta));
+                            zPos = (float)(r * Math.Sin(theta));
                             i = -1;
                         }
                     }
