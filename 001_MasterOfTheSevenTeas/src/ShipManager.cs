@@ -583,7 +583,7 @@ namespace MasterOfTheSevenTeas
                     {
                         if (loader.loadedItems[i].identifier == "ShipAssets" && loader.loadedItems[i].counter == 3) //Index of 3 means the relevant data is fully loaded and ready to be assigned to relevant values and objects
                         {
-                            loadedData collisionDetectionData = loader.loadedItems[i];
+                            loadedData loadedShipAssets = loader.loadedItems[i];
                             // Asset lists are unpacked from the back in the reverse of the append
                             // order in loadShipData: speed modifiers first, then the Guvnor, then
                             // the ships. For example, with 3 ships and 2 modifiers there are 6
@@ -593,7 +593,7 @@ namespace MasterOfTheSevenTeas
                             {
                                 // Each mesh part gets its own clone of the shared effect, so
                                 // setting parameters on one model does not change another.
-                                foreach (ModelMesh mesh in collisionDetectionData.loadedModels[collisionDetectionData.loadedModels.Count - 1].Meshes)
+                                foreach (ModelMesh mesh in loadedShipAssets.loadedModels[loadedShipAssets.loadedModels.Count - 1].Meshes)
                                 {
                                     foreach (ModelMeshPart meshPart in mesh.MeshParts)
                                     {
@@ -604,18 +604,18 @@ namespace MasterOfTheSevenTeas
                                 // index, because modifiers were appended in index order and are
                                 // removed here as they are used.
                                 speedModifierContent.addLoadedContent(
-                                    collisionDetectionData.loadedTextures[collisionDetectionData.loadedTextures.Count - 1], collisionDetectionData.loadedModels[collisionDetectionData.loadedModels.Count - 1],
-                                    collisionDetectionData.loadedNormalMaps[collisionDetectionData.loadedNormalMaps.Count - 1], speedModifierData.shipSpeedModifierData[speedModifierIndex].modifierType);
-                                collisionDetectionData.loadedTextures.RemoveAt(collisionDetectionData.loadedTextures.Count - 1);
-                                collisionDetectionData.loadedModels.RemoveAt(collisionDetectionData.loadedModels.Count - 1);
-                                collisionDetectionData.loadedNormalMaps.RemoveAt(collisionDetectionData.loadedNormalMaps.Count - 1);
+                                    loadedShipAssets.loadedTextures[loadedShipAssets.loadedTextures.Count - 1], loadedShipAssets.loadedModels[loadedShipAssets.loadedModels.Count - 1],
+                                    loadedShipAssets.loadedNormalMaps[loadedShipAssets.loadedNormalMaps.Count - 1], speedModifierData.shipSpeedModifierData[speedModifierIndex].modifierType);
+                                loadedShipAssets.loadedTextures.RemoveAt(loadedShipAssets.loadedTextures.Count - 1);
+                                loadedShipAssets.loadedModels.RemoveAt(loadedShipAssets.loadedModels.Count - 1);
+                                loadedShipAssets.loadedNormalMaps.RemoveAt(loadedShipAssets.loadedNormalMaps.Count - 1);
                             }
                             theGuvnor = new Guvnor(surfaceManager);
                             // Once the modifiers are removed, the Guvnor's entry is the last one
                             // left in the texture, normal map and model lists.
-                            int GuvnorIndex = collisionDetectionData.loadedTextures.Count - 1;
-                            theGuvnor.setContent(collisionDetectionData.loadedTextures[GuvnorIndex], collisionDetectionData.loadedNormalMaps[GuvnorIndex],
-                                collisionDetectionData.loadedModels[GuvnorIndex], guvnorData.meshNames, guvnorData.scale, guvnorData.rotation,
+                            int GuvnorIndex = loadedShipAssets.loadedTextures.Count - 1;
+                            theGuvnor.setContent(loadedShipAssets.loadedTextures[GuvnorIndex], loadedShipAssets.loadedNormalMaps[GuvnorIndex],
+                                loadedShipAssets.loadedModels[GuvnorIndex], guvnorData.meshNames, guvnorData.scale, guvnorData.rotation,
                                 guvnorData.startPosition, effect, guvnorData.collisionSphereRadius);
                             theGuvnor.setCurrentScene(currentScene);
                             theGuvnor.setRandomNumGen(rNGIn);
@@ -626,31 +626,31 @@ namespace MasterOfTheSevenTeas
                             // last two sounds are the Guvnor's launching sound (Count - 2) and
                             // collected sound (Count - 1).
                             soundManager.addSound
-                                (collisionDetectionData.loadedSoundEffects[collisionDetectionData.loadedSoundEffects.Count - 2], guvnorData.launchingSoundName);
+                                (loadedShipAssets.loadedSoundEffects[loadedShipAssets.loadedSoundEffects.Count - 2], guvnorData.launchingSoundName);
                             soundManager.addSound
-                                (collisionDetectionData.loadedSoundEffects[collisionDetectionData.loadedSoundEffects.Count - 1], guvnorData.collectedSoundName);
+                                (loadedShipAssets.loadedSoundEffects[loadedShipAssets.loadedSoundEffects.Count - 1], guvnorData.collectedSoundName);
                             theGuvnor.setSoundManager(soundManager);
                             // Both Guvnor sounds are removed so that only ship sounds are left for
                             // the template loop below.
-                            collisionDetectionData.loadedSoundEffects.RemoveAt(collisionDetectionData.loadedSoundEffects.Count - 1);
-                            collisionDetectionData.loadedSoundEffects.RemoveAt(collisionDetectionData.loadedSoundEffects.Count - 1);
+                            loadedShipAssets.loadedSoundEffects.RemoveAt(loadedShipAssets.loadedSoundEffects.Count - 1);
+                            loadedShipAssets.loadedSoundEffects.RemoveAt(loadedShipAssets.loadedSoundEffects.Count - 1);
                             // Removed by index after use, leaving exactly one entry per ship,
                             // matched by index to loadingShips.
-                            collisionDetectionData.loadedTextures.RemoveAt(GuvnorIndex);
-                            collisionDetectionData.loadedNormalMaps.RemoveAt(GuvnorIndex);
-                            collisionDetectionData.loadedModels.RemoveAt(GuvnorIndex);
+                            loadedShipAssets.loadedTextures.RemoveAt(GuvnorIndex);
+                            loadedShipAssets.loadedNormalMaps.RemoveAt(GuvnorIndex);
+                            loadedShipAssets.loadedModels.RemoveAt(GuvnorIndex);
                             //Only model + normal maps + textures remain in the list, with count corresponding to the correct ship they are in
                             //Create ship templates with the data
-                            for (int j = collisionDetectionData.loadedModels.Count - 1; j >= 0; j--)
+                            for (int j = loadedShipAssets.loadedModels.Count - 1; j >= 0; j--)
                             {
                                 shipContent shipContentToAdd = new shipContent();
                                 for (int k = 0; k < shipData.Count; k++)
                                 {
                                     if (shipData[k].shipType == loadingShips[j])
                                     {
-                                        shipContentToAdd.textures = collisionDetectionData.loadedTextures[j];
-                                        shipContentToAdd.model = collisionDetectionData.loadedModels[j];
-                                        shipContentToAdd.normalMaps = collisionDetectionData.loadedNormalMaps[j];
+                                        shipContentToAdd.textures = loadedShipAssets.loadedTextures[j];
+                                        shipContentToAdd.model = loadedShipAssets.loadedModels[j];
+                                        shipContentToAdd.normalMaps = loadedShipAssets.loadedNormalMaps[j];
                                         shipContentToAdd.cannonAngles = shipData[k].cannonAngles;
                                         shipContentToAdd.cannonPositions = shipData[k].cannonPositions;
                                         shipContentToAdd.maxLife = shipData[k].maxLife;
@@ -674,8 +674,8 @@ namespace MasterOfTheSevenTeas
                                         // example, soundIDs {a, b} pops b first and then a.
                                         for (int l = shipData[k].soundIDs.Count - 1; l >= 0; l--)
                                         {
-                                            shipSoundEffects.Insert(0, collisionDetectionData.loadedSoundEffects[collisionDetectionData.loadedSoundEffects.Count - 1]);
-                                            collisionDetectionData.loadedSoundEffects.RemoveAt(collisionDetectionData.loadedSoundEffects.Count - 1);
+                                            shipSoundEffects.Insert(0, loadedShipAssets.loadedSoundEffects[loadedShipAssets.loadedSoundEffects.Count - 1]);
+                                            loadedShipAssets.loadedSoundEffects.RemoveAt(loadedShipAssets.loadedSoundEffects.Count - 1);
                                             soundManager.addSound(shipSoundEffects[0], shipData[k].soundIDs[l]);
                                         }
                                     }
