@@ -66,8 +66,6 @@ namespace MasterOfTheSevenTeas{
             // alignment.
             for (count = 0; count < shipEffectData.effectData.Count; count++)
             {
-                // The casts assume the data lists are concrete List<string> instances; any other
-                // IList type would throw InvalidCastException here.
                 textureNames.Add(shipEffectData.effectData[count].textureNames);
                 normalMapNames.Add(shipEffectData.effectData[count].normalMapNames);
                 modelNames.Add(shipEffectData.effectData[count].modelName);
@@ -108,7 +106,7 @@ namespace MasterOfTheSevenTeas{
                             
                             // ShipEffectContent is filled field by field and appended by value, so
                             // changes to temp after Add would not reach the list.
-                            ShipEffectContent temp = default(ShipEffectContent);
+                            ShipEffectContent temp = new ShipEffectContent();
                             temp.model = modelList[count];
 
                             temp.textures = loadedTextures[count];
@@ -138,9 +136,9 @@ namespace MasterOfTheSevenTeas{
                             soundManager.addSound(loadedSoundEffects[count], shipEffectData.effectData[count].soundName);
                         }
                         //Tell loader that data has been taken from it
-                        loadedData g = loader.loadedItems[countI];
-                        g.dataRetrieved = true;
-                        loader.loadedItems[countI] = g;
+                        loadedData loadedDataTemp = loader.loadedItems[countI];
+                        loadedDataTemp.dataRetrieved = true;
+                        loader.loadedItems[countI] = loadedDataTemp;
 
                         // Every mesh part gets its own clone of the shared effect, so parameters
                         // set while drawing one part do not leak into another; models that are
