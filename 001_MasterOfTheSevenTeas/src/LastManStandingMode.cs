@@ -140,21 +140,21 @@ namespace MasterOfTheSevenTeas
         {
             // Counts living ships. With exactly one left the round ends. If none are left, for
             // example when all die together, nothing happens and the round goes on.
-            int holderInt = 0;
+            int currentLivingPlayers = 0;
             for (int i = 0; i < this.shipManager.activePlayers.Count; i++)
             {
                 if (!this.shipManager.activePlayers[i].dead)
                 {
-                    holderInt++;
+                    currentLivingPlayers++;
                 }
             }
-            if (holderInt == 1)
+            if (currentLivingPlayers == 1)
             {
                 // Falls back to the first player, but the loop below always replaces it, since
                 // exactly one ship is alive.
-                Player holderPlayer = this.shipManager.activePlayers[0];
-                PlayerIndex holderPI = PlayerIndex.One;
-                int holderNum = 0;
+                Player roundWinner = this.shipManager.activePlayers[0];
+                PlayerIndex winner = PlayerIndex.One;
+                int highestScore = 0;
                 // Removes ships from collision so nothing changes after the round is decided.
                 this.collisionManager.clearPlayers();
                 for (int i = 0; i < this.shipManager.activePlayers.Count; i++)
@@ -162,39 +162,39 @@ namespace MasterOfTheSevenTeas
                     this.shipManager.activePlayers[i].setControlActive(false);
                     if (!this.shipManager.activePlayers[i].dead)
                     {
-                        holderPlayer = this.shipManager.activePlayers[i];
+                        roundWinner = this.shipManager.activePlayers[i];
                     }
                 }
-                holderPlayer.changeScore(1);
+                roundWinner.changeScore(1);
                 // Finds the highest score after the point is added. On a tie the earlier player in
                 // the list wins, because the check is strictly greater.
                 for (int i = 0; i < this.shipManager.activePlayers.Count; i++)
                 {
-                    if (this.shipManager.activePlayers[i].score > holderNum)
+                    if (this.shipManager.activePlayers[i].score > highestScore)
                     {
-                        holderPI = this.shipManager.activePlayers[i].playerIndex;
-                        holderNum = this.shipManager.activePlayers[i].score;
+                        winner = this.shipManager.activePlayers[i].playerIndex;
+                        highestScore = this.shipManager.activePlayers[i].score;
                     }
                 }
                 this.gameModeFinished = true;
                 this.gameModePlay = false;
                 // The match goes on until someone's score reaches roundsToWin. With roundsToWin 3,
                 // a third round won ends the match.
-                if (this.roundsToWin > holderNum)
+                if (this.roundsToWin > highestScore)
                 {
                     this.quickReset = true;
                     this.disableExternalControl = true;
                     this.roundStartCountdown = 300;
                     // The round winner and the match leader can differ, so each message uses its
                     // own variable.
-                    this.displayText = "Player " + holderPlayer.playerIndex.ToString() + " Wins this Round!!";
+                    this.displayText = "Player " + roundWinner.playerIndex.ToString() + " Wins this Round!!";
                     this.showDisplayText = true;
                     this.shipManager.effectsManager.clearMovingAnimatedPointSprites();
                 }
                 else
                 {
                     this.quickReset = false;
-                    this.displayText = "Player " + holderPI + " Wins!!";
+                    this.displayText = "Player " + winner + " Wins!!";
                     this.showDisplayText = true;
 
                     List<string> menuStrings = new List<string>();
