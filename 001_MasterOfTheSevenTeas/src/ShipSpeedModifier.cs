@@ -254,39 +254,39 @@ namespace MasterOfTheSevenTeas
         /// </summary>
         public void changePosition()
         {
-            Vector3 holderVector = new Vector3();
-            Vector3 holderVectorTwo = new Vector3();
-            modifierVisual holderModifierVisuals;
+            Vector3 deltaX = new Vector3();
+            Vector3 deltaZ = new Vector3();
+            modifierVisual visual;
             // Keys are copied first because writing to a Dictionary while enumerating it throws.
-            List<modifierVisualType> holderList = new List<modifierVisualType>();
+            List<modifierVisualType> visualTypes = new List<modifierVisualType>();
             foreach (KeyValuePair<modifierVisualType, modifierVisual> keyValuePair in this.modifierVisuals)
             {
-                holderList.Add(keyValuePair.Key);
+                visualTypes.Add(keyValuePair.Key);
             }
-            for (int i = 0; i < holderList.Count; i++)
+            for (int i = 0; i < visualTypes.Count; i++)
             {
                 // offsetPosition.X runs along the heading and offsetPosition.Z runs a quarter turn
                 // from it, with Z negated for XNA's axes. At heading 0 an offset of (2,1,3) gives
                 // (+2, +1, -3).
-                holderVector.X = this.modifierVisuals[holderList[i]].offsetPosition.X * (float)Math.Cos(this.effectedShip.heading);
-                holderVector.Z = -1f * (this.modifierVisuals[holderList[i]].offsetPosition.X * (float)Math.Sin(this.effectedShip.heading));
-                holderVectorTwo.X = this.modifierVisuals[holderList[i]].offsetPosition.Z * (float)Math.Cos(this.effectedShip.heading + (MathHelper.Pi / 2));
-                holderVectorTwo.Z = -1f * (this.modifierVisuals[holderList[i]].offsetPosition.Z * (float)Math.Sin(this.effectedShip.heading + (MathHelper.Pi / 2)));
-                holderModifierVisuals = this.modifierVisuals[holderList[i]];
-                holderModifierVisuals.position = this.effectedShip.position + holderVector + holderVectorTwo;
-                holderModifierVisuals.position.Y += this.modifierVisuals[holderList[i]].offsetPosition.Y;
-                holderModifierVisuals.rotation.Y = this.effectedShip.heading + holderModifierVisuals.rotationOffset.Y;
+                deltaX.X = this.modifierVisuals[visualTypes[i]].offsetPosition.X * (float)Math.Cos(this.effectedShip.heading);
+                deltaX.Z = -1f * (this.modifierVisuals[visualTypes[i]].offsetPosition.X * (float)Math.Sin(this.effectedShip.heading));
+                deltaZ.X = this.modifierVisuals[visualTypes[i]].offsetPosition.Z * (float)Math.Cos(this.effectedShip.heading + (MathHelper.Pi / 2));
+                deltaZ.Z = -1f * (this.modifierVisuals[visualTypes[i]].offsetPosition.Z * (float)Math.Sin(this.effectedShip.heading + (MathHelper.Pi / 2)));
+                visual = this.modifierVisuals[visualTypes[i]];
+                visual.position = this.effectedShip.position + deltaX + deltaZ;
+                visual.position.Y += this.modifierVisuals[visualTypes[i]].offsetPosition.Y;
+                visual.rotation.Y = this.effectedShip.heading + visual.rotationOffset.Y;
                 // Wraps the yaw into 0..2π after adding the offset. One correction is enough while
                 // heading plus offset stays within a single turn.
-                if (holderModifierVisuals.rotation.Y > MathHelper.TwoPi)
+                if (visual.rotation.Y > MathHelper.TwoPi)
                 {
-                    holderModifierVisuals.rotation.Y -= MathHelper.TwoPi;
+                    visual.rotation.Y -= MathHelper.TwoPi;
                 }
-                if (holderModifierVisuals.rotation.Y < 0)
+                if (visual.rotation.Y < 0)
                 {
-                    holderModifierVisuals.rotation.Y += MathHelper.TwoPi;
+                    visual.rotation.Y += MathHelper.TwoPi;
                 }
-                this.modifierVisuals[holderList[i]] = holderModifierVisuals;
+                this.modifierVisuals[visualTypes[i]] = visual;
             }
         }
 
