@@ -379,11 +379,6 @@ namespace MasterOfTheSevenTeas
         {
             this.remainingDuration = 0;
             this.effectActive = false;
-            if (this.modifierVisuals.Count != 0)
-            {
-                modifierVisual holderModifierVisuals = this.modifierVisuals[this.currentVisualType];
-                this.modifierVisuals[this.currentVisualType] = holderModifierVisuals;
-            }
             this.speedBoost = 0;
             this.turnSpeedBoost = 0;
             this.increments = 0;
