@@ -148,11 +148,11 @@ namespace MasterOfTheSevenTeas
 
         public void loadMenuContent()
         {
-            //menus have no models
-            List<List<string>> modelsToLoad = new List<List<string>>();
+            //menus have no normal maps
+            List<List<string>> normalMapsToLoad = new List<List<string>>();
 
-            // No fonts are queued here, since menu fonts were already loaded in Initialise.
-            List<string> fontsToLoad = new List<string>();
+            //menus have no models
+            List<string> modelsToLoad = new List<string>();
 
             List<string> soundEffectsToLoad = new List<string>();
             List<string> musicToLoad = new List<string>();
@@ -185,7 +185,7 @@ namespace MasterOfTheSevenTeas
 
             // The "MenuAssets" identifier is how updateMenuManager later finds this batch among
             // the loader's results.
-            loader.loadData(textureNamesToLoad, modelsToLoad, fontsToLoad, soundEffectsToLoad, musicToLoad, "MenuAssets", menuContentManager, extraTextureNamesToLoad);
+            loader.loadData(textureNamesToLoad, normalMapsToLoad, modelsToLoad, soundEffectsToLoad, musicToLoad, "MenuAssets", menuContentManager, extraTextureNamesToLoad);
 
         }
 
