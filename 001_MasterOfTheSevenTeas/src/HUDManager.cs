@@ -50,11 +50,11 @@ namespace MasterOfTheSevenTeas
         public void loadHUDContent()
         {
             List<List<string>> textureStrings = new List<List<string>>();
-            List<List<string>> modelStrings = new List<List<string>>();
-            List<string> normalMapStrings = new List<string>();
-            List<string> dataStrings = new List<string>();
+            List<List<string>> normalMapStrings = new List<List<string>>();
+            List<string> modelStrings = new List<string>();
+            List<string> songStrings = new List<string>();
             List<string> soundStrings = new List<string>();
-            List<List<string>> techniques = new List<List<string>>();
+            List<List<string>> extraTextureStrings = new List<List<string>>();
 
             // The list order fixes the indices read back in updateHUDManager: 0 teabags, 1 bonus
             // icons, 2 special icons, 3 the other textures.
@@ -72,8 +72,8 @@ namespace MasterOfTheSevenTeas
 
             textureStrings.Add(otherTextures);
 
-            loader.loadData(textureStrings, modelStrings, normalMapStrings, soundStrings, dataStrings,
-                            "HUDAssets", content, techniques);
+            loader.loadData(textureStrings, normalMapStrings, modelStrings, soundStrings, songStrings,
+                            "HUDAssets", content, extraTextureStrings);
         }
 
         /// <summary>
