@@ -133,11 +133,11 @@ namespace MasterOfTheSevenTeas
         private void loadContent()
         {
             //Create some new lists to store the data that needs to be retrieved from the loader
-            List<List<string>> loadedbackgroundStrings = new List<List<string>>();
+            List<List<string>> loadedNormalMapNames = new List<List<string>>();
             List<List<string>> loadedNameLists = new List<List<string>>();
             List<string> loadedNames = new List<string>();
-            List<string> loadedAssetXML = new List<string>();
-            List<string> loadedXML = new List<string>();
+            List<string> loadedSongNames = new List<string>();
+            List<string> loadedSoundNames = new List<string>();
             List<List<string>> loadedExtraTextures = new List<List<string>>();
 
             //Add the new string lists to the extra textures
@@ -160,7 +160,7 @@ namespace MasterOfTheSevenTeas
             }
             
             //Set the data to be loaded to the loader
-            loader.loadData(loadedNameLists, loadedbackgroundStrings, loadedNames, loadedXML, loadedAssetXML, "effectsManagerAssets", content, loadedExtraTextures);
+            loader.loadData(loadedNameLists, loadedNormalMapNames, loadedNames, loadedSoundNames, loadedSongNames, "effectsManagerAssets", content, loadedExtraTextures);
         }
         
         /// <summary>
