@@ -55,10 +55,10 @@ namespace MasterOfTheSevenTeas{
             List<List<string>> textureNames = new List<List<string>>();
             List<List<string>> normalMapNames = new List<List<string>>();
             List<string> modelNames = new List<string>();
-            // These empty lists fill loader parameters this cache has no assets for; they are
-            // passed so the call matches the loader's signature.
+            // The two dummy lists stay empty: they fill loader parameters this cache has no
+            // assets for, so the call matches the loader's signature.
             List<string> dummyStrings = new List<string>();
-            List<string> dummySoundNames = new List<string>();
+            List<string> soundNames = new List<string>();
             List<List<string>> dummyStringsI = new List<List<string>>();
 
             // Every per-effect list is filled in the same order as effectData, so index n in each
@@ -69,10 +69,10 @@ namespace MasterOfTheSevenTeas{
                 textureNames.Add(shipEffectData.effectData[count].textureNames);
                 normalMapNames.Add(shipEffectData.effectData[count].normalMapNames);
                 modelNames.Add(shipEffectData.effectData[count].modelName);
-                dummySoundNames.Add(shipEffectData.effectData[count].soundName);
+                soundNames.Add(shipEffectData.effectData[count].soundName);
             }
 
-            loader.loadData(textureNames, normalMapNames, modelNames, dummySoundNames, dummyStrings, "shipEffectAssets", content,dummyStringsI);
+            loader.loadData(textureNames, normalMapNames, modelNames, soundNames, dummyStrings, "shipEffectAssets", content,dummyStringsI);
         }
 
         /// <summary>
