@@ -409,9 +409,9 @@ namespace MasterOfTheSevenTeas
             List<List<string>> rearrangedTextureNames = new List<List<string>>();
             List<List<string>> tempnormalMapNames = new List<List<string>>();
             List<string> rearrangedModelNames = new List<string>();
-            List<string> rearrangedAnimationNames = new List<string>();
+            List<string> rearrangedSongNames = new List<string>();
             List<string> rearrangedSoundEffeectNames = new List<string>();
-            List<List<string>> tempMeshNames = new List<List<string>>(); // Doesn't really get used since we already have them
+            List<List<string>> tempExtraTextureNames = new List<List<string>>(); // Doesn't really get used since pick-ups have none
 
             for (int i = 0; i < pickupData.pickUpData.Count; i++)
             {
@@ -423,7 +423,7 @@ namespace MasterOfTheSevenTeas
 
             //send to loader - put in queue
             loader.loadData(rearrangedTextureNames, tempnormalMapNames, rearrangedModelNames,
-                rearrangedSoundEffeectNames, rearrangedAnimationNames, "pickUpAssets", content, tempMeshNames);
+                rearrangedSoundEffeectNames, rearrangedSongNames, "pickUpAssets", content, tempExtraTextureNames);
         }
 
         /*
