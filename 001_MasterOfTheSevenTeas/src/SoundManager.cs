@@ -34,7 +34,7 @@ namespace MasterOfTheSevenTeas
 
         public void addSound(SoundEffect soundIn, string iDIn)
         {
-            bool add = false;
+            bool alreadyAdded = false;
             for (int i = 0; i < soundList.Count; i++)
             {
                 if (soundList[i].iD == iDIn)
@@ -44,11 +44,11 @@ namespace MasterOfTheSevenTeas
                     soundData tmpData = soundList[i];
                     tmpData.classesUsingCount += 1;
                     soundList[i] = tmpData;
-                    add = true;
+                    alreadyAdded = true;
                     break;
                 }
             }
-            if(!add)
+            if(!alreadyAdded)
             {
                 soundData tmp = new soundData();
                 tmp.classesUsingCount = 1;
@@ -110,7 +110,7 @@ namespace MasterOfTheSevenTeas
 
         public void addMusic(Song musicIn, string iDIn)
         {
-            bool add = false;
+            bool alreadyAdded = false;
             for (int i = 0; i < musicList.Count; i++)
             {
                 if (musicList[i].iD == iDIn)
@@ -118,11 +118,11 @@ namespace MasterOfTheSevenTeas
                     musicData tmpData = musicList[i];
                     tmpData.classesUsingCount += 1;
                     musicList[i] = tmpData;
-                    add = true;
+                    alreadyAdded = true;
                     break;
                 }
             }
-            if (!add)
+            if (!alreadyAdded)
             {
                 musicData tmp = new musicData();
                 tmp.classesUsingCount = 1;
