@@ -12,9 +12,9 @@ namespace MotSTLibrary
         public static bool checkHeadingInRange(float upperLimitDif, float lowerLimitDif, float centrePoint, float headingIn)
         {
             //create the threshold vaues by adding range plus centre point
-            float thresholdAbove = (float)(centrePoint + upperLimitDif);
+            float thresholdAbove = centrePoint + upperLimitDif;
             //substract for the lower threshold
-            float thresholdBelow = (float)(centrePoint - lowerLimitDif);
+            float thresholdBelow = centrePoint - lowerLimitDif;
             bool isInRange = false;
 
             // if upper bound greater than 2PI add the tag on and modulo the headings being input
