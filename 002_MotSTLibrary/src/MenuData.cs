@@ -40,7 +40,7 @@ namespace MotSTLibrary
 
         // method to add the menu context for each inidvidual menu screen
         public void addMenuContent (bool hasTransitionOnIn, bool hasTransitionOffIn, string backgroundTextureNameIn, 
-            List <string> menuTextIn, List <Vector2> menuTextPositionsIn, Color textSelectedColorIn, Color texColorIn,
+            List <string> menuTextIn, List <Vector2> menuTextPositionsIn, Color textSelectedColorIn, Color textColorIn,
             menuScreenType screenTypeIn, string fontNameIn) 
         {
             // menuContent is a struct, so the copy is filled in completely before Add; changing
@@ -54,7 +54,7 @@ namespace MotSTLibrary
             tempMenuContent.menuText = menuTextIn;
             tempMenuContent.menuTextPositions = menuTextPositionsIn;
             tempMenuContent.textSelectedColor = textSelectedColorIn;
-            tempMenuContent.textColor = texColorIn;
+            tempMenuContent.textColor = textColorIn;
             tempMenuContent.screenType = screenTypeIn;
             tempMenuContent.fontName = fontNameIn;
 
