@@ -16,8 +16,8 @@ namespace MotSTLibrary
     public enum PickUpSuperType { Loot, Health, Bonus, Shot, Special };
     public enum shipEffect { guvnor, shark, ninja, squid, NoEffect };
     /// <summary>
-    /// These values are set by hand and are kept out of step with PickUpType on purpose: RoFBonus
-    /// is 4, while PickUpType.BonusRof is 4 as well, because the numbering starts at Loot = 0.
+    /// These values are set by hand to keep in step with PickUpType: RoFBonus is 4, as
+    /// PickUpType.BonusRof is, because the numbering there starts at Loot = 0.
     /// </summary>
     public enum HUDBonus { RoFBonus = 4, RangeBonus = 5, ProjectileSpeedBonus = 6, DamageBonus = 7 };
     /// <summary>
