@@ -142,20 +142,20 @@ namespace MasterOfTheSevenTeas
                 case PickUpSuperType.Bonus:
                     if (collectedPickUp.pickUpType == PickUpType.BonusShipSpeed || collectedPickUp.pickUpType == PickUpType.BonusShipSlow)
                     {
-                    modifierVisualType visType=modifierVisualType.outBoard;//default to speed
+                        modifierVisualType visType=modifierVisualType.outBoard;//default to speed
 
-                    // Only the slowing pick-up changes the visual; every other speed pick-up shows
-                    // as a speed boost.
-                    if (collectedPickUp.pickUpType == PickUpType.BonusShipSlow)
-                    {
-                        visType=modifierVisualType.anchor;
-                    }
+                        // Only the slowing pick-up changes the visual; every other speed pick-up shows
+                        // as a speed boost.
+                        if (collectedPickUp.pickUpType == PickUpType.BonusShipSlow)
+                        {
+                            visType=modifierVisualType.anchor;
+                        }
 
-                    // The second amount is a tenth of the pick-up value. For example, a value of
-                    // 20 gives 20 and 2, kept for the pick-up's duration.
-                    addShipSpeedBonus(collectedPickUp.value, collectedPickUp.value / 10,
-                        collectedPickUp.duration, false, true, visType);
-                    break;//the third value in the constructor here is the duration of the powerup
+                        // The second amount is a tenth of the pick-up value. For example, a value of
+                        // 20 gives 20 and 2, kept for the pick-up's duration.
+                        addShipSpeedBonus(collectedPickUp.value, collectedPickUp.value / 10,
+                            collectedPickUp.duration, false, true, visType);
+                        break;//the third value in the constructor here is the duration of the powerup
                     }
 
                     switch (collectedPickUp.pickUpType)
