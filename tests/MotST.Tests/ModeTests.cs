@@ -79,6 +79,8 @@ namespace MotST.Tests
         public void ArmadaBringsSunkPlayersBackEachWaveAndEndsWhenAllAreSunk()
         {
             startMode(0, 0);
+            // the AI ship fires on pad One the whole wave; it must not sink it before the wave ends
+            player(PlayerIndex.One).changeMaxLife(1000, true);
             fixture.StepUntil(() => fixture.AfloatAIShips.Count > 0);
             Assert.Single(fixture.AfloatAIShips);
             sink(player(PlayerIndex.Two));
