@@ -69,6 +69,9 @@ namespace MotST.Tests
         public void UpdateOnce()
         {
             pumpEvents.Invoke(platform, null);
+            // as the run loop does before each update: sound effects that have ended give back
+            // their sound sources (without it they run out, and the next sound played throws)
+            FrameworkDispatcher.Update();
             GameTime time = (GameTime)gameTime.GetValue(Game);
             time.ElapsedGameTime = TimeSpan.FromSeconds(1 / 60.0);
             time.TotalGameTime += time.ElapsedGameTime;

@@ -341,6 +341,16 @@ namespace MotST.Tests
             Ship ai = afloatAIShip();
             // lasting out the test, so the wave goes on
             ai.changeMaxLife(1000, true);
+            // Only the player and this AI ship collide until both broadsides are done: a hazard (a
+            // fly at the height of the balls), scene object or other ship in the way ends a ball,
+            // and one that touches or shoots the AI ship takes its life as well.
+            CollisionManager collisions = fixture.Game.collisionManager;
+            List<Hazard> hazards = GameFixture.Field<List<Hazard>>(collisions, "hazards").ToList();
+            List<FloatingObject> floatingObjects = GameFixture.Field<List<FloatingObject>>(collisions, "floatingObjects").ToList();
+            List<Ship> ships = GameFixture.Field<List<Ship>>(collisions, "ships").Where(ship => ship != ai && !ship.isSinking).ToList();
+            hazards.ForEach(collisions.removeHazard);
+            floatingObjects.ForEach(collisions.removeFloatingObject);
+            ships.ForEach(collisions.removeShip);
             // heading pi: the left broadside looks along +z, the right along -z
             player.heading = MathHelper.Pi;
             int life = ai.life;
@@ -369,6 +379,9 @@ namespace MotST.Tests
                 fixture.UpdateOnce();
                 heights.Add(right.position.Y);
             }
+            hazards.ForEach(collisions.addHazard);
+            floatingObjects.ForEach(collisions.addFloatingObject);
+            ships.ForEach(collisions.addShip);
             Assert.True(right.destroy);
             Assert.Equal(life, ai.life);
             for (int i = 2; i < heights.Count - 1; i++)
